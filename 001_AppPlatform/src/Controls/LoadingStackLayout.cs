@@ -1,0 +1,81 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace App.Platform.Controls
+{
+    public class LoadingStackLayout : StackLayout
+    {
+        private bool _isLoading;
+        public ActivityIndicator ActivityIndicator { get; set; }
+        /// <summary>
+        /// Setting true saves the current children, shows only the spinner and blocks touches;
+        /// setting false puts the saved children back.
+        /// </summary>
+        public bool IsLoading
+        {
+            get => _isLoading;
+            set
+            {
+                _isLoading = value;
+                InputTransparent = _isLoading;
+
+                if (_isLoading)
+                {
+                    _childrenBackup.AddRange(Children);
+                    Children.Clear();
+                    Children.Add(ActivityIndicator);
+                }
+                else
+                {
+                    if (_childrenBackup.Count > 0)
+                    {
+                        Children.Clear();
+                        foreach (var child in _childrenBackup)
+                        {
+                            Children.Add(child);
+                        }
+                    }
+                    else
+                    {
+                        // With nothing saved yet, the current children are recorded so that a
+                        // later loading cycle can restore them.
+                        _childrenBackup.AddRange(Children);
+                    }
+                }
+            }
+        }
+
+        private readonly List<View> _childrenBackup = new List<View>();
+
+        public LoadingStackLayout()
+        {
+            ActivityIndicator = new ActivityIndicator
+            {
+                StyleClass = new[] { "LoadingStackLayoutActivityIndicator" },
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                IsRunning = true
+            };
+        }
+
+        /// <summary>
+        /// If the task throws, the exception propagates before IsLoading is reset, so the spinner
+        /// stays up.
+        /// </summary>
+        public async Task WaitFor(Task task)
+        {
+            IsLoading = true;
+            await task;
+            IsLoading = false;
+        }
+
+        public async Task<T> WaitFor<T>(Task<T> task)
+        {
+            IsLoading = true;
+            T result = await task;
+            IsLoading = false;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using App.Platform.Pages;
+using App.Platform.Services.Navigation;
+using Xamarin.Forms;
+using ContentPage = App.Platform.Pages.ContentPage;
+using Ioc = App.Platform.Ioc.Resolver;
+
+namespace App.Platform.Models.Menu
+{
+    /// <summary>
+    /// Menu entry that shows page T as the detail page and passes the callback through.
+    /// </summary>
+    public class PageItem<T> : Item where T : ContentPage
+    {
+        public PageItem(Action<T> callback = null)
+        {
+            Command = new Command(() =>
+            {
+                var navigationService = Ioc.Resolve<INavigationService>();
+                navigationService.SetDetailPage(callback);
+            });
+        }
+    }
+
+    /// <summary>
+    /// Same as the above, but also passes intent parameters, which default to default(TIntent).
+    /// </summary>
+    public class PageItem<TIntent, T> : Item where T : ContentPage
+    {
+        public PageItem(Action<T> callback = null, TIntent parameters = default)
+        {
+            Command = new Command(() =>
+            {
+                var navigationService = Ioc.Resolve<INavigationService>();
+                navigationService.SetDetailPage(callback, parameters);
+            });
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Platform.Ioc;
+using App.Platform.Services;
+using App.Platform.Services.ResourceService;
+using App.Platform.Services.Navigation;
+using Xamarin.Forms;
+
+namespace App.Platform.Utils
+{
+  public static class NavigableElementHelper
+  {
+    public static void SetStyleClass(this NavigableElement element, string classNames)
+    {
+      if (element.StyleClass == null)
+      {
+        // With no classes yet, the list holds just this one name.
+        element.StyleClass = new List<string>() { classNames };
+
+        return;
+      }
+
+      var stylaClasses = element.StyleClass.ToList();
+
+      // If the name is already present the existing list, including any other classes, is left as
+      // is; otherwise every other class is dropped.
+      if (!stylaClasses.Contains(classNames))
+      {
+        element.StyleClass = new List<string>() { classNames };
+      }
+    }
+
+    public static void AddStyleClass(this NavigableElement element, string className)
+    {
+      // Assigning a new list, rather than mutating the old one, is what makes the element re-apply
+      // its style classes. A null StyleClass throws here.
+      var stylaClasses = element.StyleClass.ToList();
+
+      stylaClasses.Add(className);
+
+      element.StyleClass = stylaClasses;
+    }
+
+    public static void DeleteStyleClass(this NavigableElement element, string className)
+    {
+      var stylaClasses = element.StyleClass.ToList();
+
+      // Removes every copy of the name, not just the first.
+      stylaClasses.RemoveAll(x => x == className);
+
+      element.StyleClass = stylaClasses;
+    }
+
+    public static void ReplaceStyleClass(this NavigableElement element, string removeClassName, string addClassName)
+    {
+      var stylaClasses = element.StyleClass.ToList();
+
+      stylaClasses.RemoveAll(x => x == removeClassName);
+
+      stylaClasses.Add(addClassName);
+
+      element.StyleClass = stylaClasses;
+    }
+
+    public static void ReloadStyleClass(this NavigableElement element)
+    {
+      // Reassigning a copy of the same classes forces the styles to be re-applied.
+      element.StyleClass = element.StyleClass.ToList();
+    }
+
+    public static void SetStyle(this Span element, string styoeNames, ContentPage page = null)
+    {
+      // Without a page, the top page is used; if that is not a ContentPage the span is left
+      // unchanged.
+      if (page == null)
+      {
+        if (Resolver.Resolve<INavigationService>().TopPage is ContentPage topPage)
+          page = topPage;
+        else
+          return;
+      }
+          
+      page.Resources.TryGetValue(styoeNames, out object style);
+
+      if (style is Style findStyle)
+      {
+        element.Style = findStyle;
+
+        return;
+      }
+
+      // Page resources take precedence; otherwise the global resource with that name is used.
+      var styleProvider = Resolver.Resolve<IStyleManager>();
+      element.Style = styleProvider.GetGlobalResource<Style>(styoeNames);
+    }
+  }
+}

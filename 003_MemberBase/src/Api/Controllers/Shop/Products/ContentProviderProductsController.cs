@@ -1,0 +1,23 @@
+using Member.Base.Api.Models.ContentProviderProducts.Index;
+using Brasalia.Core.Api;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Member.Base.Api.Controllers.Shop.Products
+{
+    /// <summary>
+    /// Lists content provider products for the shop.
+    /// </summary>
+    public class ContentProviderProductsController : App.Platform.Api.Controller
+    {
+        public async Task<DataResponseModel<Response>> IndexAsync(Request request = null)
+        {
+            // Null becomes an empty request, giving default listing.
+            if (request is null) request = new Request();
+
+            var endpoint = $"/api/unified/shop/products/content_provider_products.json";
+
+            return await SendAsync<Request, Response>(endpoint, HttpMethod.Get, request);
+        }
+    }
+}

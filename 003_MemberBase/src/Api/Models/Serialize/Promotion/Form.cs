@@ -1,0 +1,18 @@
+namespace Member.Base.Api.Models.Serialize.Promotion
+{
+  using Brasalia.Core.Api.Models.Serialize.Error;
+  using Newtonsoft.Json;
+  using System;
+
+  /// <summary>
+  /// Promotion code sent to the server; the response fills Errors when the code is rejected.
+  /// </summary>
+  public class Form
+  {
+    [JsonProperty("code")]
+    public string Code { get; set; }
+
+    [JsonProperty("errors")]
+    public Index[] Errors { get; set; }
+  }
+}

@@ -1,0 +1,11 @@
+namespace Member.Base.Api.Models.Shop.Subscribe
+{
+    /// <summary>
+    /// Carries the payment intent the client completes next.
+    /// </summary>
+    public class Response : Brasalia.Core.Api.ResponseMessage
+    {
+        [Newtonsoft.Json.JsonPropertyAttribute("payment_intent")]
+        public PaymentIntent PaymentIntent { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Net;
+using Brasalia.Core.Api.Models.Serialize.Error;
+
+namespace Brasalia.Core.Api
+{
+    /// <summary>
+    /// Common result shape for a request, carrying the status and error details when it fails.
+    /// </summary>
+    public interface IResponseObject
+    {
+        Uri RequestUri { get; }
+        /// <summary>
+        /// Null when no HTTP status was received.
+        /// </summary>
+        HttpStatusCode? HttpStatusCode { get; }
+        string ErrorMessage { get; }
+        ResponseErrorType ErrorType { get; }
+        Index[] Errors { get; set; }
+    }
+}

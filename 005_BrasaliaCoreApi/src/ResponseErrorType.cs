@@ -1,0 +1,16 @@
+// ReSharper disable InconsistentNaming
+namespace Brasalia.Core.Api
+{
+    /// <summary>
+    /// Reason a request failed; None means it succeeded.
+    /// </summary>
+    public enum ResponseErrorType
+    {
+        None,
+        Failed,
+        Canceled,
+        ServerError,
+        HttpClientError,
+        ParseContentError,
+    }
+}
