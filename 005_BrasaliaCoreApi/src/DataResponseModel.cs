@@ -1,4 +1,5 @@
 using Brasalia.Core.Api.Models.Serialize.Error;
+using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 using Newtonsoft.Json;
 using System;
 using System.Linq;

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using Brasalia.Core.Api.Models.Serialize.Error;
+using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 
 namespace Brasalia.Core.Api
 {

@@ -1,4 +1,5 @@
 using Brasalia.Core.Api.Models.Serialize.Client;
+using Index = Brasalia.Core.Api.Models.Serialize.Client.Index;
 using System;
 using System.Collections.Generic;
 

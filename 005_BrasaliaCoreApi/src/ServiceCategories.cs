@@ -1,4 +1,5 @@
 using Brasalia.Core.Api.Models.Serialize.ServiceCategory;
+using Index = Brasalia.Core.Api.Models.Serialize.ServiceCategory.Index;
 using System;
 
 namespace Brasalia.Core.Api

@@ -1,4 +1,5 @@
 using Brasalia.Core.Api.Models.Serialize.Tag;
+using Index = Brasalia.Core.Api.Models.Serialize.Tag.Index;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System;
 using App.Platform.Effects;
-using App.Platform.ViewModels.Common;
 using Xamarin.Forms;
 
 namespace App.Platform.Controls

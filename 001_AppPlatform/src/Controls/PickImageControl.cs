@@ -6,7 +6,6 @@ using App.Platform.Pages.Common;
 using App.Platform.Providers;
 using App.Platform.Services;
 using App.Platform.Services.Navigation;
-using App.Platform.ViewModels.Common;
 using Brasalia.Core.Api.Fields;
 using Xamarin.Forms;
 

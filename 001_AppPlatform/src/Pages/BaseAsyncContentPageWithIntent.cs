@@ -1,5 +1,4 @@
 using System;
-using App.Platform.Api.Request;
 using App.Platform.Exceptions;
 using App.Platform.Ioc;
 using App.Platform.Localization;

@@ -9,7 +9,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Brasalia.Core;
 using Brasalia.Core.Api;
-using Brasalia.Core.Logging;
 using System.Net;
 using App.Platform.Api.Network;
 using App.Platform.Ioc;

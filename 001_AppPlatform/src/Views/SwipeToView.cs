@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using App.Platform.Extensions;
-using App.Platform.Gestures;
 using App.Platform.Ioc;
 using App.Platform.Providers;
 using Xamarin.Forms;

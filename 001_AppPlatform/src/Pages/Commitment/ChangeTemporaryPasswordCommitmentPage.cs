@@ -5,7 +5,6 @@ using App.Platform.Api.Controllers;
 using App.Platform.CollectionItems;
 using App.Platform.Ioc;
 using App.Platform.Providers;
-using App.Platform.ViewModels.Settings;
 using ChangePasswordRequest = Brasalia.Core.Api.Models.Sessions.ChangePassword.Request;
 using Xamarin.Forms;
 using App.Platform.Extensions;

@@ -1,5 +1,4 @@
 using System;
-using App.Platform.Media.Pdf;
 using Xamarin.Forms;
 
 namespace App.Platform.Pages.Documents

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using App.Platform.Commands;
 using App.Platform.Ioc;
 using App.Platform.Media.Audio;
-using App.Platform.Scope;
 using App.Platform.Utils;
 using Xamarin.Forms;
 

@@ -1,9 +1,8 @@
 using App.Platform.Commands;
 using App.Platform.Ioc;
 using App.Platform.Localization;
-using App.Platform.Services.NavigationService;
+using App.Platform.Services.Navigation;
 using App.Platform.ViewModels.Base;
-using App.Platform.ViewModels.Schedule;
 using Xamarin.Forms;
 namespace App.Platform.Pages.Social
 {

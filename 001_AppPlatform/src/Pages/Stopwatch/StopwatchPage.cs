@@ -7,7 +7,6 @@ using App.Platform.Commands;
 using Xamarin.Forms.Shapes;
 using Microsoft.AppCenter.Analytics;
 using System.Collections.Generic;
-using App.Platform.Services.TrainingsParamsService;
 using App.Platform.Utils;
 using App.Platform.CollectionItems;
 using System.Linq;

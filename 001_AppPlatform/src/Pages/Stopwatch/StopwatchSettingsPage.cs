@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using App.Platform.Services.PreferenceService;
 using App.Platform.Media.Audio;
-using App.Platform.Services.TrainingsParamsService;
 using App.Platform.Services;
 
 namespace App.Platform.Pages.Stopwatch

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using App.Platform.Services.Localization;
+using App.Platform.Localization;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using Brasalia.Core.Api.Models.Serialize.User;

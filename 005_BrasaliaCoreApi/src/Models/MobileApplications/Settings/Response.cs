@@ -1,11 +1,8 @@
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
 using Newtonsoft.Json;
 using Brasalia.Core.Api.Models.Serialize.MobileApplicationButton;
 using Brasalia.Core.Api.Models.Serialize.MobileApplicationWorkout;
 using Brasalia.Core.Api.Models.Serialize.MobileApplicationSection;
 using System.Collections.Generic;
-using Brasalia.Core.Api.Models.Serialize.MobileApplication;
 
 namespace Brasalia.Core.Api.Models.MobileApplications.Settings
 {

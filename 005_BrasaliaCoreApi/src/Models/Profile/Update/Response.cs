@@ -1,5 +1,3 @@
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
 using Newtonsoft.Json;
 using Brasalia.Core.Api.Models.Serialize.Profile;
 

@@ -1,5 +1,4 @@
 using SQLite;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.Announcement
 {

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
-using Brasalia.Core.Shared.Settings;
 
-using Brasalia.Core.Models.Dictionaries;
 
 namespace Brasalia.Core.Api.Models.Serialize.Announcement
 {

@@ -1,13 +1,8 @@
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
 using SQLite;
-using Brasalia.Core.Shared.Settings;
 using SQLiteNetExtensions.Attributes;
 
-using Brasalia.Core.Models.Dictionaries;
 
 namespace Brasalia.Core.Api.Models.Serialize.Announcement
 {

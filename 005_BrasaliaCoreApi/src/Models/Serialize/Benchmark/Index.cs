@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Settings;
-using Brasalia.Core.Shared.Extensions;
 
 namespace Brasalia.Core.Api.Models.Serialize.Benchmark
 {

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.BenchmarkValue
 {

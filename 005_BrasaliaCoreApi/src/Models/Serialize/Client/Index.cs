@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
 using SQLite;
 using SQLiteNetExtensions;
 using SQLiteNetExtensions.Attributes;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.Client
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.Club
 {

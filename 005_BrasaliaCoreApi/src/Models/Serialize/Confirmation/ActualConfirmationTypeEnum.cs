@@ -1,13 +1,7 @@
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
 using SQLite;
-using Brasalia.Core.Shared.Settings;
 
-using Brasalia.Core.Models.Dictionaries;
-using Brasalia.Core.Shared.Extensions;
 
 namespace Brasalia.Core.Api.Models.Serialize.Confirmation
 {
@@ -33,6 +27,21 @@ namespace Brasalia.Core.Api.Models.Serialize.Confirmation
 
         ImageSlides,
 
-        Questionnaire
+        Questionnaire,
+
+        Private,
+
+        // The names that the app's confirmation pages use for the kinds above.
+        HomeClub = HomeLocation,
+
+        Commitment = TermsAndConditions,
+
+        PollDCF = HealthCommitmentStatement,
+
+        PollNotDCF = Induction,
+
+        Pin = MemberPin,
+
+        ImageText = ImageSlides
     }
 }

@@ -1,15 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
 using SQLite;
-using Brasalia.Core.Shared.Settings;
 
-using Brasalia.Core.Models.Dictionaries;
-using Brasalia.Core.Shared.Extensions;
 
 namespace Brasalia.Core.Api.Models.Serialize.Confirmation
 {

@@ -1,10 +1,6 @@
 using System;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.ContentProviderCategory
 {

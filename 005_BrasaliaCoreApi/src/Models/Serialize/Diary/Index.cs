@@ -1,7 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Extensions;
-using Brasalia.Core.Shared.Settings;
 
 namespace Brasalia.Core.Api.Models.Serialize.Diary
 {

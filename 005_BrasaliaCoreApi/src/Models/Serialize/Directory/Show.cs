@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Fields.Metadata;
-using Brasalia.Core.Api.Models.Exceptions;
-using Brasalia.Core.Api.Models.Validators;
 using Newtonsoft.Json;
-using Brasalia.Core.Shared.Settings;
 
-using Brasalia.Core.Models.Fields;
 
 namespace Brasalia.Core.Api.Models.Serialize.Directory
 {
