@@ -33,7 +33,7 @@ using Brasalia.Core.Api.Models.Versions.Check;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Device = Xamarin.Forms.Device;
-using GlobalConfig = Brasalia.Core.Provider.GlobalConfig;
+using GlobalConfig = App.Platform.GlobalConfig;
 using Index = Brasalia.Core.Api.Models.Serialize.Confirmation.Index;
 
 namespace App.Platform
@@ -323,7 +323,7 @@ namespace App.Platform
 
                             // Either a cancel or a false result counts as refusal and stops the
                             // remaining steps.
-                            if (result.Status == PageResultStatus.Cancelled ||
+                            if (result.Status == PageStatusResult.None ||
                                     !result.Value) {
                                 Resolver.Resolve<IUserConfigService>().LogOut();
                                 return false;

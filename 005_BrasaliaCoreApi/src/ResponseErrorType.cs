@@ -12,5 +12,12 @@ namespace Brasalia.Core.Api
         ServerError,
         HttpClientError,
         ParseContentError,
+        LoginInvalid,
+
+        // The names the app's client reports failures with.
+        ServerMessage = ServerError,
+        ErrorEntity = ParseContentError,
+        RequestExpired = Canceled,
+        CommunicationError = HttpClientError,
     }
 }

@@ -112,7 +112,7 @@ namespace App.Platform.CollectionItems
 					p.TitlePropertyName = TitlePropertyName;
 					p.DescriptionPropertyName = DescriptionPropertyName;
 					p.ValuePropertyName = ValuePropertyName;
-				}, animate: true);
+				}, animated: true);
 				// Only a Done result changes the selection. Any other status leaves SelectedOption
 				// as it was.
 				var result = await page.WaitForResult<object>();

@@ -4,12 +4,12 @@ using System.Runtime.Serialization;
 
 namespace App.Platform.Extensions
 {
-	public class EnumExtension
+	public static class EnumExtension
 	{
 		/// <summary>
 		/// Every member must carry exactly one EnumMember attribute, or Single throws.
 		/// </summary>
-		public static string ToEnumString<T>(T type) where T : Enum
+		public static string ToEnumString<T>(this T type) where T : Enum
 		{
 			var enumType = typeof(T);
 			var name = Enum.GetName(enumType, type);

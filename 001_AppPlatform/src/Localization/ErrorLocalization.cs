@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Brasalia.Core.Api.Models.Serialize.Error;
+using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 
 namespace App.Platform.Localization
 {

@@ -118,7 +118,7 @@ namespace App.Platform.Pages
                     if (faultCallback == null)
                     {
                         Resolver.Resolve<ILoggingServiceProvider>().Error(e);
-                        NavigationService.PopAsync(animated: false, verifyInternet: true);
+                        NavigationService.PopAsync(animated: false);
                     }
                     else
                     {

@@ -18,7 +18,7 @@ namespace App.Platform.Services
         /// Returns one status per requested permission, keyed by the permission instance that was
         /// passed in.
         /// </summary>
-        Task<Dictionary<BasePermission, PermissionStatus>> CheckAndRequestPermissionsAsync<T>(T[] permissions) where T : BasePermission;
+        Task<Dictionary<BasePermission, PermissionStatus>> CheckAndRequestPermissionsAsync<T>(params T[] permissions) where T : BasePermission;
 
         Task<PermissionStatus> RequestPermissionAsync<T>(T permission) where T : BasePermission;
     }

@@ -23,7 +23,7 @@ namespace App.Platform.Services
         /// </summary>
         public async Task<FileResult> PickPhotoAsync()
         {
-            var permissions = await _permissions.CheckAndRequestPermissionsAsync(new Photos(), new StorageRead());
+            var permissions = await _permissions.CheckAndRequestPermissionsAsync<BasePermission>(new Photos(), new StorageRead());
             // All is true for an empty result, so no returned permissions counts as granted.
             var permissiongranted = permissions.All(x => x.Value == PermissionStatus.Granted);
 
@@ -41,7 +41,7 @@ namespace App.Platform.Services
         public async Task<FileResult> TakePhotoAsync()
         {
             // Capturing needs camera access plus storage write for the saved photo.
-            var permissions = await _permissions.CheckAndRequestPermissionsAsync(new Camera(), new StorageWrite());
+            var permissions = await _permissions.CheckAndRequestPermissionsAsync<BasePermission>(new Camera(), new StorageWrite());
             var permissiongranted = permissions.All(x => x.Value == PermissionStatus.Granted);
 
             if (permissiongranted)
@@ -55,7 +55,7 @@ namespace App.Platform.Services
 
         public async Task<FileResult> PickVideoAsync()
         {
-            var permissions = await _permissions.CheckAndRequestPermissionsAsync(new Photos(), new StorageRead());
+            var permissions = await _permissions.CheckAndRequestPermissionsAsync<BasePermission>(new Photos(), new StorageRead());
             var permissiongranted = permissions.All(x => x.Value == PermissionStatus.Granted);
 
             if (permissiongranted)

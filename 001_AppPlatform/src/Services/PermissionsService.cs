@@ -1,3 +1,6 @@
+using App.Platform.Ioc;
+using Xamarin.Essentials;
+
 namespace App.Platform.Services;
 
 [Provides(typeof(IPermissionsService))]
@@ -15,7 +18,7 @@ public class PermissionsService : IPermissionsService
     }
 
     public async Task<Dictionary<Permissions.BasePermission, PermissionStatus>>
-        CheckAndRequestPermissionsAsync<T>(T[] permissions)
+        CheckAndRequestPermissionsAsync<T>(params T[] permissions)
         where T : Permissions.BasePermission
     {
         var results = new Dictionary<Permissions.BasePermission, PermissionStatus>();

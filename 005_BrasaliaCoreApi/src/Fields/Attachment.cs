@@ -19,6 +19,9 @@ namespace Brasalia.Core.Api.Fields
 
 			[EnumMember(Value = "video/*")]
 			Video,
+
+			[EnumMember(Value = "application/octet-stream")]
+			File,
 		}
 
 		string _uid;

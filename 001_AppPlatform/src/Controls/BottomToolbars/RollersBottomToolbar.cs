@@ -6,6 +6,7 @@ using App.Platform.Utils;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Models.Serialize;
 using Xamarin.Forms;
+using Tag = Brasalia.Core.Api.Models.Serialize.Tag;
 using Xamarin.Forms.Internals;
 
 namespace App.Platform.Controls.BottomToolbars

@@ -3,7 +3,7 @@ using App.Platform.Pages;
 using App.Platform.Services.Navigation;
 using Xamarin.Forms;
 using ContentPage = App.Platform.Pages.ContentPage;
-using Ioc = App.Platform.Ioc.Resolver;
+using App.Platform.Ioc;
 
 namespace App.Platform.Models.Menu
 {
@@ -16,7 +16,7 @@ namespace App.Platform.Models.Menu
         {
             Command = new Command(() =>
             {
-                var navigationService = Ioc.Resolve<INavigationService>();
+                var navigationService = Resolver.Resolve<INavigationService>();
                 navigationService.SetDetailPage(callback);
             });
         }
@@ -31,7 +31,7 @@ namespace App.Platform.Models.Menu
         {
             Command = new Command(() =>
             {
-                var navigationService = Ioc.Resolve<INavigationService>();
+                var navigationService = Resolver.Resolve<INavigationService>();
                 navigationService.SetDetailPage(callback, parameters);
             });
         }

@@ -61,10 +61,10 @@ namespace App.Platform.Pages.Commitment
                             {
                                 Text       = Localization.CommitmentPage.SeeAccessPin
                             },
-                            MemberPinLabel = new Label
+                            (MemberPinLabel = new Label
                             {
                                 StyleClass = new[]{"StackLayoutStackLayoutLabelMemberPin"},
-                            }
+                            })
                         }
                     },
                     new StackLayout

@@ -9,6 +9,7 @@ using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Benchmarks.Create;
 using Brasalia.Core.Api.Models.Serialize.BenchmarkValue;
 using Brasalia.Core.Api.Models.Serialize.Norm;
+using Index = Brasalia.Core.Api.Models.Serialize.BenchmarkValue.Index;
 using Xamarin.Forms;
 
 namespace App.Platform.Pages.Commitment

@@ -7,6 +7,7 @@ using App.Platform.Ioc;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Models.Locations.Index;
 using Brasalia.Core.Api.Models.Profile;
+using Update = Brasalia.Core.Api.Models.Profile.Update;
 using Xamarin.Forms;
 
 namespace App.Platform.Pages.Commitment

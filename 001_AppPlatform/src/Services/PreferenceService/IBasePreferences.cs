@@ -6,6 +6,7 @@ using Brasalia.Core.Api.Models.Serialize.Club;
 using Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 using Brasalia.Core.Api.Models.Serialize.Profile;
 using Brasalia.Core.Api.Models.Serialize.User;
+using Lookup = Brasalia.Core.Api.Models.Serialize.Club.Lookup;
 
 namespace App.Platform.Services.PreferenceService
 {

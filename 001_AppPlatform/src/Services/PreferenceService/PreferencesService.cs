@@ -16,6 +16,8 @@ using Brasalia.Core.Api.Models.Serialize.User;
 using Brasalia.Core.Api;
 using Auth = Brasalia.Core.Api.Models.Serialize.Club.Auth;
 using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
+using Lookup = Brasalia.Core.Api.Models.Serialize.Club.Lookup;
+using ContentProviderCategory = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 
 namespace App.Platform.Services.PreferenceService
 {

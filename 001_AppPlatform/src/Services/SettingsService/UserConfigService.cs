@@ -1,4 +1,21 @@
+using App.Platform.Api;
+using App.Platform.Api.Controllers;
+using App.Platform.Api.Controllers.Stats;
+using App.Platform.Api.Network;
+using App.Platform.Exceptions;
+using App.Platform.Ioc;
+using App.Platform.Localization;
+using App.Platform.Providers;
+using App.Platform.Services.DatabaseService;
+using App.Platform.Services.Navigation;
+using App.Platform.Services.PreferenceService;
+using App.Platform.Services.PushNotificationService;
+using App.Platform.Utils;
+using Auth = Brasalia.Core.Api.Models.Sessions.Auth;
+
 namespace App.Platform.Services.SettingsService;
+
+using DeviceInfo = Xamarin.Essentials.DeviceInfo;
 
 public class UserConfigService : IUserConfigService
 {
@@ -91,9 +108,9 @@ public class UserConfigService : IUserConfigService
             // with a message forces logout.
             if (string.IsNullOrEmpty(res.ErrorMessage))
                 throw new SyncSettingsException(message: "Server returned an error when syncing account.",
-                    context: res.ToString());
+                    attachment: res.ToString());
 
-            throw new LogoutException(message: "System log out.", context: res.ToString());
+            throw new LogoutException(message: "System log out.", attachment: res.ToString());
         }
     }
 

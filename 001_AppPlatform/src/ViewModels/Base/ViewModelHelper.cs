@@ -33,7 +33,7 @@ namespace App.Platform.ViewModels.Base
             }
         }
 
-        public static T GetModelFromObject<T>(object model) where T : class
+        public static T GetModelFromObject<T>(this object model) where T : class
         {
             try
             {

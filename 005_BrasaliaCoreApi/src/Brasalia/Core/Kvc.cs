@@ -8,7 +8,7 @@ namespace Brasalia.Core
     /// </summary>
     public static class Kvc
     {
-        public static object GetPropertyValue(object instance, string propertyName)
+        public static object GetPropertyValue(this object instance, string propertyName)
         {
             if(instance == null || string.IsNullOrEmpty(propertyName))
             {

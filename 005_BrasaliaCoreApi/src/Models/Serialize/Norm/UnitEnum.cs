@@ -44,5 +44,11 @@ namespace Brasalia.Core.Api.Models.Serialize.Norm
 
         [EnumMember(Value = "table_text")]
         TableText,
+
+        [EnumMember(Value = "complex_numeric")]
+        ComplexNumeric,
+
+        [EnumMember(Value = "binary_choice")]
+        YesNo = BinaryChoice,
     }
 }

@@ -67,7 +67,25 @@ namespace Brasalia.Core.Api.Models.Stats.Create
                 [EnumMember(Value = "package_purchase")] Packages,
                 [EnumMember(Value = "bundle_purchase")] Bundles,
                 [EnumMember(Value = "topup_purchase")] TopUps,
-                [EnumMember(Value = "pos_item_purchase")] Pos
+                [EnumMember(Value = "pos_item_purchase")] Pos,
+                [EnumMember(Value = "preview_close")] WorkoutPreviewClose,
+                [EnumMember(Value = "end_video")] EndWorkoutVideo,
+
+                // The names the app's pages track with, for the operations above.
+                [EnumMember(Value = "none")] Unspecified = None,
+                [EnumMember(Value = "open")] AppOpenWorkout = Open,
+                [EnumMember(Value = "start")] AppStartWorkout = Start,
+                [EnumMember(Value = "skip")] AppToNextWorkoutExercise = Skip,
+                [EnumMember(Value = "preview")] WorkoutPreviewOpen = Preview,
+                [EnumMember(Value = "preview_exercise")] OpenPreviewExercisesPage = PreviewExercise,
+                [EnumMember(Value = "add_favorite")] WorkoutAddedToFavorites = AddFavorite,
+                [EnumMember(Value = "add_favorite")] FavouriteWorkout = AddFavorite,
+                [EnumMember(Value = "play_video")] StartWorkoutVideo = PlayVideo,
+                [EnumMember(Value = "workout_end")] WorkoutCompleted = WorkoutEnd,
+                [EnumMember(Value = "exercise_end")] WorkoutExerciseCompleted = ExerciseEnd,
+                [EnumMember(Value = "receive")] PushNotificationReceived = Receive,
+                [EnumMember(Value = "open")] PushNotificationOpened = Open,
+                [EnumMember(Value = "disable")] PushNotificationDisabled = Disable,
             }
         }
     }

@@ -1,0 +1,12 @@
+using System.Windows.Input;
+
+namespace App.Platform.Commands
+{
+    public interface IAsyncCommand : ICommand
+    {
+    }
+
+    public interface IAsyncCommand<T> : ICommand
+    {
+    }
+}

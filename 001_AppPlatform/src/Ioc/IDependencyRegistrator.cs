@@ -1,0 +1,7 @@
+namespace App.Platform.Ioc
+{
+    public interface IDependencyRegistrator
+    {
+        void RegisterTypes(IDependencyContainer container);
+    }
+}

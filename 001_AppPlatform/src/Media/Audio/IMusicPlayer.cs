@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace App.Platform.Media.Audio
+{
+    public interface IMusicPlayer
+    {
+        IMusicQueue CreateQueueFromLibraryItems(IEnumerable<string> ids);
+    }
+}

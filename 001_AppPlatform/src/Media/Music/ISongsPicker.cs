@@ -1,0 +1,6 @@
+namespace App.Platform.Media.Music
+{
+    public interface ISongsPicker
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace App.Platform
+{
+    public enum NavigationBarLeftButton
+    {
+        None,
+        Back,
+        Menu
+    }
+}

@@ -1,0 +1,6 @@
+namespace App.Platform.Pages.Auth
+{
+    public interface ILoginPage
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace App.Platform.Popups
+{
+    public enum PopupStyle
+    {
+        Center,
+        OverTabBar,
+        UnderNavigationBar,
+        RightPane
+    }
+}

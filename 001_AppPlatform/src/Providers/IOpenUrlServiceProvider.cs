@@ -1,0 +1,9 @@
+using System;
+
+namespace App.Platform.Providers
+{
+    public interface IOpenUrlServiceProvider
+    {
+        bool HandleUrl(Uri url);
+    }
+}

@@ -1,0 +1,8 @@
+namespace App.Platform.Providers
+{
+    public enum LoggingLevel
+    {
+        Debug,
+        Error
+    }
+}

@@ -1,0 +1,11 @@
+namespace App.Platform.Services
+{
+    public enum ConnectivityStatus
+    {
+        Ok,
+        NoInternet,
+        ServerInvalid,
+        InternetOkServerInvalid,
+        BothInvalid
+    }
+}

@@ -1,0 +1,6 @@
+namespace App.Platform.Services
+{
+    public interface IDebugService
+    {
+    }
+}

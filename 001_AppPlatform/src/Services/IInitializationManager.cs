@@ -1,0 +1,7 @@
+namespace App.Platform.Services
+{
+    public interface IInitializationManager
+    {
+        void ThirdPartyServices();
+    }
+}
