@@ -9,7 +9,11 @@ namespace Phone
     {
         // The app is wired in here. BeforeApp(folder) is the host's part before the app exists
         // (Resolver.PlatformRegistrator = ...; Xamarin.Essentials.Platform.Init(folder)); CreateApp is InitializeApp.
-        public static Action<string> BeforeApp = folder => { };
+        public static Action<string> BeforeApp = folder =>
+        {
+            App.Platform.Ioc.Resolver.PlatformRegistrator = new PhoneRegistrator(folder);
+            Xamarin.Essentials.Platform.Init(folder);
+        };
         public static Func<Application> CreateApp = () => throw new InvalidOperationException("No app is wired in (stubs/Device/Program.cs).");
 
         // args: [phone data folder (default ./phone, kept between starts)] [link the app is opened with]

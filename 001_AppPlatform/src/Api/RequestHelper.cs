@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace App.Platform.Api
 {
-    public class RequestHelper
+    public static class RequestHelper
     {
         /// <summary>
         /// Empty or null input maps to null, so a request can leave out the filter.
@@ -19,7 +19,7 @@ namespace App.Platform.Api
             return array;
         }
 
-        public static long[] NullOrArray(long? ids)
+        public static long[] NullOrArray(this long? ids)
         {
             if (ids == null)
                 return null;

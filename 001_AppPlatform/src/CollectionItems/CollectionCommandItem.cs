@@ -16,6 +16,8 @@ namespace App.Platform.CollectionItems
 
         public Label TitleLabel { get; set; }
 
+        public View ArrowImage { get; set; }
+
         /// <summary>
         /// Write-only; each set replaces all gesture recognizers, so only the latest command
         /// responds to taps.
@@ -45,7 +47,7 @@ namespace App.Platform.CollectionItems
             separator.SetStyleClass("Separator");
 
             grid.Children.Add(TitleLabel);
-            grid.Children.Add(GetArrowImage(), 1, 0);
+            grid.Children.Add(ArrowImage = GetArrowImage(), 1, 0);
             grid.Children.Add(separator);
             Grid.SetColumnSpan(separator, 2);
 

@@ -190,7 +190,7 @@ namespace App.Platform.Utils
         /// The price is in minor units and always shown with two decimals, so 1999 becomes "19.99".
         /// Currencies without minor units are divided by 100 as well.
         /// </summary>
-        public static string GetPrettyPrice(long price, string code)
+        public static string GetPrettyPrice(this long price, string code)
         {
             // With no currency code, the whole price is empty, not a bare number.
             if (string.IsNullOrEmpty(code))

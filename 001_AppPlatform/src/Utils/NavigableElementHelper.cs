@@ -11,14 +11,14 @@ namespace App.Platform.Utils
 {
   public static class NavigableElementHelper
   {
-    public static void SetStyleClass(this NavigableElement element, string classNames)
+    public static T SetStyleClass<T>(this T element, string classNames) where T : NavigableElement
     {
       if (element.StyleClass == null)
       {
         // With no classes yet, the list holds just this one name.
         element.StyleClass = new List<string>() { classNames };
 
-        return;
+        return element;
       }
 
       var stylaClasses = element.StyleClass.ToList();
@@ -29,9 +29,11 @@ namespace App.Platform.Utils
       {
         element.StyleClass = new List<string>() { classNames };
       }
+
+      return element;
     }
 
-    public static void AddStyleClass(this NavigableElement element, string className)
+    public static T AddStyleClass<T>(this T element, string className) where T : NavigableElement
     {
       // Assigning a new list, rather than mutating the old one, is what makes the element re-apply
       // its style classes. A null StyleClass throws here.
@@ -40,7 +42,11 @@ namespace App.Platform.Utils
       stylaClasses.Add(className);
 
       element.StyleClass = stylaClasses;
+
+      return element;
     }
+
+    public static void SetStyleClass(this NavigableElement element, params string[] classNames) => element.StyleClass = classNames.Where(c => c != null).ToList();
 
     public static void DeleteStyleClass(this NavigableElement element, string className)
     {

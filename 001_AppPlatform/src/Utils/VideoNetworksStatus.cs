@@ -11,6 +11,7 @@ namespace App.Platform.Utils
         Play,
         Pause,
         Ended,
+        End = Ended,
         Stop,
         Playing,
     }

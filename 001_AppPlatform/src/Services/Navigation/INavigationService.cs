@@ -13,7 +13,9 @@ namespace App.Platform.Services.Navigation
     {
         None,
         NavigationPage,
-        FlyoutPage
+        FlyoutPage,
+        MasterDetail = FlyoutPage,
+        PushOnReplace = NavigationPage
     }
 
     /// <summary>

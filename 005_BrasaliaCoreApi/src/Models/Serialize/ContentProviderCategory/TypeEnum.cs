@@ -22,5 +22,22 @@ namespace Brasalia.Core.Api.Models.Serialize.ContentProviderCategory
 
         [EnumMember(Value = "workout")]
         Workout,
+
+        [EnumMember(Value = "wellbeing")]
+        Wellbeing,
+
+        [EnumMember(Value = "mind_and_body")]
+        MindAndBody,
+
+        [EnumMember(Value = "watch_and_workout")]
+        WatchAndWorkout,
+
+        // The names the app's pages use (no EnumMember: a repeated value breaks Newtonsoft's enum parsing).
+        Program298 = Program,
+        FitnessProgram = Program,
+        VideoProduct = Video,
+        MerchandiseProduct = Merchandise,
+        Fixed = Merchandise,
+        WorkoutProduct = Workout,
     }
 }

@@ -22,5 +22,8 @@ namespace Brasalia.Core.Api.Models.Serialize.Diary
 
         [EnumMember(Value = "Exercise Record")]
         ExerciseRecord,
+
+        [EnumMember(Value = "Exercise Record")]
+        ExcerciseDiary = ExerciseRecord,
     }
 }

@@ -146,7 +146,58 @@ namespace Brasalia.Core.Api.Models.Serialize.Error
             Past,
 
             [EnumMember(Value = "not_supported")]
-            NotSupported
+            NotSupported,
+
+            [EnumMember(Value = "already_booked")]
+            AlreadyBooked,
+
+            [EnumMember(Value = "schedule_violated")]
+            ScheduleViolated,
+
+            [EnumMember(Value = "unknown")]
+            Unknown,
+
+            [EnumMember(Value = "no_credits_required")]
+            NoCreditsRequired,
+
+            [EnumMember(Value = "resource_size_restricted")]
+            ResourceSizeRestricted,
+
+            [EnumMember(Value = "wait_list_not_enabled")]
+            WaitListNotEnabled,
+
+            [EnumMember(Value = "lack_of_time_to_buy_service_pack")]
+            LackOfTimeToBuyServicePack,
+
+            [EnumMember(Value = "unrestricted")]
+            Unrestricted,
+
+            [EnumMember(Value = "occurrence_attendees_count_violated_min")]
+            OccurrenceAttendeesCountViolatedMin,
+
+            [EnumMember(Value = "stripe_credentials_error")]
+            StripeCredentialsError,
+
+            [EnumMember(Value = "type")]
+            Type,
+
+            // Other names for the codes above. No EnumMember here: Newtonsoft cannot parse enum
+            // dictionary keys (ErrorLocalization) when two members carry the same value.
+            ClientAgeLimitExcess = AgeRestriction,
+            DailyBookingLimitExceeded = BookingPerDayLimitExceeded,
+            DailyBookingServiceLimitExceeded = BookingPerDayLimitExceededForServiceCategory,
+            FutureBookingLimitExceeded = BookingLimitExceeded,
+            FutureBookingServiceLimitExceeded = BookingLimitExceededForServiceCategory,
+            AlreadyCancelled = IsAlreadyCancelled,
+            AlreadyRefunded = IsAlreadyRefunded,
+            WaitingListLimitExceeded = WaitListLimit,
+            StrikePeriodViolated = StrikeOut,
+            NoCreditsAvailable = NotEnoughCredits,
+            NotEnoughNumberOfCredits = NotEnoughCredits,
+            NoCreditTypeValidService = CreditsCannotUsed,
+            TimeFrameViolated = AdvanceTimeRestriction,
+            ClassHasAlreadyStartedViolation = Past,
+            DuplicatedBooking = Duplicate
         }
 
         /// <summary>

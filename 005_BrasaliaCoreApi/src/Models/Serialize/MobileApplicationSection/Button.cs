@@ -3,7 +3,7 @@ namespace Brasalia.Core.Api.Models.Serialize.MobileApplicationSection
     using System.Runtime.Serialization;
 
     /// <summary>
-    /// Side of the home page a button stands on.
+    /// Where a button stands: a side of the home page, or the bottom tab bar (OnDemand).
     /// </summary>
     public enum Button
     {
@@ -12,5 +12,8 @@ namespace Brasalia.Core.Api.Models.Serialize.MobileApplicationSection
 
         [EnumMember(Value = "right")]
         Right,
+
+        [EnumMember(Value = "on_demand")]
+        OnDemand,
     }
 }

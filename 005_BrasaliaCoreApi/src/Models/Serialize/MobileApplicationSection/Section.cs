@@ -31,5 +31,23 @@ namespace Brasalia.Core.Api.Models.Serialize.MobileApplicationSection
 
         [EnumMember(Value = "my_bookings")]
         MyBookings,
+
+        [EnumMember(Value = "web")]
+        Web,
+
+        // The names the app's pages use (no EnumMember: a repeated value breaks Newtonsoft's enum parsing).
+        Schedule = Timetable,
+        ClubSchedule = Timetable,
+        ClassTimetable = Timetable,
+        Calendar = Timetable,
+        Occurrence = Timetable,
+        Enrollment = Timetable,
+        Trainer = Trainers,
+        Staff = Trainers,
+        Services = Classes,
+        Packages = Products,
+        ServicePackages = Products,
+        Area = MyDevelopment,
+        BookedClasses = MyBookings,
     }
 }

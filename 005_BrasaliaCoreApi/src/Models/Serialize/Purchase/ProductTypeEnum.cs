@@ -18,6 +18,7 @@ namespace Brasalia.Core.Api.Models.Serialize.Purchase
         ExternalProduct,
         [EnumMember(Value = "topup_product")]
         TopUpProduct,
+        TopupProduct = TopUpProduct,
         [EnumMember(Value = "content_provider_product")]
         ContentProviderProduct,
         [EnumMember(Value = "product")]
