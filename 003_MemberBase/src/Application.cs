@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using App.Platform;
 using App.Platform.Api.Controllers.Stats;
 using App.Platform.Ioc;
-using App.Platform.Models.Types;
 using App.Platform.Pages;
 using App.Platform.Pages.Auth;
 using App.Platform.Pages.Commitment;

@@ -36,6 +36,10 @@ namespace Phone
             container.Register<IAudioLibrary, PhoneAudioLibrary>();
             container.RegisterSingle<IMusicPlayer, PhoneMusicPlayer>();
             container.RegisterSingle<ISoundPlayer, PhoneSoundPlayer>();
+            // The phone's setting for the club's server; without it the app's own Configuration.json decides.
+            var server = Environment.GetEnvironmentVariable("PHONE_SERVER");
+            if (!string.IsNullOrEmpty(server))
+                container.RegisterSingle<IConfiguration>(() => new Configuration { BaseUrl = server });
         }
     }
 

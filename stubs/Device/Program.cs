@@ -14,7 +14,7 @@ namespace Phone
             App.Platform.Ioc.Resolver.PlatformRegistrator = new PhoneRegistrator(folder);
             Xamarin.Essentials.Platform.Init(folder);
         };
-        public static Func<Application> CreateApp = () => throw new InvalidOperationException("No app is wired in (stubs/Device/Program.cs).");
+        public static Func<Application> CreateApp = () => new Member.OblaTix.Application();
 
         // args: [phone data folder (default ./phone, kept between starts)] [link the app is opened with]
         public static void Main(string[] args)

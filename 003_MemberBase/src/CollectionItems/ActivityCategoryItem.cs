@@ -5,7 +5,7 @@ using Xamarin.Forms;
 using Label = Xamarin.Forms.Label;
 using Grid = Xamarin.Forms.Grid;
 using BoxView = Xamarin.Forms.BoxView;
-using StyleClass = Xamarin.Forms.StyleClass;
+using Index = Member.Base.Api.Models.Serialize.ActivityCategory.Index;
 using App.Platform;
 using App.Platform.Utils;
 

@@ -8,6 +8,7 @@ using Label = Xamarin.Forms.Label;
 using Brasalia.Core.Extensions;
 using System;
 using App.Platform.Utils;
+using Index = Brasalia.Core.Api.Models.Serialize.Announcement.Index;
 
 namespace Member.Base.CollectionItems
 {

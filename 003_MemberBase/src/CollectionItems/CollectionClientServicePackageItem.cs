@@ -5,6 +5,7 @@ using App.Platform.Utils;
 using App.Platform.ViewModels.Base;
 using Brasalia.Core.Api.Fields;
 using Member.Base.Api.Models.Serialize.ClientServicePackage;
+using Index = Member.Base.Api.Models.Serialize.ClientServicePackage.Index;
 using Member.Base.Models;
 using System;
 using Xamarin.Forms;

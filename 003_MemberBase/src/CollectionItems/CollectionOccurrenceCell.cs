@@ -44,14 +44,14 @@ namespace Member.Base.CollectionItems
             _contents.Children.Add(TimeLabel);
             _contents.Children.Add(new StackLayout
             {
-                new Label[]
+                Children =
                 {
                     ServiceTitleLabel,
                     LocationLabel
                 }
             }.SetClass("OccurrenceCellStackLayoutContentsStackLayoutDescription"), 1, 0);
             _contents.Children.Add(SpacesLabel, 2, 0);
-            BackgroundImage.SetView(_=>_.SetColumnSpan(3));
+            Grid.SetColumnSpan(BackgroundImage, 3);
 
 
             // The swipe view asks for its action view lazily through ActionViewForModel, so the

@@ -4,18 +4,18 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using App.Platform.Ioc;
 using Member.Base.Api.Models.Serialize.Excercise;
-using App.Platform.Ui;
+using Show = Member.Base.Api.Models.Serialize.Excercise.Show;
+using App.Platform;
 using Member.Base.Api.Models.Serialize.Service;
-using Member.Base.Api.Models.Serialize.Location;
-using Member.Base.Api.Controllers.Service;
+using Brasalia.Core.Api.Models.Serialize.Location;
+using Member.Base.Api.Controllers.Services;
 using App.Platform.Utils;
 using App.Platform.Extensions;
 using App.Platform.ViewModels.Base;
-using App.Platform.ViewModels.Service;
 using Member.Base.Views;
 using Member.Base.Api.Models.Services;
 using App.Platform.Views;
-using App.Platform.Ui.Pages;
+using App.Platform.Pages;
 using Member.Base.Api.Controllers.Tags;
 using Brasalia.Core.Api;
 
@@ -60,7 +60,7 @@ namespace Member.Base.CollectionItems
 
 			var stackLayout1 = new Xamarin.Forms.StackLayout
 			{
-				new Xamarin.Forms.View[]
+				Children =
 				{
 					_nameLabel,
 				}
@@ -89,7 +89,7 @@ namespace Member.Base.CollectionItems
 			ItemLayout.Children.Add(_codeLabel, 2, 0);
 			ItemLayout.Children.Add(mainLineDown);
 
-			mainLineDown.SetView(_ => _.SetColumnSpan(3));
+			Xamarin.Forms.Grid.SetColumnSpan(mainLineDown, 3);
 
 
 			this.Content = ItemLayout;

@@ -1,6 +1,6 @@
 using App.Platform.Controls;
 using App.Platform.Ioc;
-using App.Platform.Ui;
+using App.Platform;
 using App.Platform.Utils;
 using App.Platform.ViewModels.Base;
 using Member.Base.Api.Models.Serialize.ServicePackage;
@@ -68,7 +68,7 @@ namespace Member.Base.CollectionItems
             PriceStackLayout = new LoadingStackLayout()
             {
 
-                new View[]{
+                Children = {
                             PriceValue,
                             PriceType,
                 }

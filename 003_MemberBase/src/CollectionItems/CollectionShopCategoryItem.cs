@@ -5,26 +5,20 @@ using App.Platform.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using App.Platform.ViewModels.Base;
-using Member.Base.Api.Models.Serialize.Location;
-using Member.Base.Api.Models.Serialize.Tag;
+using Brasalia.Core.Api.Models.Serialize.Location;
+using Brasalia.Core.Api.Models.Serialize.Tag;
 using Member.Base.Api.Controllers.Tags;
 using App.Platform.Ioc;
-using Member.Base.Api.Models.Tag.Touch;
 using App.Platform.Views;
-using App.Platform.ViewModels.Tag;
-using Member.Base.Ui.ViewModels.Tags;
-using Methods = Brasalia.Core.Api.Methods;
-using App.Platform.Ui.Messaging;
 using Member.Base.Views;
-using App.Platform.Ui.Pages;
+using App.Platform.Pages;
 using Member.Base.Api.Models;
-using App.Platform.Ui;
+using App.Platform;
 using Brasalia.Core.Api;
 using Member.Base.Api.Models.Stars.Touch;
 using Member.Base.Api.Models.Serialize.ContentProviderProduct;
-using Member.Base.Api.Models.Serialize.ContentProviderCategory;
+using Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 using App.Platform.Utils;
-using Member.Base.Api.Controllers.Beacons;
 
 namespace Member.Base.CollectionItems
 {
@@ -57,14 +51,14 @@ namespace Member.Base.CollectionItems
             LoadingLayout = new LoadingStackLayout
             {
 
-                new View[]{
+                Children = {
                           StarButton,
                 }
             }.SetClass("ShopCategoryIteLoadingLayout");
 
             this._mainLayout = new Grid
             {
-                new View[]
+                Children =
             {
 
 

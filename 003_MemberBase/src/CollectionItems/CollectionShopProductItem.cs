@@ -6,26 +6,21 @@ using Member.Base.Api.Models.Serialize.Service;
 using App.Platform.Controls;
 using App.Platform.Extensions;
 using App.Platform.ViewModels.Base;
-using Member.Base.Api.Models.Serialize.Location;
-using Member.Base.Api.Models.Tag.Touch;
-using Member.Base.Api.Models.Serialize.Tag;
+using Brasalia.Core.Api.Models.Serialize.Location;
+using Brasalia.Core.Api.Models.Serialize.Tag;
 using Member.Base.Api.Controllers.Tags;
 using App.Platform.Ioc;
 using App.Platform.Views;
-using App.Platform.ViewModels.Tag;
-using Member.Base.Ui.ViewModels.Tags;
-using App.Platform.Views.Ioc;
 
-using App.Platform.Ui.Messaging;
 using Member.Base.Views;
-using App.Platform.Ui.Pages;
+using App.Platform.Pages;
 using Member.Base.Api.Models;
-using App.Platform.Ui;
+using App.Platform;
 
 using Brasalia.Core.Api;
 using Member.Base.Api.Models.Stars.Touch;
 using Member.Base.Api.Models.Serialize.ContentProviderProduct;
-using Member.Base.Api.Models.Serialize.ContentProviderCategory;
+using Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 using Member.Base.Api.Controllers.Shop;
 using App.Platform.Utils;
 
@@ -39,16 +34,14 @@ namespace Member.Base.CollectionItems
 	{
 		private Grid _mainLayout;
 
-		public Image BackImage { get; set; }
+		public Image BackImage { get; set; } = new Image();
         public Button StarButton { get; set; }
-        public Label Title { get; } = new EscapeTitleLabel();
+        public EscapeTitleLabel Title { get; } = new EscapeTitleLabel();
 		public LoadingStackLayout LoadingLayout { get; set; }
 		public Label Price { get; } = new Label();
 
 		protected override void SetupUI()
 		{
-            // BackImage has no initializer and is not set before this line, unlike the category
-            // tile.
             BackImage.Aspect = Aspect.AspectFill;
 
             StarButton = new Button
@@ -61,7 +54,7 @@ namespace Member.Base.CollectionItems
             LoadingLayout = new LoadingStackLayout
             {
 
-                new View[]{
+                Children = {
                           StarButton,
                 }
             }.SetClass("ShopCategoryIteLoadingLayout");

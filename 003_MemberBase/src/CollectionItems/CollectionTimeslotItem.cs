@@ -1,11 +1,11 @@
 using System;
 using App.Platform;
-using App.Platform.Entitlements;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using App.Platform.ViewModels.Base;
 using Brasalia.Core.Extensions;
 using Member.Base.Api.Models.Serialize.TimeSlot;
+using Index = Member.Base.Api.Models.Serialize.TimeSlot.Index;
 using Xamarin.Forms;
 
 namespace Member.Base.CollectionItems

@@ -1,9 +1,9 @@
 using System;
 using App.Platform;
-using App.Platform.Entitlements;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using Member.Base.Api.Models.Serialize.TrainerActivity;
+using Index = Member.Base.Api.Models.Serialize.TrainerActivity.Index;
 using Xamarin.Forms;
 
 namespace Member.Base.CollectionItems

@@ -23,29 +23,18 @@ namespace Member.Base.CollectionItems
         /// Resolved on first use and kept for the life of the cell.
         /// </summary>
         public Localization Localization => _localization ?? (_localization = Resolver.Resolve<Localization>());
-        public Label Name { get; }
-        public Label Quantity { get; }
-        public Label Total { get; }
-
         /// <summary>
-        /// Labels are built in the constructor, not in SetupUI, so they are never null when a model
-        /// arrives.
+        /// Built by initialisers, which run before the base constructor calls SetupUI.
         /// </summary>
-        public CollectionTransactionItem()
-        {
-            Name = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
-            Quantity = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
-            Total = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
-        }
+        public Label Name { get; } = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
+        public Label Quantity { get; } = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
+        public Label Total { get; } = new Label().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayoutLabel);
 
         protected override void SetupUI()
         {
             var separator = new ContentView().WithStyleClass(BaseLayoutSpecs.Separator);
-            Content = new StackLayout().WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayout)
-                .AsChildren(Name)
-                .AsChildren(Quantity)
-                .AsChildren(Total)
-                .AsChildren(separator);
+            Content = new StackLayout { Children = { Name, Quantity, Total, separator } }
+                .WithStyleClass(BaseLayoutSpecs.TransactionCellStackLayout);
         }
 
         protected override void OnModelUpdated(object model)

@@ -1,11 +1,10 @@
 using App.Platform.Api.Controllers.Stats;
 using App.Platform.Controls;
-using App.Platform.Entitlements;
 using App.Platform.Extensions;
+using App.Platform;
 using App.Platform.Ioc;
-using App.Platform.Units.NativeScriptConverter;
 using App.Platform.Utils;
-using Brasalia.Core.Api.Models.Stats.Create.Request;
+using static Brasalia.Core.Api.Models.Stats.Create.Request;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Serialize.Workout;
 using Member.Base.Views;

@@ -1,4 +1,5 @@
 using App.Platform.Extensions;
+using App.Platform;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Serialize.Club;

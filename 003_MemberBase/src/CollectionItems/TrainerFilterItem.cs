@@ -1,6 +1,5 @@
 using App.Platform;
 using App.Platform.Controls;
-using App.Platform.Entitlements;
 using App.Platform.Extensions;
 using App.Platform.Ioc;
 using App.Platform.Utils;

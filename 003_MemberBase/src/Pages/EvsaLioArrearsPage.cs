@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using App.Platform.Exceptions;
 using App.Platform.Ioc;
 using App.Platform.Pages;
-using App.Platform.Resources;
 using App.Platform.Utils;
 using Member.Base.Api.Controllers;
 using Member.Base.Api.Models.EvsaLioArrears;

@@ -6,8 +6,6 @@ using App.Platform.Ioc;
 using App.Platform.Popups;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Serialize.Error;
-using Localization;
-using Member.Base.Pages.Users;
 using Xamarin.Forms;
 
 namespace Member.Base.Popups
@@ -27,32 +25,47 @@ namespace Member.Base.Popups
         private LoadingStackLayout _applyLoadingLayout;
         private Label _warningLabel;
 
+        protected new Localization Localization => Resolver.Resolve<Localization>();
+
+        /// <summary>
+        /// The results the popup closes with: the account is gone, or the server refused.
+        /// </summary>
+        public static class AccountDeletionResponse
+        {
+            public const PopupResult Deleted = PopupResult.Ok;
+            public const PopupResult RenvatecError = PopupResult.Cancel;
+        }
+
         public DeleteAccountPopup() : base(true)
         {
             ColumnDefinitions.Clear();
             RowDefinitions.Clear();
 
             Grid loginPageLayout = new Grid();
-            loginPageLayout.SetStyleClass(null, "DetailLayout");
+            loginPageLayout.SetStyleClass("DetailLayout");
 
             BoxView topLine = new BoxView();
-            topLine.SetStyleClass(null, "TopLine");
+            topLine.SetStyleClass("TopLine");
 
             _titleLabel = new Label();
-            _titleLabel.SetStyleClass(null, "TitleLabel");
+            _titleLabel.SetStyleClass("TitleLabel");
+            _titleLabel.Text = Localization.DeleteAccountPopup.Title;
 
             _warningLabel = new Label();
-            _warningLabel.SetStyleClass(null, "WarningLabel");
+            _warningLabel.SetStyleClass("WarningLabel");
+            _warningLabel.Text = Localization.DeleteAccountPopup.Warning;
 
             _subTitleLabel = new Label();
-            _subTitleLabel.SetStyleClass(null, "SubTitleLabel");
+            _subTitleLabel.SetStyleClass("SubTitleLabel");
+            _subTitleLabel.Text = Localization.DeleteAccountPopup.Description;
 
             _passwordItem = new PasswordEntry();
-            _passwordItem.Entry.SetStyleClass(null, "PasswordEntry");
+            _passwordItem.Entry.SetStyleClass("PasswordEntry");
+            _passwordItem.Entry.Placeholder = Localization.DeleteAccountPopup.Placeholder;
             _passwordItem.Entry.TextChanged += CodeEntryOnTextChanged;
 
             _statusLabel = new Label();
-            _statusLabel.SetStyleClass(null, "StatusLabel");
+            _statusLabel.SetStyleClass("StatusLabel");
 
             _applyLoadingLayout = new LoadingStackLayout();
 
@@ -60,7 +73,8 @@ namespace Member.Base.Popups
             {
                 Command = new AsyncCommand(() => _applyLoadingLayout.WaitFor(OnDeleteAccount()))
             };
-            _confirmButton.SetStyleClass(null, "ConfirmButton");
+            _confirmButton.SetStyleClass("ConfirmButton");
+            _confirmButton.Text = Localization.DeleteAccountPopup.Confirm;
             // Disabled at start because the password field begins empty and only the text-changed
             // handler turns it on.
             _confirmButton.IsEnabled = false;
@@ -121,21 +135,21 @@ namespace Member.Base.Popups
             // other 2xx codes, takes the error path.
             if (result.HttpStatusCode is System.Net.HttpStatusCode.NoContent)
             {
-	            await Close(PopupResult.Ok);
+	            await Close(AccountDeletionResponse.Deleted);
             }
             else
             {
 	            // Only an error of this one type keeps the popup open with the status label shown,
 	            // so the member can retype the password; any other failure closes the popup with
 	            // Cancel.
-	            var errorMessage = result.Errors?.FirstOrDefault(x => x.Type == Index.TypeEnum.Type);
+	            var errorMessage = result.Errors?.FirstOrDefault(x => x.Type == Index.TypeEnum.Invalid);
 	            if (errorMessage is not null)
 	            {
 		            _statusLabel.IsVisible = true;
 	            }
 	            else
 	            {
-		            await Close(PopupResult.Cancel);
+		            await Close(AccountDeletionResponse.RenvatecError);
 	            }
             }
         }

@@ -4,7 +4,6 @@ using App.Platform.Controls;
 using App.Platform.Commands;
 using App.Platform.Popups;
 using App.Platform.Effects;
-using Localization;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using Xamarin.Forms;
@@ -35,39 +34,39 @@ namespace Member.Base.Popups
                 
 
             Grid loginPageLayout = new Grid();
-            loginPageLayout.SetStyleClass(null, "ExerciseLogPopupLayout");
+            loginPageLayout.SetStyleClass("ExerciseLogPopupLayout");
 
             Label setsLabel = new Label { Text = "Sets:" };
-            setsLabel.SetStyleClass(null, "ExerciseLogPopupText");
+            setsLabel.SetStyleClass("ExerciseLogPopupText");
 
             Label repsLabel = new Label { Text = "Reps:" };
-            repsLabel.SetStyleClass(null, "ExerciseLogPopupText");
+            repsLabel.SetStyleClass("ExerciseLogPopupText");
 
             Label weightLabel = new Label { Text = "Weight:" };
-            weightLabel.SetStyleClass(null, "ExerciseLogPopupText");
+            weightLabel.SetStyleClass("ExerciseLogPopupText");
 
             Label kgLabel = new Label { Text = "kg" };
-            kgLabel.SetStyleClass(null, "ExerciseLogPopupKg");
+            kgLabel.SetStyleClass("ExerciseLogPopupKg");
 
             var setsEntry = new ExtendedEntry();
-            setsEntry.SetStyleClass(null, "ExerciseLogPopupEntry");
+            setsEntry.SetStyleClass("ExerciseLogPopupEntry");
             // Entries bind by property name, so the popup itself must be the binding context for
             // these to reach Sets, Reps and Weight.
             setsEntry.SetBinding(Entry.TextProperty, nameof(Sets));
 
             var repsEntry = new ExtendedEntry();
-            repsEntry.SetStyleClass(null, "ExerciseLogPopupEntry");
+            repsEntry.SetStyleClass("ExerciseLogPopupEntry");
             repsEntry.SetBinding(Entry.TextProperty, nameof(Reps));
 
             var weightEntry = new ExtendedEntry();
-            weightEntry.SetStyleClass(null, "ExerciseLogPopupEntry");
+            weightEntry.SetStyleClass("ExerciseLogPopupEntry");
             weightEntry.SetBinding(Entry.TextProperty, nameof(Weight));
 
             var exerciseLogPopupTitleLabel = new Label { Text = "New Exercise Log" };
-            exerciseLogPopupTitleLabel.SetStyleClass(null, "ExerciseLogPopupTitle");
+            exerciseLogPopupTitleLabel.SetStyleClass("ExerciseLogPopupTitle");
             
             Button closeButton = new Button();
-            closeButton.SetStyleClass(null, "CloseButton");            
+            closeButton.SetStyleClass("CloseButton");            
             closeButton.Command = new Command(Close);
 
             Button submitButton = new Button
@@ -76,7 +75,7 @@ namespace Member.Base.Popups
                 Command = new Command(OnSubmit),
                 Text = "Submit"
             };
-            submitButton.SetStyleClass(null, "SubmitButton");
+            submitButton.SetStyleClass("SubmitButton");
 
             loginPageLayout.Children.Add(setsLabel);
             loginPageLayout.Children.Add(setsEntry, 1, 0);

@@ -5,7 +5,6 @@ using App.Platform.Effects;
 using App.Platform.Ioc;
 using App.Platform.Popups;
 using App.Platform.Utils;
-using Localization;
 using Member.Base.ViewModels.Views;
 using System;
 using System.Collections.Generic;
@@ -25,7 +24,7 @@ namespace Member.Base.Popups
         protected StackLayout FiltersView;
         protected LoadingStackLayout ShowButtonWithLoading;
 
-        protected Localization.FilterClassesPopupLocalization FilterLocal => Localization.FilterClassesPopup;
+        protected Localization.FilterClassesPopupLocalization FilterLocal => Resolver.Resolve<Localization>().FilterClassesPopup;
 
         #endregion
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using App.Platform.Controls;
 using App.Platform.Ioc;
 using App.Platform.Popups;
-using App.Platform.Styles;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Fields;
 using Member.Base.Api.Controllers.Users;

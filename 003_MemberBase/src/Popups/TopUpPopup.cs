@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using App.Platform.Controls;
 using App.Platform.Ioc;
 using App.Platform.Popups;
-using App.Platform.Styles;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Fields;
 using Member.Base.Api.Controllers.Products;
@@ -15,6 +14,7 @@ using Member.Base.Api.Models.Serialize.Products.Index;
 using Member.Base.Api.Models.Serialize.Wallet;
 using Member.Base.Services;
 using Xamarin.Forms;
+using Index = Member.Base.Api.Models.Serialize.Wallet.Index;
 
 namespace Member.Base.Popups
 {

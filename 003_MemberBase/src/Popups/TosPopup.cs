@@ -1,7 +1,6 @@
 using App.Platform.Controls;
 using App.Platform.Ioc;
 using App.Platform.Popups;
-using App.Platform.Resources;
 using App.Platform.Utils;
 using Member.Base.Pages.Payment;
 using Xamarin.Essentials;

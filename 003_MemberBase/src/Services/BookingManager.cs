@@ -137,6 +137,10 @@ namespace Member.Base.Services
             }
         }
 
+        // The member API has no permission-key endpoint and nothing reads IBasePreferences.Permissions
+        // here, so there is nothing to load.
+        public Task InitializePermissions() => Task.CompletedTask;
+
         public void UpdateLinkedClients()
         {
             var user = Resolver.Resolve<IBasePreferences>().CurrentUser;

@@ -21,6 +21,7 @@ using Member.Base.Pages.ServicePackage;
 using Member.Base.Pages.Trainers;
 using Member.Base.Pages.Workouts;
 using Xamarin.Forms;
+using Button = Brasalia.Core.Api.Models.Serialize.MobileApplicationSection.Button;
 
 namespace Member.Base.Services
 {

@@ -9,7 +9,6 @@ using Member.Base.Api.Controllers.Shop.Payments;
 using Member.Base.Api.Controllers.Users;
 using Xamarin.Essentials;
 using App.Platform.Exceptions;
-using Brasalia.Core.Exceptions;
 using Brasalia.Core.Api.Models.Serialize.Error;
 using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 

@@ -5,11 +5,8 @@ using System.Threading.Tasks;
 using App.Platform.Ioc;
 using App.Platform.Services.Navigation;
 using Brasalia.Core.Api;
-using Brasalia.Core.Api.Querying;
-using Member.Base.Api.Controllers.Occurrences;
 using Member.Base.Api.Models.Occurrences;
 using Member.Base.Api.Models.Serialize.Occurrence;
-using Member.Base.Api.Models.Serialize.Session;
 using static Brasalia.Core.Api.Models.Serialize.Error.Index;
 
 namespace Member.Base.Utils

@@ -5,7 +5,6 @@ using System.Linq;
 using Member.Base.Pages.Payment;
 using Member.Base.Api.Models.Serialize.Bundle;
 using Member.Base.Api.Models.Serialize.BundleItem;
-using Member.Base.Api.Models.Serialize.Product;
 
 namespace Member.Base.Utils
 {

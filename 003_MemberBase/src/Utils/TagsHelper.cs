@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Brasalia.Core.Api.Models.Serialize.Tag;
+using Index = Brasalia.Core.Api.Models.Serialize.Tag.Index;
 
 namespace Member.Base.Utils
 {

@@ -1,4 +1,3 @@
-using App.Platform.Api.Controllers.Workouts;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Serialize.User;

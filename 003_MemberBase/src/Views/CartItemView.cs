@@ -4,6 +4,7 @@ using System;
 using App.Platform.Utils;
 using Xamarin.Forms;
 using App.Platform.Ioc;
+using Index = Member.Base.Api.Models.Serialize.ContentProviderProduct.Index;
 
 namespace Member.Base.Views
 {

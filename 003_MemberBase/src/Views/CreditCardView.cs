@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using App.Brasalia.Core;
-using App.Brasalia.Core.Models;
 using App.Platform.Ioc;
 using Xamarin.Forms;
 namespace Member.Base.Views {

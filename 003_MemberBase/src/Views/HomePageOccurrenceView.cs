@@ -5,10 +5,8 @@ using Brasalia.Core.Api.Models.MobileApplications.Settings;
 using Brasalia.Core.Api.Models.Serialize.ServiceCategory;
 using App.Platform;
 using App.Platform.Commands;
-using App.Platform.Controls.Performance;
 using App.Platform.Ioc;
 using App.Platform.Popups;
-using App.Platform.Resources;
 using App.Platform.Services.Navigation;
 using App.Platform.Services.PreferenceService;
 using App.Platform.Services.SettingsService;
@@ -20,7 +18,6 @@ using Xamarin.Forms;
 using LoggingServiceProvider = App.Platform.Providers.LoggingServiceProvider;
 using System.Threading.Tasks;
 using App.Platform.Providers;
-using Brasalia.Core.Api.Models.Occurrences;
 using Member.Base.Utils;
 using App.Platform.Views;
 using Member.Base.Views.Schedule;
@@ -90,7 +87,7 @@ namespace Member.Base.Views
 
             // A single ActionView is reused for every swipe and refreshed from NextOccurrence each
             // time the actions are shown.
-            ActionView = new ActionView<Index>(disableWaitlisted: false, showLabel: true);
+            ActionView = new ActionView<Index>(false, true);
 
             ClickHereToMakeBookingAction = () =>
             {
@@ -273,7 +270,7 @@ namespace Member.Base.Views
                     }
                 }
 
-                var result = await new OccurrencesController().PerformActionAsync(occurrence, action);
+                var result = await new OccurrencesController().PerformActionAsync(occurrence, action, null);
 
                 // The error alert is shown only when the failed response still carries occurrence
                 // data.

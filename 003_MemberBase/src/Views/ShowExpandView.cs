@@ -1,5 +1,4 @@
 using App.Platform.Controls;
-using App.Platform.Resources;
 using App.Platform.Utils;
 using Xamarin.Forms;
 

@@ -27,12 +27,15 @@ namespace App.Platform.Models.Menu
     /// </summary>
     public class PageItem<TIntent, T> : Item where T : ContentPage
     {
+        public TIntent Intent { get; set; }
+
         public PageItem(Action<T> callback = null, TIntent parameters = default)
         {
+            Intent = parameters;
             Command = new Command(() =>
             {
                 var navigationService = Resolver.Resolve<INavigationService>();
-                navigationService.SetDetailPage(callback, parameters);
+                navigationService.SetDetailPage(callback, Intent);
             });
         }
     }

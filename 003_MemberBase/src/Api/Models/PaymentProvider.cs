@@ -20,6 +20,7 @@ namespace Member.Base.Api.Models {
 		[EnumMember(Value = "spreedly_test")] SpreedlyTest,
 		[EnumMember(Value = "spreedly_globalpayments")] SpreedlyGlobalpayments,
 		[EnumMember(Value = "spreedly_checkout")] SpreedlyCheckout,
-		[EnumMember(Value = "cash")] Cash
+		[EnumMember(Value = "cash")] Cash,
+		CreditCard = Stripe
 	}
 }

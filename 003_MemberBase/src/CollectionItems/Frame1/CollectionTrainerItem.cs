@@ -1,11 +1,10 @@
-using App.Platform.Api.Models.Serialize.Content;
 using App.Platform.Controls;
 using App.Platform.Extensions;
 using App.Platform.Ioc;
 using App.Platform.Services;
 using App.Platform.Utils;
 using Member.Base.Api.Models.Serialize.Trainer;
-using Member.Base.Utils.Styles;
+using Index = Member.Base.Api.Models.Serialize.Trainer.Index;
 using System;
 using System.Linq;
 using Xamarin.Forms;

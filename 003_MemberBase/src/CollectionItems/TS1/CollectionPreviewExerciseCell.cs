@@ -52,7 +52,7 @@ namespace Member.Base.CollectionItems.TS1
             // "." passes the whole binding context, the view model, as the command argument.
             showExpandViewTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
 
-            ExpandIndicator = new ShowExpandView(hidden: false);
+            ExpandIndicator = new ShowExpandView(false);
 
             ExpandIndicator.GestureRecognizers.Add(showExpandViewTap);
 

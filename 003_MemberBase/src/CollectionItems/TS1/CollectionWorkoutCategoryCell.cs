@@ -8,7 +8,6 @@ using Member.Base.Views;
 using Xamarin.Forms;
 using Member.Base.Api.Models.Serialize.Workout;
 using Member.Base.CollectionItems.Frame1;
-using Member.Base.Views.Frame1;
 using Brasalia.Core.Api.Models.Serialize.Tag;
 using Member.Base.Api.Models.Workouts.Index;
 using Member.Base.Utils;

@@ -6,6 +6,7 @@ using Member.Base.Api.Models.Serialize.Workout;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Models.Serialize.Tag;
 using App.Platform.Api.Controllers.Stats;
+using static Brasalia.Core.Api.Models.Stats.Create.Request.TickHash;
 using App.Platform.Controls;
 using App.Platform.Ioc;
 using App.Platform.Services.ResourceService;
@@ -14,7 +15,6 @@ using App.Platform.ViewModels.Base;
 using Member.Base.Views;
 using Xamarin.Forms;
 using Member.Base.Utils;
-using Brasalia.Core.Api.Models.Stats.Create.Request.TickHash;
 using Member.Base.Api.Models.Serialize.WorkoutCategory;
 
 namespace Member.Base.CollectionItems.TS1 {

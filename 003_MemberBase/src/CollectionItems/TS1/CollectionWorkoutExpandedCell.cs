@@ -1,7 +1,7 @@
 using App.Platform.Controls;
 using App.Platform.Ioc;
 using App.Platform.Utils;
-using Member.Base.Views.Frame1;
+using Member.Base.CollectionItems.Frame1;
 using Brasalia.Core.Api.Models.Serialize.Tag;
 using Xamarin.Forms;
 using Member.Base.Api.Models.Serialize.Workout;

@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using App.Platform.Attributes;
 using Member.Base.Api.Models.AnnouncementCategories.Index;
 using Brasalia.Core.Api.Models.Serialize.Club;
 using System.Collections.Generic;
@@ -10,13 +9,10 @@ using Plugin.Calendars.Abstractions;
 using Brasalia.Core.Api.Models.Serialize.Announcement;
 using Brasalia.Core.Extensions;
 using Brasalia.Core.Api;
-using Member.Base.Commands;
 using App.Platform.Extensions;
 using App.Platform;
 using System.Threading.Tasks;
 using App.Platform.Controls;
-using Brasalia.Core.Helpers;
-using Member.Base.Helpers;
 using App.Platform.Ioc;
 using Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 using Member.Base.Api.Controllers.Media;
@@ -98,7 +94,7 @@ namespace Member.Base.Pages.Announcement
 
 			if (category != null)
 			{
-				await NavigationService.NavigateToAsync<Brasalia.Core.Api.Models.Serialize.AnnouncementCategory.Index, AnnouncementCategoryPage>(category, add_to_page_stack: true);
+				await NavigationService.NavigateToAsync<Brasalia.Core.Api.Models.Serialize.AnnouncementCategory.Index, AnnouncementCategoryPage>(category);
 			}
 		}
 
@@ -115,7 +111,7 @@ namespace Member.Base.Pages.Announcement
 		protected override async Task LoadPageAsync()
 		{
 			var request = PrepareRequest();
-			var response = await (new AnnouncementCategoriesController()).IndexAsync(request, showLoadingIndicator: true);
+			var response = await (new AnnouncementCategoriesController()).IndexAsync(request);
 
 			if (response.IsSuccessStatusCode)
 			{

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using App.Platform.Attributes;
 using Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 using Brasalia.Core.Api.Models.Serialize.Announcement;
 using App.Platform.Pages;
@@ -105,7 +104,7 @@ namespace Member.Base.Pages.Announcement
 						// which receives only the category as intent; set it before navigating.
 						Resolver.Resolve<Brasalia.Core.Api.Tags>().Current = combinedTag;
 
-						await NavigationService.NavigateToAsync<Brasalia.Core.Api.Models.Serialize.AnnouncementCategory.Index, AnnouncementsPage>(Intent, add_to_page_stack: true);
+						await NavigationService.NavigateToAsync<Brasalia.Core.Api.Models.Serialize.AnnouncementCategory.Index, AnnouncementsPage>(Intent);
 					})
 				});
 			}

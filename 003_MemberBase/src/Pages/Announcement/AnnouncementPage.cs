@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using App.Platform.Pages;
-using App.Platform.Attributes;
 using Brasalia.Core.Api.Models.Serialize.Announcement;
 using Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 using Member.Base.Api.Models.Announcements.Show;

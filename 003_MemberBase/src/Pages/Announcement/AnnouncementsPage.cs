@@ -9,7 +9,6 @@ using App.Platform.Api.Controllers.Stats;
 using Brasalia.Core.Extensions;
 using App.Platform.Controls.BottomToolbars;
 using Member.Base.Api.Models.Announcements.Index;
-using Member.Base.Controls.BottomToolbars;
 using Member.Base.CollectionItems;
 using Member.Base.Views;
 using Member.Base.Views.BottomToolbars;
@@ -21,7 +20,6 @@ using App.Platform.Services.DatabaseService;
 using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Serialize.Announcement;
 using Brasalia.Core.Api.Models.Serialize.Tag;
-using Brasalia.Core.Api.Models.Serialize.Video;
 using App.Platform.Pages.Documents;
 using Plugin.Calendars.Abstractions;
 using Brasalia.Core.Api;
@@ -30,6 +28,7 @@ using Command = Xamarin.Forms.Command;
 using AnnouncementCategory = Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 using Tag = Brasalia.Core.Api.Models.Serialize.Tag;
 using Index = Brasalia.Core.Api.Models.Serialize.Announcement.Index;
+using RollersBottomToolbar = Member.Base.Views.BottomToolbars.RollersBottomToolbar;
 
 
 namespace Member.Base.Pages.Announcement
@@ -231,8 +230,8 @@ namespace Member.Base.Pages.Announcement
             {
                 UnifiedFilters = new Request.UnifiedFiltersHash()
                 {
-                    CategoryIds = Intent?.Id.NullOrArray(),
-                    TagIds = Resolver.Resolve<Brasalia.Core.Api.Tags>().Current?.Id.NullOrArray(),
+                    CategoryIds = RequestHelper.NullOrArray(Intent?.Id),
+                    TagIds = RequestHelper.NullOrArray(Resolver.Resolve<Brasalia.Core.Api.Tags>().Current?.Id),
                     Starred = ShowStarred,
                     Fulltext = SearchBar.Text,
                     Kind = null

@@ -18,7 +18,8 @@ using App.Platform.Utils;
 using Brasalia.Core.Api.Models.Serialize.Location;
 using Brasalia.Core.Api;
 using App.Platform.Api.Controllers.Clubs;
-using ExpandableView.Forms.Plugin;
+using Index = Brasalia.Core.Api.Models.Serialize.Location.Index;
+
 
 namespace Member.Base.Pages.Auth
 {
@@ -367,7 +368,7 @@ namespace Member.Base.Pages.Auth
 
       // Replaces the root rather than pushing, so the login page is not kept beneath the join
       // page.
-      JoinButton.Command = new AsyncCommand(() => NavigationService.SetRootAsync<JoinPage>(rootType: RootNavigationType.PushOnReplace));
+      JoinButton.Command = new AsyncCommand(() => NavigationService.SetRootAsync<JoinPage>(type: RootNavigationType.PushOnReplace));
     }
   }
 }

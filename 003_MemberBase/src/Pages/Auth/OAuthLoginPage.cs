@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using Brasalia.Core.Api.Params;
 using App.Platform.Ioc;
 using App.Platform.Pages.Auth;
 using App.Platform.Pages;

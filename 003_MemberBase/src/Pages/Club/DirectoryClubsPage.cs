@@ -4,7 +4,7 @@ using App.Platform.Utils;
 using Member.Base.Api.Controllers;
 using Member.Base.Api.Models.Directories.Index;
 using Member.Base.CollectionItems;
-using Member.Base.Localization;
+using static Member.Base.Localization;
 using Xamarin.Forms;
 
 namespace Member.Base.Pages.Club

@@ -5,7 +5,7 @@ using App.Platform.Ioc;
 using App.Platform.Pages;
 using App.Platform.Utils;
 using Member.Base.CollectionItems;
-using Member.Base.Localization;
+using static Member.Base.Localization;
 using Xamarin.Forms;
 using RegionIndex = Brasalia.Core.Api.Models.Serialize.Region.Index;
 
@@ -30,7 +30,7 @@ namespace Member.Base.Pages.Club
             // cells.
             ListCellBindings = new[]
             {
-                nameof(CollectionArrowItem.Name)
+                nameof(RegionIndex.Name)
             };
 
             base.SetupControls();

@@ -46,7 +46,7 @@ namespace Member.Base.Pages.Feedback
             {
                 StyleClass = new[]
                 {
-                    nameof(StackLayoutStackLayoutLabel)
+                    "StackLayoutStackLayoutLabel"
                 },
             };
 
@@ -54,7 +54,7 @@ namespace Member.Base.Pages.Feedback
             {
                 StyleClass = new[]
                 {
-                    nameof(StackLayoutStackLayoutButton)
+                    "StackLayoutStackLayoutButton"
                 },
                 Command = new Command(SelectAttachment)
             };
@@ -86,7 +86,7 @@ namespace Member.Base.Pages.Feedback
                     new StackLayout()
                     {
                         StyleClass = new[] {
-                            nameof(StackLayoutStackLayout)
+                            "StackLayoutStackLayout"
                         },
 
                         Children = {
@@ -105,7 +105,7 @@ namespace Member.Base.Pages.Feedback
 
             SendButton = new Button()
             {
-                StyleClass = new[] { nameof(ToolbarTextButton) },
+                StyleClass = new[] { "ToolbarTextButton" },
                 Command = new Command(SendFeedback),
                 Text = this.Localization.FeedbackPage.SendButtonText
             };

@@ -1,10 +1,7 @@
 namespace Member.Base.Pages.Home
 {
 	using Brasalia.Core.Api;
-	using Brasalia.Core.Api.EnumerationTypes;
-	using Brasalia.Core.Api.Extensions;
 	using Brasalia.Core.Api.Models;
-	using Brasalia.Core.Api.Models.Extensions;
 	using Brasalia.Core.Api.Models.MobileApplications.Settings;
 	using Brasalia.Core.Api.Models.Profile.Show;
 	using Brasalia.Core.Api.Models.Profile.Update;
@@ -12,11 +9,6 @@ namespace Member.Base.Pages.Home
 	using Brasalia.Core.Api.Models.Serialize.MobileApplicationButton;
 	using Brasalia.Core.Api.Models.Serialize.MobileApplicationSection;
 	using Brasalia.Core.Api.Models.Serialize.Profile;
-	using Brasalia.Core.Api.Models.Serialize.ServicePackage;
-	using Brasalia.Core.Api.Models.Serialize.Trainer;
-	using Brasalia.Core.Api.Models.Serialize.Workout;
-	using Brasalia.Core.Api.Models.Serialize.Workout.Client;
-	using Brasalia.Core.Api.Models.Settings;
 	using App.Platform;
 	using App.Platform.Api.Controllers.Clubs;
 	using App.Platform.Api.Controllers.Users;
@@ -25,9 +17,7 @@ namespace Member.Base.Pages.Home
 	using App.Platform.Ioc;
 	using App.Platform.Pages;
 	using App.Platform.Pages.Stopwatch;
-	using App.Platform.Resources.Theme;
 	using App.Platform.Utils;
-	using Member.Base.Constants;
 	using Member.Base.Pages.Announcement;
 	using Member.Base.Pages.Scan;
 	using Member.Base.Pages.Schedule;

@@ -38,7 +38,7 @@ namespace Member.Base.Pages.Menu
         {
             base.SetupControls();
 
-            Settings clubSettings = BasePreferences.CurrentClubSettings;
+            var clubSettings = BasePreferences.CurrentClubSettings;
 
             PoweredByBrasaliaLogo = new TintImage
             {
@@ -90,8 +90,8 @@ namespace Member.Base.Pages.Menu
                     Title = Localization.HomePage.Title
                 },
                 SetupBookingItem(),
-                PageItemWithServiceCategories<TrainersPage>(Section.Trainers, Localization.TrainersPage.Title, show_schedule: false),
-                PageItemWithServiceCategories<ServicesPage>(Section.Services, Localization.ServicesPage.Title, show_schedule: false),
+                PageItemWithServiceCategories<TrainersPage>(Section.Trainers, Localization.TrainersPage.Title),
+                PageItemWithServiceCategories<ServicesPage>(Section.Services, Localization.ServicesPage.Title),
                 SetupClubDirectory(),
                 SetupProductItem(),
                 SetupShopItem(),

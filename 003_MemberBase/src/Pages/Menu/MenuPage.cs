@@ -62,7 +62,7 @@ namespace Member.Base.Pages.Menu
 
             var itemLabel = new Label();
             itemLabel
-                .SetStyleClass("ItemTitle")
+                .WithStyleClass("ItemTitle")
                 .SetBinding(Label.TextProperty, "Title");
                 
 
@@ -91,6 +91,30 @@ namespace Member.Base.Pages.Menu
 
             return containerLayout;
         }
+        protected override void SetupControls()
+        {
+            base.SetupControls();
+
+            SetupMenuItems();
+
+            MainList = new StackLayout();
+            BindableLayout.SetItemTemplate(MainList, new DataTemplate(GetItemView));
+            BindableLayout.SetItemsSource(MainList, ItemsList);
+
+            VersionLabel = new Label { Text = string.Format(Localization.MenuPage.VersionLabelFormat, AppInfo.VersionString) };
+            VersionLabel.SetStyleClass("VersionLabel");
+
+            SettingsButton = new Xamarin.Forms.Button { Text = Localization.MenuPage.SettingsButton, Command = new Command(SettingsAction) };
+            LogoutButton = new Xamarin.Forms.Button { Text = Localization.MenuPage.LogoutButton, Command = new Command(LogoutAction) };
+        }
+
+        /// <summary>
+        /// Fills ItemsList; subclasses add the entries their app shows.
+        /// </summary>
+        protected virtual void SetupMenuItems()
+        {
+        }
+
         protected override void SetupLayout()
         {
             var layout = new StackLayout

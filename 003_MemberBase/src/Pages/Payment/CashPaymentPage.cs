@@ -5,7 +5,6 @@ using App.Platform.Exceptions;
 using App.Platform.Ioc;
 using App.Platform.Providers;
 using App.Platform.Utils;
-using Brasalia.Core.Api.Models.Serialize.Costs;
 using Member.Base.Api.Controllers.Shop.Payments;
 using System;
 using System.Threading.Tasks;

@@ -20,6 +20,7 @@ using Newtonsoft.Json.Linq;
 using Stripe;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 
 namespace Member.Base.Pages.Payment
 {

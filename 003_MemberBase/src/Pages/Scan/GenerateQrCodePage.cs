@@ -1,6 +1,5 @@
 using App.Platform.Pages;
 using Brasalia.Core.Api.Models.Serialize.Club;
-using Member.Base.ViewModels.Sections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +12,6 @@ using Brasalia.Core.Api;
 using Member.Base.ViewModels.Views;
 using Member.Base.Api.Controllers.Clubs;
 using Member.Base.Api.Controllers.Users;
-using Member.Base.Api.Models.Users.Identity.Create;
 using Member.Base.Api.Controllers;
 using App.Platform.Popups;
 using Member.Base.Api.Models.Identities;
@@ -145,7 +143,7 @@ namespace Member.Base.Pages.Scan
                 // no network.
                 _preferences.Save(AppPrefs.MOBILE_IDENTITY_TYPE, mobileIdentityType);
 
-                var response = await new IdentityController().IdentitiesAsync(cancellationToken: GenerateCts());
+                var response = await new IdentityController().IdentitiesAsync(cts: GenerateCts());
                 if (response.IsSuccessStatusCode)
                 {
                     var deviceId = await Resolver.Resolve<IDeviceInfo>().GetUniqueId();

@@ -21,7 +21,6 @@ using App.Platform.ViewModels.Base;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Controllers.Services;
 using Member.Base.Api.Controllers.Users;
-using Member.Base.App;
 using Member.Base.CollectionItems;
 using Member.Base.Pages.ServicePackage;
 using Member.Base.Pages.Services;
@@ -30,6 +29,7 @@ using Member.Base.Services;
 using Member.Base.Utils;
 using Member.Base.ViewModels.Views;
 using Member.Base.Views.BottomToolbars;
+using RollersBottomToolbar = Member.Base.Views.BottomToolbars.RollersBottomToolbar;
 using Member.Base.Views.Schedule;
 using Xamarin.Forms;
 

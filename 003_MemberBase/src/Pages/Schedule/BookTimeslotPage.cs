@@ -14,13 +14,9 @@ using Xamarin.Essentials;
 using Member.Base.Utils;
 using Member.Base.Api.Models.Serialize.Service;
 using App.Platform.Api;
-using Member.Base.Api.Models.Occurrences.Cancel;
 using App.Platform.Commands;
-using App.Platform.Api.Models;
 using Member.Base.Pages.ServicePackage;
-using Member.Base.Api.Models.Schedule;
 using Member.Base.Api.Models.Serialize.Trainer;
-using Member.Base.Views.SearchBars;
 using App.Platform.Popups;
 using Member.Base.Api.Models.Appointments.Create;
 using App.Platform;
@@ -35,7 +31,7 @@ namespace Member.Base.Pages.Schedule
     /// forwards to the available-trainers page instead of calling the API.
     /// </summary>
     [Provides(typeof(BookTimeslotPage))]
-    public class BookTimeslotPage : App.Platform.Pages.AsyncContentPageWithIntent<TimeSlot.Index, Request>
+    public class BookTimeslotPage : AsyncContentPageWithIntent<TimeSlot.Index, Request>
     {
         public Label DayLabel { get; set; }
         public Label FromTillLabel { get; set; }
@@ -326,7 +322,7 @@ namespace Member.Base.Pages.Schedule
         private Task CancelCommand()
         {
             // return to schedule page
-            return NavigationService.PopAsync(false, clearStack: true);
+            return NavigationService.PopToRootAsync(false);
         }
 
         /// <summary>

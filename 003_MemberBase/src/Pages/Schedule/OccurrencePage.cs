@@ -5,69 +5,46 @@ using System.Threading.Tasks;
 using App.Platform;
 using App.Platform.Commands;
 using App.Platform.Extensions;
-using App.Platform.Forms;
 using App.Platform.Ioc;
 using App.Platform.Localization;
-using App.Platform.Misc;
-using App.Platform.ORMs.Sqlite;
 using App.Platform.Pages;
-using App.Platform.Pages.Master;
 using App.Platform.Popups;
 using App.Platform.Services.LauncherService;
 using System.Runtime.CompilerServices;
-using Brasalia.Core.Api.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using App.Platform.Controls;
 using Brasalia.Core.Api;
-using Brasalia.Core.Api.Models.Serialize.Category;
 using Brasalia.Core.Api.Models.Serialize.Location;
-using Brasalia.Core.Api.Models.Serialize.Trainer;
 using Xamarin.Essentials;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Internals;
 using App.Platform.Utils;
-using Brasalia.Core.Api.Controllers;
-using Brasalia.Core.Api.Models.Serialize.Room;
 using Brasalia.Core.Api.Models.Serialize.ServiceCategory;
-using Brasalia.Core.Api.Models.Serialize.SubLocation;
 using Member.Base.Api;
-using Member.Base.Api.Controllers.PackageGroup;
-using Member.Base.Api.Controllers.Payment;
+using Member.Base.Api.Controllers.Shop.Payments;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Controllers.Services;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Occurrences;
-using Member.Base.Api.Models.PackageGroup;
-using Member.Base.Api.Models.PackageGroup.Group;
-using Member.Base.Api.Models.Payment.Card;
-using Member.Base.Api.Models.Mobile;
-using Member.Base.Api.Models.PaymentProfiles.Create;
-using Member.Base.Api.Models.Plans;
-using Member.Base.Api.Models.Purchases;
 using Member.Base.Api.Models.ServiceCategories.Index;
 using Member.Base.Api.Models.Stars.Touch;
-using Member.Base.Api.Models.UnifiedPayment;
-using Member.Base.Data.Security;
-using Member.Base.Pages.Menus;
-using Member.Base.Pages.Payment.Checkout;
 using Member.Base.Pages.ServicePackage;
-using Member.Base.Plugs.Maps;
 using Member.Base.Services;
 using Member.Base.Utils;
 using Member.Base.Views;
 using Member.Base.Views.Schedule;
-using Member.Base.Models.Receipt;
 using Member.Base.Api.Models.Serialize.Occurrence;
-using Member.Base.Api.Models.Schedule;
 using Newtonsoft.Json.Linq;
 using Stripe;
 
 namespace Member.Base.Pages.Schedule
 {
-	[@Provides(typeof(OccurrencePage))]
+	[Provides(typeof(OccurrencePage))]
 	public class OccurrencePage : AsyncContentPageWithIntent<EmptyIntent>
 	{
+		private static T InjectNow<T>() where T : class => Resolver.Resolve<T>();
+
 		private bool _isMinimized;
 		private DateTime _lockedTime;
 		private Label _durationSizeLabel;
@@ -170,7 +147,7 @@ namespace Member.Base.Pages.Schedule
 			// Added last and spanning all three rows so the indicator draws above every other
 			// child.
 			PageLayout.Children.Add(ActivityIndicator);
-			ActivityIndicator.SetRowSpan(3);
+			Grid.SetRowSpan(ActivityIndicator, 3);
 			
 			Content = PageLayout;
 		}
@@ -229,7 +206,7 @@ namespace Member.Base.Pages.Schedule
 
 			// The service is loaded only for the image and the star state. Both uses allow for
 			// Service being null.
-			var serviceResult = await new ServicesController().ShowAsync(Model.ServiceId, cancellationToken: GenerateCts());
+			var serviceResult = await new ServicesController().ShowAsync(Model.ServiceId, cts: GenerateCts());
 			Service = serviceResult.Data?.Service;
 		}
 

@@ -10,6 +10,7 @@ using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Models.Appointments.TimeSlots;
 using Member.Base.CollectionItems;
 using Member.Base.Views.BottomToolbars;
+using RollersBottomToolbar = Member.Base.Views.BottomToolbars.RollersBottomToolbar;
 using System;
 using System.Collections.Generic;
 using System.Linq;

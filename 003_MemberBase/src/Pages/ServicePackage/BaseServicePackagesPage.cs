@@ -60,7 +60,7 @@ namespace Member.Base.Pages.ServicePackage
 
             CollectionList.ItemTemplate = new DataTemplate(() => 
             {
-                var servicePackage = Ioc.Resolver.Resolve<CollectionServicePackageItem>();
+                var servicePackage = Resolver.Resolve<CollectionServicePackageItem>();
 
                 servicePackage.BuyCommand = new Command(async (object item) => 
                 {
@@ -325,7 +325,7 @@ namespace Member.Base.Pages.ServicePackage
             if (item == null)
                 return;
 
-            var purchaseService = Ioc.Resolver.Resolve<PurchaseService>();
+            var purchaseService = Resolver.Resolve<PurchaseService>();
 
             PurchaseResult purchase = null;
 

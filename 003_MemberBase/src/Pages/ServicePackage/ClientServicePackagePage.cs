@@ -3,8 +3,7 @@ using App.Platform.Commands;
 using App.Platform.Controls;
 using App.Platform.Extensions;
 using App.Platform.Utils;
-using Brasalia.Core.Api.Models.Stats.Create.Request;
-using Brasalia.Core.Api.Models.Stats.Create.Request.Serialize;
+using static Brasalia.Core.Api.Models.Stats.Create.Request;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -54,7 +53,8 @@ namespace Member.Base.Pages.ServicePackage
             ServiceImage = new Image
             {
                 Aspect = Aspect.AspectFill
-            }.SourceFromCache(BasePreferences.CurrentClubSettings?.TrainerDefaultCoverWallUrl);
+            };
+            ServiceImage.SourceFromCache(BasePreferences.CurrentClubSettings?.TrainerDefaultCoverWallUrl);
 
             PauseButtonLayout = new LoadingStackLayout
             {
@@ -176,9 +176,10 @@ namespace Member.Base.Pages.ServicePackage
                             PauseDurationLayout,
                             PauseButtonLayout
                         }
-                    }.SetRow(1),
+                    },
                 },
             };
+            Grid.SetRow(((Grid)Content).Children[1], 1);
         }
 
         protected async override Task LoadPageAsync()

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using App.Platform.Commands;
 using App.Platform.Controls;
 using App.Platform.Extensions;
-using App.Platform.Logging;
 using App.Platform.Pages;
 using App.Platform.Utils;
 using App.Platform.Views;
@@ -244,7 +243,7 @@ namespace Member.Base.Pages.ServicePackage
 
             PriceTitleLabel.Text = Localization.ServicePackagePage.PriceLabelTitle;
             // A custom price wins over the list price; without either the label stays empty.
-            PriceValueLabel.Text = Model.CustomPrice != null ? Model.CustomPrice.PrettyPrice() : Model.Price?.PrettyPrice();
+            PriceValueLabel.Text = Model.CustomPrice != null ? Model.CustomPrice.PrettyPrice1() : Model.Price?.PrettyPrice1();
         }
 
         private void ShowTopup()
@@ -254,7 +253,7 @@ namespace Member.Base.Pages.ServicePackage
             ExpirationLabel.IsVisible = false;
 
             PriceTitleLabel.Text = Localization.ServicePackagePage.PriceLabelTitle;
-            PriceValueLabel.Text = TopupModel.Price.PrettyPrice();
+            PriceValueLabel.Text = TopupModel.Price.PrettyPrice1();
         }
 
         private void ShowBundle()
@@ -263,7 +262,7 @@ namespace Member.Base.Pages.ServicePackage
             DescriptionLabel.Text = HtmlUtility.ExpandHtmlEntities(BundleModel.Description ?? "");
             ExpirationLabel.IsVisible = false;
             PriceTitleLabel.Text = Localization.ServicePackagePage.PriceLabelTitle;
-            PriceValueLabel.Text = BundleModel.Cost.PrettyPrice();
+            PriceValueLabel.Text = BundleModel.Cost.PrettyPrice1();
         }
     }
 }

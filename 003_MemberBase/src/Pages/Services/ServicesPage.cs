@@ -7,19 +7,16 @@ using App.Platform.Ioc;
 using App.Platform.Pages;
 using App.Platform.ViewModels;
 using App.Platform.ViewModels.Base;
-using App.Platform.ViewModels.Events;
 using Member.Base.Api.Controllers.Services;
-using Member.Base.Api.Filters.Base;
 using Member.Base.Api.Models.Serialize.ActivityCategory;
-using Member.Base.Api.Models.Serialize.Location;
+using Brasalia.Core.Api.Models.Serialize.Location;
 using Member.Base.Api.Models.Serialize.Service;
 using Member.Base.Api.Models.Services.Index;
 using Member.Base.CollectionItems;
-using Member.Base.Pages.Account;
-using Member.Base.ViewModels.Settings;
 using Member.Base.Views.BottomToolbars;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using RollersBottomToolbar = Member.Base.Views.BottomToolbars.RollersBottomToolbar;
 
 namespace Member.Base.Pages.Services
 {
@@ -54,7 +51,7 @@ namespace Member.Base.Pages.Services
         {
             // Changing the location or linked clients reloads the list so the location filter is
             // reapplied.
-            BottomToolbar = new RollersBottomToolbar().WithLocations(reload: ReloadContent)
+            BottomToolbar = new RollersBottomToolbar().WithLocations(onUpdate: ReloadContent)
                                                       .WithLinkedClients(() => ReloadContent());
         }
 

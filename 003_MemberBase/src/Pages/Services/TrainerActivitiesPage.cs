@@ -13,6 +13,7 @@ using Member.Base.CollectionItems;
 using Member.Base.Pages.Schedule;
 using Member.Base.Views.BottomToolbars;
 using Request = Member.Base.Api.Models.TrainerActivities.Index.Request;
+using Index = Member.Base.Api.Models.Serialize.TrainerActivity.Index;
 
 namespace Member.Base.Pages.Services
 {

@@ -1,11 +1,7 @@
 using App.Platform;
-using App.Platform.Api.Closures;
-using App.Platform.Api.Controllers.Orders;
 using App.Platform.Api.Controllers.Users;
-using App.Platform.Api.Models.Transactions;
 using App.Platform.Commands;
 using App.Platform.Controls;
-using App.Platform.Controls.StripeUtils;
 using App.Platform.Exceptions;
 using App.Platform.Ioc;
 using App.Platform.Pages;
@@ -14,19 +10,10 @@ using App.Platform.Services;
 using App.Platform.Services.PaymentsService;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Models.Lookups.ShippingMethods;
-using Brasalia.Core.Api.Models.Serialize.Address;
 using Brasalia.Core.Api.Models.Serialize.Error;
-using Brasalia.Core.Api.Models.Serialize.Payment;
 using Member.Base.Api.Controllers.Lookups;
-using Member.Base.Api.Controllers.Orders;
-using Member.Base.Api.Controllers.Payments;
+using Member.Base.Api.Controllers.Shop.Payments;
 using Member.Base.Api.Controllers.Users;
-using Member.Base.Api.Models.Orders;
-using Member.Base.Api.Models.Payments.StripePaymentIntents.Create;
-using Member.Base.Api.Models.Payments.StripePaymentIntents.Update;
-using Member.Base.Api.Models.Profile.PaymentMethods;
-using Member.Base.Api.Models.Profile.ReceiptReferences;
 using Member.Base.Views;
 using SkiaSharp;
 using Stripe;
@@ -38,6 +25,7 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
+using ProfileController = App.Platform.Api.Controllers.Users.ProfileController;
 
 namespace Member.Base.Pages.Settings
 {

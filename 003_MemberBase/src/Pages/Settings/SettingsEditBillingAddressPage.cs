@@ -1,5 +1,4 @@
 using Brasalia.Core.Api.Fields;
-using Brasalia.Core.Api.Models.Country.Index;
 using Brasalia.Core.Api.Models.Serialize.Profile;
 using System.Linq;
 using App.Platform;
@@ -19,12 +18,8 @@ using Brasalia.Core.Api.Models.Profile.Update;
 using System;
 using Brasalia.Core.Api.Models.Profile.Show;
 using Member.Base.Api.Controllers.Lookups;
-using Brasalia.Core.Api.Models.Club.Show;
-using App.Platform.Services.Setup;
-using Member.Base.Api.Controllers.Club;
-using Brasalia.Core.Api.Fields.Club;
+using Member.Base.Api.Controllers.Clubs;
 using System.Collections.Generic;
-using SupportedCountry = Brasalia.Core.Api.Models.Serialize.Lookup.SupportedCountry;
 using System.Threading.Tasks;
 using App.Platform.Popups;
 
@@ -182,7 +177,7 @@ namespace Member.Base.Pages.Settings
                 Label = Localization.SettingsProfilePage.PostcodeLabel,
                 Placeholder = Localization.SettingsProfilePage.PostcodePlaceholder
             };
-            CountryItem = new CollectionSelectOptionItem(Localization.SettingsProfilePage.CountryLabel, optionTitleFunction: (country) => (country as Country).Name)
+            CountryItem = new CollectionSelectOptionItem(Localization.SettingsProfilePage.CountryLabel, sortExpression: (country) => (country as Country).Name)
             {
                 Label = Localization.SettingsProfilePage.CountryLabel,
                 TitlePropertyName = nameof(Country.Name),

@@ -3,7 +3,6 @@ using Member.Base.Api.Controllers.Users;
 using Member.Base.Api.Models.Profile.Permissions;
 using App.Platform.CollectionItems;
 using App.Platform.Extensions;
-using App.Platform.Interfaces;
 using App.Platform.Ioc;
 using App.Platform.Pages;
 using App.Platform.Services.PreferenceService;
@@ -12,8 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Member.Base.Api.Models.Profile.Permissions.Request.UserHash;
-using static Member.Base.Api.Models.Profile.Permissions.Request.UserHash.HashedPermissionsHash;
 
 namespace Member.Base.Pages.Settings
 {

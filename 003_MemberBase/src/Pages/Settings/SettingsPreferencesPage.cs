@@ -5,10 +5,7 @@ using Member.Base.Api.Models.NotificationSettingsSet.Personal;
 using Member.Base.Api.Models.NotificationSettingsSet.Update;
 using Member.Base.Api.Models.Serialize.NotificationSetting;
 using Member.Base.Api.Models.Serialize.NotificationSettingsSet;
-using Member.Base.Api.Models.Serialize.Profile;
-using Member.Base.Api.Models.Serialize.Profile.Form;
-using Member.Base.Api.Models.Serialize.Stats.Create.Request;
-using Member.Base.Interfaces;
+using Brasalia.Core.Api.Models.Serialize.Profile;
 using Member.Base.Popups;
 using App.Platform;
 using App.Platform.Api.Controllers.Stats;
@@ -17,7 +14,6 @@ using App.Platform.Commands;
 using App.Platform.Controls;
 using App.Platform.Exceptions;
 using App.Platform.Extensions;
-using App.Platform.Interfaces;
 using App.Platform.Ioc;
 using App.Platform.Pages;
 using App.Platform.Services;
@@ -38,12 +34,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using static Member.Base.Popups.DeleteAccountPopup;
-using static Member.Base.Popups.DeleteAccountPopup.Response;
-using static Member.Base.RuntimeSettings;
-using static Member.Base.Settings;
-using static Member.Base.Settings.Localization;
 using static Brasalia.Core.Api.Models.Stats.Create.Request.TickHash;
-using static Member.Base.Api.Models.Profile.Permissions.Request.UserHash.HashedPermissionsHash;
 
 namespace Member.Base.Pages.Settings
 {
@@ -211,7 +202,7 @@ namespace Member.Base.Pages.Settings
                     _prefsTimer?.Dispose();
                     // Replacing the timer restarts the two-second wait, so a burst of changes
                     // sends one update carrying all current values.
-                    _prefsTimer = new MasterTimer(t => OnUpdatePrefs(), 2000);
+                    _prefsTimer = new MasterTimer(t => OnUpdatePrefs(), 2000, Timeout.Infinite);
                 }
         }
 

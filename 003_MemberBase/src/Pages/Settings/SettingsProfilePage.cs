@@ -99,14 +99,7 @@ namespace Member.Base.Pages.Settings {
       _townItem.ValueEntry.SetBinding(Entry.TextProperty, "Town");
       _postcodeItem.ValueEntry.SetBinding(Entry.TextProperty, "Postcode");
 
-      // This binding's source is the cell itself rather than Model, so the selected country
-      // follows the cell's own CountryId one way.
-      var countryCell = new Binding {
-        Source = CountryCell,
-        Path = nameof(CountryCell.CountryId),
-        Mode = BindingMode.OneWay
-      };
-      CountryCell.SetBinding(CollectionSelectOptionItem.SelectedOptionProperty, countryCell);
+      CountryCell.SetBinding(CollectionSelectOptionItem.SelectedOptionProperty, nameof(Model.CountryId));
 
       _languageItem.SetBinding(CollectionSelectOptionItem.SelectedOptionProperty, "Locale");
 
@@ -291,7 +284,7 @@ namespace Member.Base.Pages.Settings {
         if (needRefresh) {
           // The root page is rebuilt after the member dismisses the popup, so the new language
           // applies to the whole app.
-          Resolver.Resolve<App.Platform.Application>().ShowRootPage();
+          ((Member.Base.Application)Resolver.Resolve<App.Platform.Application>()).ShowRootPage();
         }
       }
       catch (Exception ex) {

@@ -10,6 +10,7 @@ using App.Platform.Utils;
 using System.Linq;
 using System.Threading;
 using Xamarin.Forms;
+using ProfileController = App.Platform.Api.Controllers.Users.ProfileController;
 
 namespace Member.Base.Pages.Settings {
 

@@ -14,6 +14,7 @@ using Member.Base.Pages.Settings;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using CategoryIndex = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory.Index;
+using Index = Member.Base.Api.Models.Serialize.ContentProviderProduct.Index;
 
 namespace Member.Base.Pages.Shop
 {

@@ -10,7 +10,6 @@ using Brasalia.Core.Api;
 using Brasalia.Core.Api.Fields;
 using Brasalia.Core.Api.Models.Serialize.Profile;
 using Member.Base.Api.Controllers.Lookups;
-using Member.Base.Api.Controllers.Shop.Cart;
 using Member.Base.Api.Models.Serialize.ContentProviderProduct;
 using Member.Base.Pages.Settings;
 using Member.Base.Services;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using App.Platform.Ioc;
-using App.Platform.LayoutComponents;
 using App.Platform.Utils;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;

@@ -70,7 +70,7 @@ namespace Member.Base.Pages.Shop
 		protected override async Task OnItemTapped(object item)
 		{
 			ShopIntent.SelectedItem = item as Api.Models.Serialize.ContentProviderProduct.Index;
-			await NavigationService.NavigateToAsync<Intent.ShopIntent, ShopProductDetailPage>(Intent, true);
+			await NavigationService.NavigateToAsync<ShopIntent, ShopProductDetailPage>(Intent, true);
 		}
 
 		/// <summary>

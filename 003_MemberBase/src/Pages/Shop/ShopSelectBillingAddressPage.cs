@@ -1,7 +1,5 @@
 using App.Platform.Commands;
 using App.Platform.Ioc;
-using Member.Base.Api.Models.Serialize.Users;
-using Member.Base.Messages;
 using Member.Base.Pages.Settings;
 
 namespace Member.Base.Pages.Shop
@@ -30,7 +28,7 @@ namespace Member.Base.Pages.Shop
 						await NavigationService.SwitchToAsync<EditBillingAddressIntent, ShopSelectBillingAddressPage>(new EditBillingAddressIntent { Type = EditBillingAddressIntentType.Shipping });
 
 					if (Intent.Type == EditBillingAddressIntentType.Shipping)											
-						await NavigationService.SwitchToAsync<Intent.ShopIntent, FinalCartPage>(BaseShopPage.ShopIntent);
+						await NavigationService.SwitchToAsync<ShopIntent, FinalCartPage>(BaseShopPage.ShopIntent);
 				})
 			};
 		}

@@ -63,13 +63,15 @@ namespace Member.Base.Pages.Trainers
                 StyleClass = new[] { "CoverPickImageControl" },
                 Placeholder = BasePreferences.CurrentClubSettings.TrainerDefaultCoverWallUrl,
                 Enabled = false
-            }.WithBinding(PickImageControl.AttachmentProperty, nameof(Model.CoverPhoto));
+            };
+            CoverImage.SetBinding(PickImageControl.AttachmentProperty, nameof(Model.CoverPhoto));
             ProfileImage = new PickImageControl
             {
                 StyleClass= new [] { "ProfilePickImageControl" },
                 Placeholder = "trainer_profile_image_placeholder",
                 Enabled = false
-            }.WithBinding(PickImageControl.AttachmentProperty, nameof(Model.Image));
+            };
+            ProfileImage.SetBinding(PickImageControl.AttachmentProperty, nameof(Model.Image));
 
             NameLabel = new Label { StyleClass = new[] { "RelativeLayoutLabelName" } };
 

@@ -12,6 +12,7 @@ using Member.Base.Utils;
 using Member.Base.Views.BottomToolbars;
 using Xamarin.Forms;
 using Tag = Brasalia.Core.Api.Models.Serialize.Tag.Index;
+using Index = Member.Base.Api.Models.Serialize.Trainer.Index;
 
 namespace Member.Base.Pages.Trainers
 {

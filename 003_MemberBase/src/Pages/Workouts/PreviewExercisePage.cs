@@ -1,9 +1,8 @@
-using Brasalia.Core.Api.Models.Stats.Create.Request;
+using static Brasalia.Core.Api.Models.Stats.Create.Request;
 using Member.Base.Api.Controllers.Media;
 using App.Platform.Api.Controllers.Stats;
 using Member.Base.Api.Models.Serialize.Excercise;
 using App.Platform;
-using App.Platform.Api.TokenStorage;
 using App.Platform.Commands;
 using App.Platform.Controls;
 using App.Platform.Extensions;
@@ -13,7 +12,6 @@ using App.Platform.Pages.Common;
 using App.Platform.Popups;
 using App.Platform.Services.Navigation;
 using App.Platform.Utils;
-using App.Platform.Utils.Video.Models.Serialize;
 using Xamarin.Forms;
 using System;
 using System.Collections.Generic;
@@ -324,7 +322,7 @@ namespace Member.Base.Pages.Workouts
             if (Intent.LoopVideo?.Kind == "image" || Intent.PreviewVideo?.Kind == "image")
             {
                 ImagePreview.IsVisible = true;
-                ImagePreview.SourceFromCache(Intent.LoopVideo?.Url ?? Intent.PreviewVideo?.Url, size: ImageResolution.HighResolution);
+                ImagePreview.SourceFromCache(Intent.LoopVideo?.Url ?? Intent.PreviewVideo?.Url, resolution: ImageResolution.HighResolution);
             }
 
             // The web view is hidden only when both entries lack a player URL. Otherwise the loop
@@ -336,7 +334,7 @@ namespace Member.Base.Pages.Workouts
                 WebView.IsVisible = true;
                 WebView.Source = new HtmlWebViewSource()
                 {
-                    Html = VideoNetworks.EmbedVideoCode(Intent.LoopVideo?.PlayerUrl ?? Intent.PreviewVideo.PlayerUrl ?? string.Empty, autoplay: false),
+                    Html = VideoNetworks.EmbedVideoCode(Intent.LoopVideo?.PlayerUrl ?? Intent.PreviewVideo.PlayerUrl ?? string.Empty),
                     BaseUrl = Intent.LoopVideo?.PlayerUrl ?? Intent.PreviewVideo.PlayerUrl,
                 };
             }

@@ -10,7 +10,7 @@ using Member.Base.Api.Models.Workouts.Show;
 using Member.Base.Api.Controllers.Tags;
 using Member.Base.Api.Models.Stars.Touch;
 using Member.Base.Api.Models.Serialize.Workout;
-using Brasalia.Core.Api.Models.Stats.Create.Request.TickHash;
+using static Brasalia.Core.Api.Models.Stats.Create.Request.TickHash;
 
 namespace Member.Base.Pages.Workouts
 {
@@ -65,10 +65,10 @@ namespace Member.Base.Pages.Workouts
         protected override void SetupControls()
         {
             base.SetupControls();
-            TitleLabel = new Label().Apply(a => a.SetStyleClass("StackLayoutLabelTitleLabel"));
+            TitleLabel = new Label().WithStyleClass("StackLayoutLabelTitleLabel");
             SubtitleLabel = new Label();
-            DescriptionLabel = new Label().Apply(a => a.SetStyleClass("StackLayoutLabelDescriptionLabel"));
-            BottomLayout = new StackLayout().Apply(a => a.SetStyleClass("StackLayoutStackLayoutText"));
+            DescriptionLabel = new Label().WithStyleClass("StackLayoutLabelDescriptionLabel");
+            BottomLayout = new StackLayout().WithStyleClass("StackLayoutStackLayoutText");
             BottomScrollView = new ScrollView()
             {
                 VerticalOptions = LayoutOptions.FillAndExpand
@@ -124,7 +124,7 @@ namespace Member.Base.Pages.Workouts
 
             this.BottomScrollView.Content = this.BottomLayout;
 
-            this.Separator = new BoxView().Apply(a => a.SetStyleClass("Separator"));
+            this.Separator = new BoxView().WithStyleClass("Separator");
 
             this.Content = new StackLayout()
             {

@@ -1,12 +1,12 @@
 using App.Platform.Api.Controllers.Stats;
-using App.Platform.Enums;
 using App.Platform.Extensions;
 using App.Platform.Ioc;
 using App.Platform.Media.Audio;
+using App.Platform.Media.Music;
 using App.Platform.Services;
 using App.Platform.Services.DatabaseService;
 using App.Platform.Utils;
-using Brasalia.Core.Api.Models.Stats.Create.Request;
+using static Brasalia.Core.Api.Models.Stats.Create.Request;
 using Member.Base.Api.Controllers.Media;
 using Member.Base.Api.Models.Serialize.Workout;
 using Member.Base.Api.Models.Workouts.Show;
@@ -173,14 +173,53 @@ namespace Member.Base.Pages.Workouts
 
         private void OnMediaQueuePlayAsync()
         {
-            _mediaQueue.PlayAsync();
+            _mediaQueue?.PlayAsync();
+        }
+
+        private void OnMediaQueueStop()
+        {
+            _mediaQueue?.Stop();
+        }
+
+        /// <summary>
+        /// Music plays from the start of the workout until it stops or is done.
+        /// </summary>
+        private void SubscribeWorkoutMusicEvents(WorkoutPlayer workoutPlayer)
+        {
+            workoutPlayer.OnStart += OnMediaQueuePlayAsync;
+            workoutPlayer.OnStop += OnMediaQueueStop;
+            workoutPlayer.OnDone += OnMediaQueueStop;
+        }
+
+        private void UnSubscribeWorkoutMusicEvents(WorkoutPlayer workoutPlayer)
+        {
+            if (workoutPlayer == null)
+                return;
+            workoutPlayer.OnStart -= OnMediaQueuePlayAsync;
+            workoutPlayer.OnStop -= OnMediaQueueStop;
+            workoutPlayer.OnDone -= OnMediaQueueStop;
+        }
+
+        /// <summary>
+        /// Lets the member pick the songs for this workout, keeps them in its settings and rebuilds
+        /// the music queue from them.
+        /// </summary>
+        protected async Task OnPickMusicTracksClicked()
+        {
+            var id = Model?.Id ?? Intent.Id;
+            var settings = await _repo.GetAsync<WorkoutSettings>(id, true) ?? new WorkoutSettings { WorkoutId = id };
+            settings.SongIds = (await Resolver.Resolve<ISongsPicker>().PickSongsAsync(settings.SongIds))?.ToList();
+            await _repo.SaveAsync(settings, true);
+            _mediaQueue?.Stop();
+            _mediaQueue = null;
+            await BuildMediaQueue();
         }
 
         /// <summary>
         /// Prefers the cached cue file, then the bundled fallback. If both are empty or the cue is
         /// uncached with no fallback, nothing plays.
         /// </summary>
-        protected void PlayWorkoutSound(string audioCue, string fallbackSound)
+        protected void PlayWorkoutSound(string audioCue, string fallbackSound = null)
         {
             if (!string.IsNullOrEmpty(audioCue))
             {

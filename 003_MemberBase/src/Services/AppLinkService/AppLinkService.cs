@@ -56,6 +56,9 @@ using Lookup = Brasalia.Core.Api.Models.Serialize.Club.Lookup;
 using OperationNameEnum = Brasalia.Core.Api.Models.Stats.Create.Request.TickHash.OperationNameEnum;
 using PlatformApplication = App.Platform.Application;
 using WorkoutCategory = Member.Base.Api.Models.Serialize.WorkoutCategory;
+using ServiceCategory = Brasalia.Core.Api.Models.Serialize.ServiceCategory;
+using ContentProviderCategory = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
+using AnnouncementCategory = Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 
 namespace Member.Base.Services.AppLinkService
 {
@@ -684,7 +687,7 @@ namespace Member.Base.Services.AppLinkService
                     case "index/workout/":
                         long.TryParse(workouts.Groups[2].Value, out var workoutId);
 
-                        var response = await new WorkoutController().IndexAsync(is_featured: true);
+                        var response = await new WorkoutController().IndexAsync();
                         if (response.IsSuccessStatusCode)
                         {
                             var workout = response.Data.Workouts.FirstOrDefault(x => x.Id == workoutId);
@@ -808,7 +811,7 @@ namespace Member.Base.Services.AppLinkService
                                 {
                                     Priority = true
                                 }
-                            }, now: false);
+                            });
 
                             if (response.IsSuccessStatusCode)
                             {

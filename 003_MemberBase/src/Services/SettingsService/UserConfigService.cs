@@ -7,7 +7,6 @@ using App.Platform.Ioc;
 using App.Platform.Services.PreferenceService;
 using System.Linq;
 using System;
-using Brasalia.Core.Exceptions;
 using App.Platform.Exceptions;
 using App.Platform.Api.Network;
 using App.Platform.Localization;
@@ -22,6 +21,7 @@ using Brasalia.Core.Api.Models.MobileApplications.Settings;
 using Brasalia.Core.Api.Models.Profile.Show;
 using Member.Base.Api.Controllers.Shop.Products;
 using Member.Base.Api.Models.ContentProviderProductTypes.Index;
+using ContentProviderCategory = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 
 namespace Member.Base.Services.SettingsService
 {

@@ -19,7 +19,7 @@ namespace Member.Base.Views.BottomToolbars
     /// </summary>
     public class RollersBottomToolbar : App.Platform.Controls.BottomToolbars.RollersBottomToolbar
     {
-        public RollersBottomToolbar WithLocations(bool isLocked, Action onUpdate = null, Func<LocationIndex, string> labelSelector = null, LayoutOptions? layoutOptions = null, bool isAllClubsAllowed = false)
+        public RollersBottomToolbar WithLocations(bool isLocked = false, Action onUpdate = null, Func<LocationIndex, string> labelSelector = null, LayoutOptions? layoutOptions = null, bool isAllClubsAllowed = false)
         {
             EntryCreators.Add(() =>
             {

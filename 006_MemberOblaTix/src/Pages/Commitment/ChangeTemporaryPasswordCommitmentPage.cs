@@ -1,7 +1,6 @@
 using App.Platform.Ioc;
 using App.Platform.Pages.Commitment;
-using App.Platform.Services.PreferencesService;
-using Member.Base.Api.Models.Auth.SignIn;
+using App.Platform.Services.PreferenceService;
 using Xamarin.Forms;
 
 namespace Member.OblaTix.Pages.Commitment

@@ -1,6 +1,6 @@
 using App.Platform.Ioc;
 using App.Platform.Pages.Commitment;
-using App.Platform.Services.PreferencesService;
+using App.Platform.Services.PreferenceService;
 using App.Platform.Utils;
 using System;
 using Xamarin.Forms;

@@ -5,14 +5,11 @@ using App.Platform.Ioc;
 using App.Platform.Pages.Commitment;
 using App.Platform.Utils;
 using Brasalia.Core.Api;
-using Brasalia.Core.Api.Models.Serialize.Membership;
-using Brasalia.Core.Api.Models.Serialize.Session;
 using Member.Base.Api.Controllers.Clubs;
 using Member.Base.Api.Controllers.Schedule;
 using Member.Base.Api.Models.DoorAccessLogs;
 using Member.Base.Api.Models.Occurrences;
 using Member.Base.Pages.Web;
-using Member.Base.Reports;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -83,13 +80,11 @@ namespace Member.OblaTix.Pages.Home
                 Text = Localization.HomePage.ViewMyOblaTix,
                 Command = new AsyncCommand(() =>
                 {
-                    // preventMultipleNavigationTypes keeps repeated taps from stacking several
-                    // account web pages.
                     return NavigationService.NavigateToAsync<CookieWebViewIntent, CookieWebViewPage>(new CookieWebViewIntent()
                     {
                         Title = Localization.WebMyAccount,
                         SourceUrl = "https://app.members-club.example/members/"
-                    }, preventMultipleNavigationTypes: true);
+                    });
                 })
             };
         }

@@ -7,7 +7,6 @@ using Brasalia.Core.Api.Models.Serialize;
 using Brasalia.Core.Api.Models.Serialize.Club;
 using App.Platform.Models.Menu;
 using App.Platform.Pages;
-using Member.Base.Pages.Forms;
 using Member.Base.Pages.Announcement;
 using Member.Base.Pages.Schedule;
 using Member.Base.Pages.ServicePackage;
@@ -17,6 +16,10 @@ using Member.Base.Pages.Web;
 using Member.Base.Pages.Workouts;
 using Xamarin.Forms;
 using MenuItem = App.Platform.Models.Menu.MenuItem;
+using MobileApplicationSection = Brasalia.Core.Api.Models.Serialize.MobileApplicationSection;
+using ServiceCategory = Brasalia.Core.Api.Models.Serialize.ServiceCategory;
+using MobileApplicationWorkout = Brasalia.Core.Api.Models.Serialize.MobileApplicationWorkout;
+using AnnouncementCategory = Brasalia.Core.Api.Models.Serialize.AnnouncementCategory;
 
 namespace Member.OblaTix.Pages.Menu
 {

@@ -3,14 +3,10 @@ using System.Linq;
 using App.Platform.Controls;
 using App.Platform.Controls.BottomToolbars;
 using App.Platform.Ioc;
-using App.Platform.Models.Cells;
 using App.Platform.Utils;
 using App.Platform.ViewModels.Base;
-using Brasalia.Core.Api.Models.Enums;
 using Member.Base;
 using Member.Base.Api.Models.Serialize.Workout;
-using Member.Base.Constants;
-using Member.Base.Models.Workout;
 using Member.Base.Pages.Workouts.TS1;
 using Member.Base.Utils;
 using Member.Base.ViewModels.Cells;
@@ -20,6 +16,8 @@ using Xamarin.Forms;
 
 namespace Member.OblaTix.Pages.Workouts
 {
+    using static App.Platform.Utils.MoreEnumerable;
+
 	public class WorkoutsPage : Base.Pages.Workouts.TS1.WorkoutsPage
 	{
 		#region Properties

@@ -1,7 +1,6 @@
 using System;
 using App.Platform.Controls.BottomToolbars;
 using App.Platform.Ioc;
-using App.Platform.Workers;
 using Member.Base.Views.Filter;
 using Xamarin.Forms;
 

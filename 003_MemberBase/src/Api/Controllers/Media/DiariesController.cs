@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using App.Platform.Api;
 using Brasalia.Core.Api;
 using Brasalia.Core.Api.Models.Diaries;
+using Index = Brasalia.Core.Api.Models.Diaries.Index;
+using Show = Brasalia.Core.Api.Models.Diaries.Show;
 
 namespace Member.Base.Api.Controllers.Media {
 	/// <summary>

@@ -3,15 +3,12 @@ using System.Threading.Tasks;
 using App.Platform.Ioc;
 using App.Platform.Utils;
 using Member.Base.Api.Controllers.Media;
-using Member.Base.Api.Models.Exercise;
 using Member.Base.Api.Models.Serialize.Excercise;
-using Member.Base.Extensions;
 using Member.Base.Utils;
 using Member.Base.ViewModels;
 using Xamarin.Forms;
 using Expandable;
 using Member.Base.Views;
-using Settings = Member.Base.Configuration.Settings;
 
 namespace Member.Base.Pages.Workouts.TS1
 {
@@ -55,19 +52,13 @@ namespace Member.Base.Pages.Workouts.TS1
             KindLabels.SetStyleClass("KindLabels");
             
             NotesTitle.Text = Localization.WorkoutPage.Note;
-            var firstStack = new StackLayout {Spacing = 0}
-                .AddView(SubtitleLabel)
-                .AddView(DescriptionLabel)
-                .AddView(NotesTitle)
-                .AddView(NotesLabel);
+            var firstStack = new StackLayout {Spacing = 0, Children = { SubtitleLabel, DescriptionLabel, NotesTitle, NotesLabel }};
             
             // The Update calls below keep this indicator in step with the expandable block's
             // state.
             _showView = new ShowExpandView(true);
             
-            var secondStack = new StackLayout{ Spacing = 5}
-                .AddView(_showView)
-                .AddView(KindLabels);
+            var secondStack = new StackLayout{ Spacing = 5, Children = { _showView, KindLabels }};
             _kindsLayout = new ExpandableView
             {
                 IsExpanded = true,

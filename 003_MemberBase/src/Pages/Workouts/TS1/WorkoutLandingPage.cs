@@ -38,23 +38,23 @@ namespace Member.Base.Pages.Workouts.TS1
         protected override void SetupControls()
         {
             base.SetupControls();
-            _titleLabel = new ExtendedLabel().SetStyleClass("StackLayoutTextLabelTitle");
+            _titleLabel = new ExtendedLabel().WithStyleClass("StackLayoutTextLabelTitle");
             StartButton.CornerRadius = 20;
         }
 
         protected override void SetupLayout()
         {
-            _pageLayout = new Grid().SetStyleClass("PageLayout");
+            _pageLayout = new Grid().WithStyleClass("PageLayout");
 
-            var descriptionTitleLabel = new Label {Text = "Description"}.SetStyleClass("TitleStyle");
+            var descriptionTitleLabel = new Label {Text = "Description"}.WithStyleClass("TitleStyle");
             DescriptionLabel.SetStyleClass("TextStyle");
 
-            var equipmentsLabel = new Label {Text = "Equipment required"}.SetStyleClass("TitleStyle");
+            var equipmentsLabel = new Label {Text = "Equipment required"}.WithStyleClass("TitleStyle");
             
-            var trainerTitleLabel = new Label {Text = "Trainer notes"}.SetStyleClass("TitleStyle");
+            var trainerTitleLabel = new Label {Text = "Trainer notes"}.WithStyleClass("TitleStyle");
             
-            _trainerText = new Label().SetStyleClass("TrainerText");
-            var gradientBox = new BoxView().SetStyleClass("GradientBox");
+            _trainerText = new Label().WithStyleClass("TrainerText");
+            var gradientBox = new BoxView().WithStyleClass("GradientBox");
             var gradientColor = Resolver.Resolve<IStyleManager>().GetGlobalResource<Color>("ColorsBrasaliaMain");
             var gradientStops = new GradientStopCollection
             {
@@ -64,19 +64,19 @@ namespace Member.Base.Pages.Workouts.TS1
          
             // Alpha runs from zero at 10% of the height to full at the bottom, so the top of the
             // background image shows clear and the lower part blends into the page colour.
-            gradientBox.Background = new LinearGradientBrush(gradientStops, start: new Point(0, 0), end: new Point(0, 1));
+            gradientBox.Background = new LinearGradientBrush(gradientStops, startPoint: new Point(0, 0), endPoint: new Point(0, 1));
            
-            _equipmentsView = new StackLayout().SetStyleClass("EquipmentsView");
+            _equipmentsView = new StackLayout().WithStyleClass("EquipmentsView");
 
             BindableLayout.SetItemTemplate(_equipmentsView, new DataTemplate(GetEquipmentView));
 
-            var topHorizontalLine = new BoxView().SetStyleClass("HorizontalLine");
-            var bottomHorizontalLine = new BoxView().SetStyleClass("HorizontalLine");
-            var backgroundLine = new BoxView().SetStyleClass("HorizontalLine");
+            var topHorizontalLine = new BoxView().WithStyleClass("HorizontalLine");
+            var bottomHorizontalLine = new BoxView().WithStyleClass("HorizontalLine");
+            var backgroundLine = new BoxView().WithStyleClass("HorizontalLine");
 
-            ProgressBar = new BoxView().SetStyleClass("ProgressBarLine");
+            ProgressBar = new BoxView().WithStyleClass("ProgressBarLine");
 
-            var mainScrollContent = new Grid().SetStyleClass("ScrollContent");
+            var mainScrollContent = new Grid().WithStyleClass("ScrollContent");
             mainScrollContent.Children.Add(BackgroundImageControl);
             mainScrollContent.Children.Add(gradientBox);
             mainScrollContent.Children.Add(SubtitleLabel);
@@ -128,9 +128,9 @@ namespace Member.Base.Pages.Workouts.TS1
         protected override void PageLoadedForWorkout()
         {
             base.PageLoadedForWorkout();
-            var duration = Workout.Tags.GetSpecificTagsByCategory(BaseConfig.WorkoutTags.DurationIds).FirstOrDefault();
-            var mainTrainer = Workout.Tags.GetSpecificTagsByCategory(BaseConfig.WorkoutTags.TrainerIds).FirstOrDefault();
-            var equipments = Workout.Tags.GetSpecificTagsByCategory(BaseConfig.WorkoutTags.EquipmentIds);
+            var duration = TagsHelper.GetSpecificTagsByCategory(Workout.Tags, BaseConfig.WorkoutTags.DurationIds).FirstOrDefault();
+            var mainTrainer = TagsHelper.GetSpecificTagsByCategory(Workout.Tags, BaseConfig.WorkoutTags.TrainerIds).FirstOrDefault();
+            var equipments = TagsHelper.GetSpecificTagsByCategory(Workout.Tags, BaseConfig.WorkoutTags.EquipmentIds);
             
             _titleLabel.Text = Workout.Title;
             SubtitleLabel.Text = duration?.Name;
@@ -145,9 +145,9 @@ namespace Member.Base.Pages.Workouts.TS1
         /// </summary>
         View GetEquipmentView()
         {
-            var mainLayout = new Grid().SetStyleClass("EquipmentView");
-            var imageIcon = new Image().SetStyleClass("EquipmentViewIcon");
-            var textLabel = new Label().SetStyleClass("TextStyle").AddStyleClass("EquipmentViewText");
+            var mainLayout = new Grid().WithStyleClass("EquipmentView");
+            var imageIcon = new Image().WithStyleClass("EquipmentViewIcon");
+            var textLabel = new Label { StyleClass = new[] { "TextStyle", "EquipmentViewText" } };
 
             imageIcon.SetBinding(Image.SourceProperty, nameof(Tag.TagImageUrl));
             textLabel.SetBinding(Label.TextProperty, nameof(Tag.Name));

@@ -23,7 +23,6 @@ namespace Brasalia.Core.Api.Models.Serialize.Diary
         [EnumMember(Value = "Exercise Record")]
         ExerciseRecord,
 
-        [EnumMember(Value = "Exercise Record")]
         ExcerciseDiary = ExerciseRecord,
     }
 }

@@ -48,7 +48,6 @@ namespace Brasalia.Core.Api.Models.Serialize.Norm
         [EnumMember(Value = "complex_numeric")]
         ComplexNumeric,
 
-        [EnumMember(Value = "binary_choice")]
         YesNo = BinaryChoice,
     }
 }

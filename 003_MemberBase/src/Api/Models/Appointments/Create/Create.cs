@@ -1,6 +1,7 @@
 using System;
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using Error = Brasalia.Core.Api.Models.Serialize.Error;
 
 namespace Member.Base.Api.Models.Appointments.Create
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Brasalia.Core.Api.Models.Custom;
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
-using Client = Brasalia.Core.Api.Models.Custom.Client;
 
 namespace Member.Base.Api.Models.Clients.Linked
 {

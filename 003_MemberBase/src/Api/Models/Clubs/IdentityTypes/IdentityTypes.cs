@@ -1,5 +1,6 @@
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using IdentitiesType = Brasalia.Core.Api.Models.Serialize.IdentitiesType;
 
 namespace Member.Base.Api.Models.Clubs.IdentityTypes
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using ContentProviderCategory = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 
 namespace Member.Base.Api.Models.ContentProviderCategories.Index
 {

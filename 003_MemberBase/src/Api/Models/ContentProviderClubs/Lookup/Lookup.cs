@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using Club = Brasalia.Core.Api.Models.Serialize.Club;
 
 namespace Member.Base.Api.Models.ContentProviderClubs.Lookup
 {

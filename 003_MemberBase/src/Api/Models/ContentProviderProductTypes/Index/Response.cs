@@ -1,5 +1,6 @@
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using ContentProviderCategory = Brasalia.Core.Api.Models.Serialize.ContentProviderCategory;
 
 namespace Member.Base.Api.Models.ContentProviderProductTypes.Index
 {

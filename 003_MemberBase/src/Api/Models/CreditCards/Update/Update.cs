@@ -1,5 +1,6 @@
 using Brasalia.Core.Api.Models.Serialize;
 using Newtonsoft.Json;
+using CreditCard = Brasalia.Core.Api.Models.Serialize.CreditCard;
 
 namespace Member.Base.Api.Models.CreditCards.Update
 {

@@ -7,7 +7,7 @@ namespace Member.Base.Api.Models.Serialize.Occurrence
   using System.Collections.Generic;
   using System.ComponentModel;
   using System.Linq;
-  using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
+  using ErrorIndex = Brasalia.Core.Api.Models.Serialize.Error.Index;
 
   /// <summary>
   /// Class occurrence as shown for booking, carrying the member's status flags, errors and warnings
@@ -84,7 +84,7 @@ namespace Member.Base.Api.Models.Serialize.Occurrence
     /// <summary>
     /// Throws when the server sends no errors array, because Errors is then null.
     /// </summary>
-    public bool AttendeesCountViolated => this.Errors.Any(e => e.Type == Index.TypeEnum.OccurrenceAttendeesCountViolatedMin);
+    public bool AttendeesCountViolated => this.Errors.Any(e => e.Type == ErrorIndex.TypeEnum.OccurrenceAttendeesCountViolatedMin);
 
     [JsonProperty("lock_version")]
     public Int64 LockVersion { get; set; }
@@ -114,10 +114,10 @@ namespace Member.Base.Api.Models.Serialize.Occurrence
     public List<Action> Actions { get; set; }
 
     [JsonProperty("errors")]
-    public Index[] Errors { get; set; }
+    public ErrorIndex[] Errors { get; set; }
 
     [JsonProperty("warnings")]
-    public Index[] Warnings { get; set; }
+    public ErrorIndex[] Warnings { get; set; }
 
     [JsonProperty("tags")]
     public List<Brasalia.Core.Api.Models.Serialize.Tag.Index> Tags { get; set; }

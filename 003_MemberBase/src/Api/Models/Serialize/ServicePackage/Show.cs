@@ -1,7 +1,6 @@
 namespace Member.Base.Api.Models.Serialize.ServicePackage
 {
   using Brasalia.Core.Api.Fields;
-  using global::Base.Utils.Extensions;
   using Member.Base.Api.Models.Serialize.ServicePackageService;
   using Member.Base.Api.Models.Serialize.UserVisibility;
   using Newtonsoft.Json;

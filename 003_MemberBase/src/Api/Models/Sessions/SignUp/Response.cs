@@ -1,5 +1,6 @@
 using System;
 using Brasalia.Core.Api.Models.Serialize.Error;
+using Index = Brasalia.Core.Api.Models.Serialize.Error.Index;
 namespace Member.Base.Api.Models.Sessions.SignUp
 {
     /// <summary>

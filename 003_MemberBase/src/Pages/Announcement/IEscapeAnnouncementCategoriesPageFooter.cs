@@ -1,0 +1,7 @@
+namespace Member.Base.Pages.Announcement
+{
+	// Optional footer view under the announcement categories list, registered by an app.
+	public interface IEscapeAnnouncementCategoriesPageFooter
+	{
+	}
+}

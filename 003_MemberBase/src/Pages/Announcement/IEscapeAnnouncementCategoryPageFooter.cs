@@ -1,0 +1,7 @@
+namespace Member.Base.Pages.Announcement
+{
+	// Optional footer view under an announcement category, registered by an app.
+	public interface IEscapeAnnouncementCategoryPageFooter
+	{
+	}
+}
