@@ -246,6 +246,7 @@ namespace Member.Base
             public string LogoutButton { get; set; }
             public string MyDevelopmentButton { get; set; }
             public string SettingsButton { get; set; }
+            public string Title { get; set; }
             public string VersionLabelFormat { get; set; }
         }
 

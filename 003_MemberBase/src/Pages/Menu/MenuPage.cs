@@ -95,6 +95,8 @@ namespace Member.Base.Pages.Menu
         {
             base.SetupControls();
 
+            // Forms refuses a flyout page without a title.
+            Title = Localization.MenuPage.Title;
             SetupMenuItems();
 
             MainList = new StackLayout();
