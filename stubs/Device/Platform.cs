@@ -1,5 +1,6 @@
 // Phone stand-in: Xamarin.Forms' platform part (one main thread running a queue, timers, ticker, device info, system resources).
 using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -8,6 +9,40 @@ using Xamarin.Forms.Internals;
 
 namespace Phone
 {
+    // The phone's network: counts the app's requests in flight, so a screen is printed only once their answers are in.
+    public class Network : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        public static int Busy;
+        public static DateTime LastDone;
+
+        public static void Watch() => DiagnosticListener.AllListeners.Subscribe(new Network());
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                Interlocked.Increment(ref Busy);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                LastDone = DateTime.UtcNow;
+                Interlocked.Decrement(ref Busy);
+            }
+        }
+
+        public void OnCompleted()
+        {
+        }
+
+        public void OnError(Exception error)
+        {
+        }
+    }
+
     public static class MainLoop
     {
         static readonly BlockingCollection<Action> Queue = new BlockingCollection<Action>();
@@ -38,7 +73,8 @@ namespace Phone
                 bool timerSoon;
                 lock (Timers)
                     timerSoon = Timers.Any(t => t.Due <= now.AddMilliseconds(600));
-                if (now >= end || settle && !timerSoon && now - lastWork >= TimeSpan.FromMilliseconds(Busy == 0 || WaitingForUser() ? 100 : 1500))
+                var quiet = now - (Network.Busy > 0 ? now : Network.LastDone > lastWork ? Network.LastDone : lastWork);
+                if (now >= end || settle && !timerSoon && quiet >= TimeSpan.FromMilliseconds(Busy == 0 || WaitingForUser() ? 300 : 1500))
                     return;
                 if (Queue.TryTake(out var action, 10))
                 {
@@ -184,6 +220,7 @@ namespace Phone
         // What Forms.Init does on Android, for the calling thread as the main thread.
         public static void Init(string folder)
         {
+            Network.Watch();
             MainLoop.Thread = Thread.CurrentThread;
             SynchronizationContext.SetSynchronizationContext(new MainContext());
             Xamarin.Forms.Device.PlatformServices = new PlatformServices(folder);

@@ -131,6 +131,8 @@ namespace Phone
                 case Button b:
                     var caption = Flat(b.Text);
                     return string.IsNullOrEmpty(caption) ? new List<Item>() : One(b, $"[{caption}]" + (b.IsEnabled ? "" : " (disabled)"), caption);
+                case Image or ImageButton when Icon((View)e) is string icon:
+                    return One(e, $"[icon {icon}]", icon);
                 case InputView i:
                     var shown = Flat(i is Entry { IsPassword: true } ? new string('*', i.Text?.Length ?? 0) : i.Text);
                     return One(i, $"[{Placeholder(i)}: {shown}]");
@@ -153,6 +155,11 @@ namespace Phone
             }
             return new List<Item>();
         }
+
+        // A tappable picture is named by its file, else by its style class.
+        static string Icon(View v) => v is ImageButton || v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+            ? ((v as Image)?.Source ?? (v as ImageButton)?.Source) is FileImageSource f ? f.File : v.StyleClass?.FirstOrDefault()
+            : null;
 
         static string Placeholder(InputView i) => i switch { Entry x => x.Placeholder, Editor x => x.Placeholder, SearchBar x => x.Placeholder, _ => null };
 
