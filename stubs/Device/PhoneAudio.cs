@@ -9,19 +9,21 @@ namespace Phone
     {
         public static readonly List<string> Played = new List<string>();
 
-        public Task<bool> PlayFileAsync(string filename, bool duck = false)
+        public Task<bool> PlayFileAsync(string filename, bool duck = false) => Task.FromResult(Play(filename, filename));
+
+        static bool Play(string file, string name)
         {
-            if (!File.Exists(filename))
-                return Task.FromResult(false);
-            Played.Add(filename);
-            return Task.FromResult(true);
+            if (!File.Exists(file))
+                return false;
+            Played.Add(name);
+            return true;
         }
 
         public async Task<bool> PlayResourceAsync(string resourceName)
         {
             try
             {
-                return await PlayFileAsync(await ResourceHelper.CachedFile(resourceName));
+                return Play(await ResourceHelper.CachedFile(resourceName), resourceName);
             }
             catch
             {

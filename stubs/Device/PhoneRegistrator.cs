@@ -39,7 +39,7 @@ namespace Phone
             // The phone's setting for the club's server; without it the app's own Configuration.json decides.
             var server = Environment.GetEnvironmentVariable("PHONE_SERVER");
             if (!string.IsNullOrEmpty(server))
-                container.RegisterSingle<IConfiguration>(() => new Configuration { BaseUrl = server });
+                container.RegisterSingle<IConfiguration>(() => new Configuration { BaseUrl = server, StripeApiBase = server });
         }
     }
 
@@ -71,7 +71,7 @@ namespace Phone
         }
     }
 
-    // No push messages reach this phone: nothing is subscribed and none are shown.
+    // No push messages reach this phone: nothing is subscribed and none are shown; the `push` command opens one.
     public class PhonePush : IPushNotificationService
     {
         public bool Enabled { get; private set; }
@@ -88,7 +88,16 @@ namespace Phone
 
         public Task<List<AppLinkData>> Notifications() => Task.FromResult(new List<AppLinkData>());
 
-        public AppLinkData ParseNotification(object notification) => new AppLinkData();
+        // An opened notification's data (JSON of Firebase's keys), read as 004's ParseNotification reads its bundle.
+        public AppLinkData ParseNotification(object notification)
+        {
+            var d = Newtonsoft.Json.Linq.JObject.Parse((string)notification);
+            return new AppLinkData
+            {
+                Link = Uri.TryCreate((string)d["applink"], UriKind.Absolute, out var link) ? link : null,
+                Message = (string)d["message"], CommunicationId = (string)d["communication_id"], OccurrenceId = (long?)d["occurrence_id"], Date = DateTime.UtcNow
+            };
+        }
     }
 
     public class PhoneBrowser : IBrowserService

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using ExtendedSwitch = App.Platform.Controls.ExtendedSwitch;
 
 namespace Phone
 {
@@ -27,6 +28,7 @@ namespace Phone
         static readonly List<Dialog> Dialogs = new List<Dialog>();
         static readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> Rows = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         static readonly ConditionalWeakTable<View, object> RowItem = new ConditionalWeakTable<View, object>();
+        static readonly ConditionalWeakTable<object, object> Watched = new ConditionalWeakTable<object, object>();
         static List<Page> _shown = new List<Page>();
 
         static Page Root => Application.Current?.MainPage?.Navigation.ModalStack.LastOrDefault() ?? Application.Current?.MainPage;
@@ -67,6 +69,8 @@ namespace Phone
         // What the renderer does as pages come and go: Appearing/Disappearing, and the page is on a platform.
         public static bool Sync()
         {
+            if (Application.Current?.MainPage is Page main && main.Width < 0)
+                main.Layout(new Rectangle(Point.Zero, Xamarin.Forms.Device.Info.ScaledScreenSize));
             var now = Path(Root, true).ToList();
             if (now.SequenceEqual(_shown))
                 return false;
@@ -97,6 +101,9 @@ namespace Phone
             foreach (var uri in PlatformServices.Opened)
                 sb.AppendLine("opened: " + uri);
             PlatformServices.Opened.Clear();
+            foreach (var sound in PhoneSoundPlayer.Played)
+                sb.AppendLine("sound: " + sound);
+            PhoneSoundPlayer.Played.Clear();
             if (Dialogs.LastOrDefault() is Dialog d)
             {
                 sb.AppendLine($"{d.Kind} {d.Title}".TrimEnd());
@@ -121,6 +128,8 @@ namespace Phone
 
         static List<Item> Walk(Element e)
         {
+            if (e is Picker picker && !Hooked.TryGetValue(picker, out _))
+                Hook(picker);
             if (e is VisualElement v && (!v.IsVisible || v.Opacity <= 0))
                 return new List<Item>();
             switch (e)
@@ -128,6 +137,8 @@ namespace Phone
                 case Label l:
                     var text = Flat(l.Text ?? l.FormattedText?.ToString());
                     return string.IsNullOrEmpty(text) ? new List<Item>() : One(l, text, text);
+                case Button b when string.IsNullOrEmpty(b.Text) && ((b.ImageSource as FileImageSource)?.File ?? App.Platform.AppLayout.GetBackgroundImage(b) ?? b.StyleClass?.FirstOrDefault()) is string icon:
+                    return One(b, $"[icon {icon}]", icon);
                 case Button b:
                     var caption = Flat(b.Text);
                     return string.IsNullOrEmpty(caption) ? new List<Item>() : One(b, $"[{caption}]" + (b.IsEnabled ? "" : " (disabled)"), caption);
@@ -140,26 +151,64 @@ namespace Phone
                     return One(s, s.IsToggled ? "(on)" : "(off)");
                 case Picker p:
                     return One(p, $"<{p.Title}: {(p.SelectedIndex >= 0 ? p.Items[p.SelectedIndex] : "")}>");
+                case App.Platform.Controls.EmbeddedTimePicker t:
+                    return One(t, $"<{t.Time:hh\\:mm}>");
+                case App.Platform.Controls.SkQrCodeImage q:
+                    return One(q, $"[qr {q.QrCodeContent}]");
                 case ActivityIndicator a:
                     return a.IsRunning ? One(a, "(busy)") : new List<Item>();
+                case App.Platform.Pages.Documents.PdfJsWebView d:
+                    return One(d, "document: " + (File.Exists(d.Uri) ? System.IO.Path.GetFileName(d.Uri) : "(none)"));
+                case App.Platform.Controls.VideoView vv:
+                    var video = "video: " + ((vv.Playback as PhoneVideo)?.Url ?? "(stopped)");
+                    return One(vv, video, video);
                 case WebView w:
-                    return One(w, "web: " + (w.Source is UrlWebViewSource u ? u.Url : "(html)"));
+                    return One(w, "web: " + (w.Source is UrlWebViewSource u ? u.Url : "(html)") + Cookies(w));
                 case ListView lv:
                     var cells = ((ITemplatedItemsView<Cell>)lv).TemplatedItems;
                     return Group(new[] { lv.Header as View }, Enumerable.Range(0, cells.Count).Select(n => Row(cells[n])), new[] { lv.Footer as View });
                 case ItemsView iv:
                     return Group(new[] { (iv as StructuredItemsView)?.Header as View }, ItemRows(iv), new[] { (iv as StructuredItemsView)?.Footer as View });
+                case View t when t.GetType().GetProperty("IsToggled")?.GetValue(t) is bool on:
+                    return One(t, on ? "(on)" : "(off)", on ? "(on)" : "(off)");
                 case Layout or Page:
                     var children = ((IElementController)e).LogicalChildren.OfType<View>();
-                    return Group(e is Grid ? children.OrderBy(Grid.GetRow).ThenBy(Grid.GetColumn) : children);
+                    var inside = Group(e is Grid ? children.OrderBy(Grid.GetRow).ThenBy(Grid.GetColumn) : children);
+                    // A tappable area that shows only a picture (a photo to change) is a tappable picture too.
+                    return inside.Count == 0 && e is View { IsEnabled: true } area && children.OfType<Image>().Any() && Icon(area) is string name ? One(e, $"[icon {name}]", name) : inside;
             }
             return new List<Item>();
+        }
+
+        // A picker asked for focus opens its list as a dialog; choosing an item selects it and ends the focus.
+        static readonly ConditionalWeakTable<Picker, object> Hooked = new ConditionalWeakTable<Picker, object>();
+
+        static void Hook(Picker p)
+        {
+            Hooked.Add(p, p);
+            p.FocusChangeRequested += (s, a) =>
+            {
+                if (!a.Focus)
+                    return;
+                a.Result = true;
+                p.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                Dialogs.Add(new Dialog { Kind = "PICKER", Title = p.Title, Buttons = p.Items.Append("Cancel").ToArray(), Cancel = "Cancel", Answer = b =>
+                {
+                    if (p.Items.IndexOf(b) is var n && n >= 0)
+                        p.SelectedIndex = n;
+                    p.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                } });
+            };
         }
 
         // A tappable picture is named by its file, else by its style class.
         static string Icon(View v) => v is ImageButton || v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
             ? ((v as Image)?.Source ?? (v as ImageButton)?.Source) is FileImageSource f ? f.File : v.StyleClass?.FirstOrDefault()
             : null;
+
+        // The cookies the web view sends with its pages (on Android a CookieWebView's list goes to the cookie store).
+        static string Cookies(WebView w) => ((w as App.Platform.Controls.CookieWebView)?.CustomCookies ?? w.Cookies?.GetAllCookies().ToList()) is { Count: > 0 } c
+            ? " cookies: " + string.Join("; ", c.Select(k => $"{k.Name}={Uri.UnescapeDataString(k.Value)}")) : "";
 
         static string Placeholder(InputView i) => i switch { Entry x => x.Placeholder, Editor x => x.Placeholder, SearchBar x => x.Placeholder, _ => null };
 
@@ -208,6 +257,17 @@ namespace Phone
                 yield break;
             }
             var old = Rows.GetValue(iv, _ => new Dictionary<object, View>());
+            // A replaced item gets a fresh view from its template, as a real list does.
+            if (iv.ItemsSource is System.Collections.Specialized.INotifyCollectionChanged source && !Watched.TryGetValue(source, out _))
+            {
+                Watched.Add(source, iv);
+                source.CollectionChanged += (_, e) =>
+                {
+                    if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace && Rows.TryGetValue(iv, out var rows))
+                        foreach (var o in e.OldItems)
+                            rows.Remove(o);
+                };
+            }
             var now = new Dictionary<object, View>();
             foreach (var item in items)
             {
@@ -233,6 +293,8 @@ namespace Phone
                 ?? list.FirstOrDefault(x => name(x).Contains(text, StringComparison.OrdinalIgnoreCase));
         }
 
+        static Element Popup(Element e) => e == null || e is App.Platform.Popups.BasePopup ? e : Popup(e.Parent);
+
         // A touch where TEXT is shown: the innermost button, tap gesture or list row around it gets it; a label before a switch toggles it.
         public static string Tap(string text)
         {
@@ -246,7 +308,9 @@ namespace Phone
                 return null;
             }
             var (bar, body, _) = Current();
-            var hit = Match(bar.Concat(body), text, i => i.Name);
+            // An open popup covers the page: only what it shows can be touched.
+            var popup = body.Select(i => Popup(i.Element)).LastOrDefault(p => p != null);
+            var hit = Match(popup == null ? bar.Concat(body) : body.Where(i => Popup(i.Element) == popup), text, i => i.Name);
             if (hit == null)
                 return $"no \"{text}\" on the screen";
             if (hit.Element is ToolbarItem ti)
@@ -254,13 +318,27 @@ namespace Phone
                 ((IMenuItemController)ti).Activate();
                 return null;
             }
+            var next = body.IndexOf(hit) + 1;
+            if (hit.Element is Label && next < body.Count && body[next].Element is Switch or ExtendedSwitch { IsEnabled: true })
+            {
+                if (body[next].Element is Switch sw)
+                    sw.IsToggled = !sw.IsToggled;
+                else
+                    ((View)body[next].Element).GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped((View)body[next].Element);
+                return null;
+            }
             for (var x = hit.Element; x != null && !(x is Page); x = x.Parent)
             {
-                if (x is Button b)
+                if (x is Button { InputTransparent: false } b)
                 {
                     if (!b.IsEnabled)
                         return $"\"{text}\" is disabled";
                     b.SendClicked();
+                    return null;
+                }
+                if (x is ImageButton ib)
+                {
+                    ((IButtonController)ib).SendClicked();
                     return null;
                 }
                 if (x is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
@@ -282,12 +360,6 @@ namespace Phone
                     return null;
                 }
             }
-            var next = body.IndexOf(hit) + 1;
-            if (next > 0 && next < body.Count && body[next].Element is Switch sw)
-            {
-                sw.IsToggled = !sw.IsToggled;
-                return null;
-            }
             return $"nothing to tap at \"{text}\"";
         }
 
@@ -303,8 +375,8 @@ namespace Phone
                 return null;
             }
             var body = Current().Body;
-            var fields = body.Select((item, n) => (item, n)).Where(f => f.item.Element is InputView || f.item.Element is Picker)
-                .SelectMany(f => new[] { f.item.Element is Picker p ? p.Title : Placeholder((InputView)f.item.Element), f.n > 0 && body[f.n - 1].Element is Label ? body[f.n - 1].Name : null }
+            var fields = body.Select((item, n) => (item, n)).Where(f => f.item.Element is InputView || f.item.Element is Picker || f.item.Element is App.Platform.Controls.EmbeddedTimePicker)
+                .SelectMany(f => new[] { f.item.Element is Picker p ? p.Title : Placeholder(f.item.Element as InputView), f.n > 0 && body[f.n - 1].Element is Label ? body[f.n - 1].Name : null }
                     .Where(name => !string.IsNullOrEmpty(name) && (rest.Length == name.Length || rest.Length > name.Length && rest[name.Length] == ' ') && rest.StartsWith(name, StringComparison.OrdinalIgnoreCase))
                     .Select(name => (Name: name, Field: (VisualElement)f.item.Element)))
                 .OrderByDescending(f => f.Name.Length).ToList();
@@ -316,9 +388,13 @@ namespace Phone
                 return $"\"{field}\" can't be typed in";
             if (view is Picker picker && !picker.Items.Contains(text))
                 return $"no \"{text}\" in \"{field}\"";
+            if (view is App.Platform.Controls.EmbeddedTimePicker && !TimeSpan.TryParse(text, out _))
+                return $"not a time: {text}";
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
             if (view is Picker pk)
                 pk.SelectedIndex = pk.Items.IndexOf(text);
+            else if (view is App.Platform.Controls.EmbeddedTimePicker tp)
+                tp.Time = TimeSpan.Parse(text);
             else if (view is InputView input)
             {
                 input.Text = text.Length > input.MaxLength ? text.Substring(0, input.MaxLength) : text;
@@ -326,6 +402,21 @@ namespace Phone
             }
             view.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
             return null;
+        }
+
+        // `swipe left|right`: the carousel on the screen moves to its next or previous item.
+        public static string Swipe(string way)
+        {
+            foreach (var item in Current().Body)
+                for (var e = item.Element; e != null; e = e.Parent)
+                    if (e is CarouselView c)
+                    {
+                        var n = c.Position + (way == "left" ? 1 : -1);
+                        if (n >= 0 && n < (c.ItemsSource?.Cast<object>().Count() ?? 0))
+                            c.Position = n;
+                        return null;
+                    }
+            return "nothing to swipe";
         }
 
         // The phone's back key: closes an open alert, else goes to the top page (pops a modal or a page, as the app decides).

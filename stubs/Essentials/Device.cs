@@ -36,7 +36,15 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        static NetworkAccess _access = NetworkAccess.Internet;
+
+        // The phone's network switch (the phone's `network on|off` command); switching raises ConnectivityChanged.
+        public static NetworkAccess NetworkAccess
+        {
+            get => _access;
+            set => ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs { NetworkAccess = _access = value });
+        }
+
         public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
     }
 
@@ -69,7 +77,12 @@ namespace Xamarin.Essentials
 
     public static class Launcher
     {
-        public static Task<bool> TryOpenAsync(Uri uri) => Task.FromResult(true);
+        // Hands the address to the phone, which opens it in the app for it (browser, store).
+        public static Task<bool> TryOpenAsync(Uri uri)
+        {
+            Xamarin.Forms.Device.OpenUri(uri);
+            return Task.FromResult(true);
+        }
     }
 
     public class ShareFile

@@ -1,8 +1,9 @@
-// Stand-in for Xamarin.MediaGallery (namespace NativeMedia): this phone has no gallery or camera, so a pick
-// comes back with no file and a capture with none, as when the user cancels.
+// Stand-in for Xamarin.MediaGallery (namespace NativeMedia): the phone's gallery is the files in its Folder (set by the phone);
+// a pick takes the first of a wanted kind (none: as when the user cancels); there is no camera, so a capture gives none.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace NativeMedia
@@ -23,14 +24,29 @@ namespace NativeMedia
 
     public class MediaPickResult
     {
-        public IEnumerable<IMediaFile> Files { get; } = Array.Empty<IMediaFile>();
+        public IEnumerable<IMediaFile> Files { get; set; } = Array.Empty<IMediaFile>();
+    }
+
+    class GalleryFile : IMediaFile
+    {
+        public string Path;
+        public string NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(Path);
+        public string Extension => System.IO.Path.GetExtension(Path).TrimStart('.');
+        public string ContentType => (Extension == "mp4" ? "video/" : "image/") + Extension.Replace("jpg", "jpeg");
+        public Task<Stream> OpenReadAsync() => Task.FromResult<Stream>(File.OpenRead(Path));
     }
 
     public static class MediaGallery
     {
+        public static string Folder;
+
         public static Task<MediaPickResult> PickAsync(int selectionLimit, params MediaFileType[] types)
         {
-            return Task.FromResult(new MediaPickResult());
+            var files = Directory.Exists(Folder) ? Directory.GetFiles(Folder).OrderBy(f => f).Select(f => new GalleryFile { Path = f }) : Enumerable.Empty<GalleryFile>();
+            return Task.FromResult(new MediaPickResult
+            {
+                Files = files.Where(f => types.Contains(f.ContentType.StartsWith("video") ? MediaFileType.Video : MediaFileType.Image)).Take(selectionLimit).ToList()
+            });
         }
 
         public static Task<IMediaFile> CapturePhotoAsync()

@@ -23,7 +23,9 @@ On("DELETE", "sessions", r => { s.Logout(r.Token); return Ok(); }, anon: true);
 On("PUT", "sessions/change_password", r => s.ChangePassword(r.Member, r.J["user"] as JObject));
 On("PUT", "sessions/restore_password", r => s.RestorePassword((string)r.J.SelectToken("user.email")), anon: true);
 On("POST", "sessions/sign_up", r => s.SignUp(r.J["user"] as JObject), anon: true);
-On("GET", "versions/check", r => new JObject { ["version"] = "0.0.1", ["url"] = "" }, anon: true);
+On("GET", "versions/check", r => new JObject { ["version"] = s.D["app_version"] ?? "0.0.1", ["url"] = $"https://play.google.com/store/apps/details?id=com.{r.J["app"]}.member" }, anon: true);
+// The app store publishing a new release of the app (no app calls this; a test does).
+On("PUT", "versions", r => { s.D["app_version"] = r.J["version"]; return Ok(); }, anon: true);
 On("GET", "users/profile", r => s.Profile(r.Member));
 On("PUT", "users/profile", r => s.UpdateProfile(r.Member, r.J["user"] as JObject, r.Files));
 On("DELETE", "users/profile/delete", r => s.Delete(r.Member, (string)r.J["password"]));
@@ -129,6 +131,7 @@ On("POST", "shop/shop/purchase", r => s.Purchase(r.Member, r.J["purchases"], (st
 On("POST", "shop/shop/subscribe", r => s.Subscribe(r.Member, (long?)r.J["service_package_id"] ?? 0, (string)r.J["promocode"]));
 On("POST", "shop/payments/wallet/checkout", r => s.PayWallet(r.Member, (long?)r.J.SelectToken("wallet.order_id")));
 On("POST", "shop/payments/cash/checkout", r => s.PayCash(r.Member, (long?)r.J.SelectToken("cash.order_id")));
+On("POST", "shop/payments/stripe/checkout", r => s.PayCard(r.Member, r.J["stripe"] as JObject));
 
 // Media, workouts and tags
 On("PUT", "tags/stars/touch", r => s.Star(r.Member, r.J["star"] as JObject));
@@ -182,18 +185,23 @@ async Task Handle(HttpListenerContext hc)
     {
         using var body = new MemoryStream();
         await rq.InputStream.CopyToAsync(body);
-        var r = new Req { Method = rq.HttpMethod, Token = rq.Headers["X-Brasalia-Token"] };
+        // The token comes as a header or, right after log-in, as the session cookie the log-in answer set.
+        var r = new Req { Method = rq.HttpMethod, Token = rq.Headers["X-Brasalia-Token"] ?? rq.Cookies["brasalia_token"]?.Value };
         // GET sends its request as ?json=..., the rest as a JSON body or, with attachments, as the "json" part of a multipart body.
         var json = HttpUtility.ParseQueryString(rq.Url.Query)["json"];
         json = rq.ContentType?.StartsWith("multipart/form-data") == true ? Multipart(body.ToArray(), rq.ContentType, r.Files)
             : body.Length > 0 ? Encoding.UTF8.GetString(body.ToArray()) : json;
-        r.J = string.IsNullOrWhiteSpace(json) ? new JObject() : Parse(json);
+        r.J = string.IsNullOrWhiteSpace(json) || path.StartsWith("/v1/") ? new JObject() : Parse(json);
         path = path == "/api/unified/tags/tags" ? path + ".json" : path;
         lock (s)
         {
             if (path.StartsWith("/files/") || path.StartsWith("/calendar/"))
             {
                 (type, bytes) = s.File(path) ?? throw new ApiError(404, new JObject { ["exception"] = "No such file" });
+            }
+            else if (path.StartsWith("/v1/") || path == "/billing/accept")
+            {
+                bytes = Encoding.UTF8.GetBytes(s.Billing(path).ToString(Formatting.None));
             }
             else if (path == "/api/unified/healthcheck")
             {
@@ -213,7 +221,13 @@ async Task Handle(HttpListenerContext hc)
                     throw Unauthorized();
                 }
                 r.Id = match.Groups.Count > 1 ? long.Parse(match.Groups[1].Value) : 0;
-                bytes = Encoding.UTF8.GetBytes(route.Handler(r).ToString(Formatting.None));
+                // A handler answering null means "204 No Content".
+                var answer = route.Handler(r);
+                if (answer?.SelectToken("identity.brasalia_token") is JValue session)
+                {
+                    hc.Response.SetCookie(new Cookie("brasalia_token", (string)session, "/"));
+                }
+                (status, bytes) = answer == null ? (204, []) : (status, Encoding.UTF8.GetBytes(answer.ToString(Formatting.None)));
             }
         }
     }

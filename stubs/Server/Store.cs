@@ -19,7 +19,9 @@ class Occ
     public JObject Service, Trainer, Location;
     public string Room;
     public int Size, Filled, WaitBase, Lock = 1;
-    public bool Individual;
+    public bool Individual, ReadOnly;
+    public JObject Map;
+    public Dictionary<long, JObject> Spots = new();
     public List<long> Joined = new(), Waiting = new();
     public HashSet<long> Rated = new(), Prompted = new();
 }
@@ -35,6 +37,8 @@ class Store
     readonly List<Occ> occs = new();
     readonly TimeZoneInfo tz;
     long next = 5000;
+    readonly HashSet<string> cards = new();
+    bool accepting;
 
     public Store(string seed, string baseUrl)
     {
@@ -66,7 +70,7 @@ class Store
                 {
                     Id = OccId(day, t), At = Utc(day, (string)c["time"]), Service = service, Trainer = Get("trainers", (long)c["trainer_id"]),
                     Location = Get("locations", (long)c["location_id"]), Room = (string)c["room"], Size = (int)service["group_size"],
-                    Filled = (int?)c["filled"] ?? 0, WaitBase = (int?)c["waiting"] ?? 0
+                    Filled = (int?)c["filled"] ?? 0, WaitBase = (int?)c["waiting"] ?? 0, Map = c["room_map"] as JObject, ReadOnly = (bool?)c["readonly"] == true
                 });
             }
         }
@@ -230,6 +234,7 @@ class Store
     {
         var p = Person(m);
         p["linked_clients"] = new JArray(Family(m).Select(Client));
+        p["gocardless_mandates"] ??= new JArray();
         return new JObject { ["user"] = p };
     }
 
@@ -259,13 +264,19 @@ class Store
             // An attachment is "multipart://<part name>"; without that part it stays as it was.
             m[k] = u[k] is JValue { Value: string s } && s.StartsWith("multipart://") ? (upload.TryGetValue(s[12..], out var f) ? Save(f) : m[k]) : u[k];
         }
+        if ((long?)m["home_location_id"] != null)
+        {
+            Settle(m, "home_location");
+        }
         return Profile(m);
     }
 
     public JObject Permissions(JObject m, JObject u)
     {
         var p = u?.SelectToken("hashed_permissions.client") ?? new JObject();
-        m["hashed_permissions"] = new JObject { ["book_for"] = p["book_for"] ?? new JArray(), ["email_redirection_for"] = p["email_redirection_for"] ?? new JArray() };
+        var who = (long?)u?["id"] ?? (long)m["id"];
+        CheckClient(m, who);
+        Member(who)["hashed_permissions"] = new JObject { ["book_for"] = p["book_for"] ?? new JArray(), ["email_redirection_for"] = p["email_redirection_for"] ?? new JArray() };
         return Profile(m);
     }
 
@@ -286,6 +297,7 @@ class Store
             throw Fail("password_confirmation", "confirmation", "The passwords don't match", "user");
         }
         m["_password"] = pw;
+        Settle(m, "temporary_password");
         return new JObject { ["user"] = new JObject { ["errors"] = new JArray() } };
     }
 
@@ -303,7 +315,7 @@ class Store
     public JObject SignUp(JObject u)
     {
         u ??= new JObject();
-        foreach (var k in new[] { "name", "email", "password" }.Where(k => string.IsNullOrWhiteSpace((string)u[k])))
+        foreach (var k in new[] { "name", "email" }.Where(k => string.IsNullOrWhiteSpace((string)u[k])))
         {
             throw Fail(k, "presence", $"The {k} can't be blank", "user");
         }
@@ -335,8 +347,11 @@ class Store
         {
             tokens.Remove(t);
         }
-        return new JObject();
+        return null;
     }
+
+    // Doing what a pending confirmation asks for settles it.
+    static void Settle(JObject m, string type) => m["_confirmations"]?.Where(x => (string)x["type"] == type).ToList().ForEach(x => x.Remove());
 
     public JObject Confirm(JObject m, JObject c)
     {
@@ -366,9 +381,10 @@ class Store
         var joined = o.Joined.Contains(client);
         var wait = o.Waiting.IndexOf(client);
         var actions = new JArray();
-        if (o.At > now)
+        // A readonly class is shown but not booked here; a service's _late_cancel_hours (default 2) is its late-cancel window.
+        if (o.At > now && !o.ReadOnly)
         {
-            actions.Add(joined ? (o.At - now < TimeSpan.FromHours(2) ? "late_cancel" : "cancel") : wait >= 0 ? "leave" : count >= o.Size ? "wait" : "join");
+            actions.Add(joined ? (o.At - now < TimeSpan.FromHours((double?)o.Service["_late_cancel_hours"] ?? 2) ? "late_cancel" : "cancel") : wait >= 0 ? "leave" : count >= o.Size ? "wait" : "join");
         }
         var j = new JObject
         {
@@ -377,12 +393,14 @@ class Store
             ["service_id"] = o.Service["id"], ["service_title"] = o.Service["service_title"], ["service_description"] = o.Service["_description"],
             ["service_logo_url"] = o.Service["logo_url"], ["service_category_id"] = o.Service["_category_id"], ["activity_category_id"] = o.Service["_activity_category_id"],
             ["service_group_size"] = o.Size, ["attended_clients_count"] = count, ["position_on_waiting_list"] = wait >= 0 ? o.WaitBase + wait + 1 : 0,
-            ["is_joined"] = joined, ["is_waiting"] = wait >= 0, ["is_readonly"] = o.At <= now, ["is_requested"] = false, ["lock_version"] = o.Lock,
+            ["is_joined"] = joined, ["is_waiting"] = wait >= 0, ["is_readonly"] = o.At <= now || o.ReadOnly, ["is_requested"] = false, ["lock_version"] = o.Lock,
             ["show_free_spaces"] = true, ["actions"] = actions, ["can_be_rated"] = CanRate(o, client), ["can_be_prompted"] = CanPrompt(o, client)
         };
         if (form)
         {
-            j["with_room_map"] = false;
+            j["with_room_map"] = o.Map != null;
+            j["room_map_spot_id"] = o.Spots.GetValueOrDefault(client)?["id"];
+            j["room_map_spot_number"] = o.Spots.GetValueOrDefault(client)?["number"];
             j["errors"] = new JArray();
             j["warnings"] = new JArray();
             j["tags"] = new JArray();
@@ -412,7 +430,8 @@ class Store
     public JObject RoomMap(long id)
     {
         var o = FindOcc(id);
-        return new JObject { ["occurrence"] = new JObject { ["id"] = o.Id, ["trainer"] = new JObject { ["id"] = o.Trainer["id"], ["title"] = o.Trainer["name"] }, ["occurrence_client_spots"] = new JArray() } };
+        return new JObject { ["occurrence"] = new JObject { ["id"] = o.Id, ["trainer"] = new JObject { ["id"] = o.Trainer["id"], ["title"] = o.Trainer["name"] }, ["room_map"] = o.Map,
+            ["occurrence_client_spots"] = new JArray(o.Spots.Values.Select(x => new JObject { ["id"] = x["id"], ["reserved"] = true, ["room_map_spot"] = x })) } };
     }
 
     public JObject Act(JObject m, long id, string action, JObject j)
@@ -423,9 +442,11 @@ class Store
         var full = o.Filled + o.Joined.Count >= o.Size;
         var joined = o.Joined.Contains(client);
         var waiting = o.Waiting.Contains(client);
+        var spot = o.Map?["spots"]?.FirstOrDefault(x => (long)x["id"] == ((long?)j["room_map_spot_id"] ?? 0)) as JObject;
         var error = o.At <= DateTime.UtcNow ? "past" : action switch
         {
-            "join" or "precheck" => joined ? "already_booked" : full ? "occurrence_attendees_count_violated_min" : null,
+            "join" or "precheck" => joined ? "already_booked" : full ? "occurrence_attendees_count_violated_min"
+                : spot != null && o.Spots.ContainsValue(spot) ? "spot_unavailable" : null,
             "wait" => joined || waiting ? "already_booked" : full ? null : "waiting_list_conflicts",
             "cancel" or "late_cancel" => joined ? null : "is_already_cancelled",
             "leave" => waiting ? null : "is_already_cancelled",
@@ -441,6 +462,10 @@ class Store
         {
             o.Joined.Add(client);
             o.Waiting.Remove(client);
+            if (spot != null)
+            {
+                o.Spots[client] = spot;
+            }
         }
         else if (action == "wait")
         {
@@ -450,6 +475,7 @@ class Store
         {
             o.Joined.Remove(client);
             o.Waiting.Remove(client);
+            o.Spots.Remove(client);
         }
         o.Lock += action == "precheck" ? 0 : 1;
         return new JObject { ["occurrence"] = OccJson(o, client, true) };
@@ -561,6 +587,7 @@ class Store
         var j = (JObject)Out(c);
         var p = Get("service_packages", (long)c["_package_id"]);
         j["service_package"] = Package(m, p);
+        j["future_installment_dates"] = new JArray();
         if ((bool)p["subscribable"])
         {
             var d = Date(c["assigned_at"]).Value;
@@ -677,7 +704,8 @@ class Store
             ["payment_intent"] = new JObject
             {
                 ["flow"] = "api", ["order_id"] = order["id"],
-                ["payment_layouts"] = new JArray(Layout("api", "wallet", wallet), Layout("api", "cash", true), Layout("stripe", "stripe", true))
+                ["payment_layouts"] = new JArray(Layout("api", "wallet", wallet), Layout("api", "cash", true), Layout("stripe", "stripe", true),
+                    Layout("gocardless", "gocardless", true), Layout("spreedly", "spreedly_globalpayments", true))
             }
         };
     }
@@ -711,6 +739,30 @@ class Store
         var o = Order(m, id);
         o["_payment"] = "cash";
         return new JObject { ["order"] = Purchased(o, new JArray()) };
+    }
+
+    // The billing service's stand-in (Stripe's API, where the app's card calls go, at /v1/...): it declines every card
+    // unless a test's own call (/billing/accept) has told it to accept them; an accepted card's token pays one order.
+    public JObject Billing(string path)
+    {
+        if (path == "/billing/accept")
+        {
+            accepting = true;
+            return new JObject();
+        }
+        if (!accepting)
+        {
+            throw new ApiError(402, new JObject { ["error"] = new JObject { ["type"] = "card_error", ["code"] = "card_declined", ["message"] = "Your card was declined." } });
+        }
+        var id = $"pm_{++next}";
+        cards.Add(id);
+        return new JObject { ["id"] = id, ["object"] = "payment_method", ["type"] = "card" };
+    }
+
+    public JObject PayCard(JObject m, JObject stripe)
+    {
+        var o = Order(m, (long?)stripe?["order_id"]);
+        return cards.Remove((string)stripe["payment_method_token"] ?? "") ? Complete(m, o, "Card") : throw Fail("payment_method_token", "card_declined", "The card was declined");
     }
 
     public JObject PayWallet(JObject m, long? id)
@@ -791,7 +843,7 @@ class Store
     {
         ["wallets"] = m["_wallet"] is JObject w ? new JArray(new JObject
         {
-            ["id"] = w["id"], ["name"] = w["name"], ["amount"] = (long)w["balance"] / 100.0, ["wallet_balance"] = Money((long)w["balance"]), ["user_id"] = m["id"],
+            ["id"] = w["id"], ["name"] = w["name"], ["amount"] = (long)w["balance"], ["wallet_balance"] = Money((long)w["balance"]), ["user_id"] = m["id"],
             ["disabled"] = false, ["is_amount_expirable"] = w["expires_at"]?.Type == JTokenType.String, ["expires_at"] = w["expires_at"]
         }) : new JArray()
     };

@@ -88,9 +88,13 @@ namespace Member.Tests.Support
     /// <summary>The phone stand-in running the app against a club; Do sends one command and returns the screen.</summary>
     public sealed class Phone : Stand
     {
-        public Phone(Club club, string folder = null)
+        public Phone(Club club, string folder = null) : this(club.Url, folder)
+        {
+        }
+
+        public Phone(string server, string folder = null)
             : base("Device", $"\"{folder ?? Directory.CreateTempSubdirectory("phone").FullName}\"",
-                info => info.Environment["PHONE_SERVER"] = club.Url)
+                info => info.Environment["PHONE_SERVER"] = server)
         {
             Screen = Read();
         }

@@ -149,6 +149,7 @@ namespace App.Platform.Pages
 
         protected void DefaultLoadingLayout()
         {
+            _originalContent = Content;
             var grid = new Grid();
             grid.Children.Add(ActivityIndicator);
 

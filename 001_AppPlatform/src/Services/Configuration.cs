@@ -45,5 +45,7 @@ namespace App.Platform.Services
     public long ClubId { get; set; }
 
     public long? VirtualLocationId { get; set; }
+
+    public string StripeApiBase { get; set; }
   }
 }

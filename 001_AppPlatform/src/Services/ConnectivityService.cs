@@ -128,9 +128,9 @@ namespace App.Platform.Services
         {
             if (e.NetworkAccess != NetworkAccess.None)
             {
-                // On regaining access, a server-invalid state becomes BothInvalid and any other
-                // state becomes NoInternet.
-                CurrentConnectivityStatus = CurrentConnectivityStatus == ConnectivityStatus.ServerInvalid ? ConnectivityStatus.BothInvalid : ConnectivityStatus.NoInternet;
+                // On regaining access, a server-invalid state becomes InternetOkServerInvalid and
+                // any other state becomes Ok.
+                CurrentConnectivityStatus = CurrentConnectivityStatus == ConnectivityStatus.ServerInvalid ? ConnectivityStatus.InternetOkServerInvalid : ConnectivityStatus.Ok;
 
                 ConnectivityStatusChanged?.Invoke(CurrentConnectivityStatus);
                 _tcsInternetConnection.TrySetResult(true);

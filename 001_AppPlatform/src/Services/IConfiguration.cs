@@ -13,5 +13,6 @@ namespace App.Platform.Services
         string UrlScheme { get; }
         long ClubId { get; }
         long? VirtualLocationId { get; }
+        string StripeApiBase { get; }
     }
 }

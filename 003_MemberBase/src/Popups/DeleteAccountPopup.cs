@@ -145,6 +145,7 @@ namespace Member.Base.Popups
 	            var errorMessage = result.Errors?.FirstOrDefault(x => x.Type == Index.TypeEnum.Invalid);
 	            if (errorMessage is not null)
 	            {
+		            _statusLabel.Text = result.ErrorMessage;
 		            _statusLabel.IsVisible = true;
 	            }
 	            else

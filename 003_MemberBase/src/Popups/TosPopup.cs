@@ -48,7 +48,8 @@ namespace Member.Base.Popups {
             bottomSeparatorBox.SetStyleClass("BottomBarSeparator");
 
             // label with the title
-            _titleLabel = new Label();
+            var localization = Resolver.Resolve<Localization>().TosPopup;
+            _titleLabel = new Label { Text = localization.Title };
             _titleLabel.SetStyleClass("TitleLabel");
 
 
@@ -62,12 +63,14 @@ namespace Member.Base.Popups {
 
             // agree to accept button 
             _agreeButton = new Button {
+                Text = localization.Agree,
                 Command = new Command(OnNextTos)
             };
             _agreeButton.SetStyleClass("AgreeButton");
 
             // decline button 
             _declineButton = new Button {
+                Text = localization.Decline,
                 Command = new Command(Close),
             };
             _declineButton.SetStyleClass("DeclineButton");

@@ -110,8 +110,13 @@ namespace Member.Base.Services
 
         public async Task<PurchaseResult> PurchaseContentProviderProduct( params Member.Base.Api.Models.Serialize.ContentProviderProduct.Index[] products )
         {
-            // A quantity of zero or less is sent as one. Product is not set here, so the terms
-            // step depends on whatever was stored by the previous purchase.
+            // A quantity of zero or less is sent as one. Product carries the cart's names and total
+            // (shipping included) to the payment pages.
+            Product = new PurchaseProduct
+            {
+                Name  = string.Join( ", ", products.Select( x => x.Name ) ),
+                Price = new Money { Amount = products.Sum( x => ( x.Price.Amount + x.ShippingFee.Amount ) * Math.Max( x.Quantity, 1 ) ), CurrencyCode = products.FirstOrDefault()?.Price.CurrencyCode },
+            };
             var purchases = products.Select( x => new Brasalia.Core.Api.Models.Serialize.Purchase.Form
             {
                 Quantity    = x.Quantity <= 0 ? 1 : x.Quantity,
@@ -129,8 +134,8 @@ namespace Member.Base.Services
                 return null;
             }
 
-            // Top-ups skip the balance check and keep the previous Product, since they are the way
-            // to add money to the wallet.
+            // Top-ups skip the balance check, since they are the way to add money to the wallet.
+            Product = new PurchaseProduct { Name = topUp.Name, Price = topUp.Price };
             var purchases = new List< Brasalia.Core.Api.Models.Serialize.Purchase.Form >
             {
                 new()

@@ -44,6 +44,7 @@ namespace Member.Base.Views
 		private Label _quantity;
 		private Label _editQuantity;
 		private Label _totalPrice;
+		private Label _unitPrice;
 
 		public CartItemView()
 		{
@@ -121,7 +122,7 @@ namespace Member.Base.Views
 												Children =
 												{
 													new Label { Text = Localization.CartPage.ItemUnitPrice },
-													Bind(new Label { StyleClass = new[] { "CartItemCellLabelValue" } }, $"{nameof(Index.Price)}.PrettyPrice", Label.TextProperty)
+													(_unitPrice = new Label { StyleClass = new[] { "CartItemCellLabelValue" } })
 												}
 											},
 
@@ -188,6 +189,7 @@ namespace Member.Base.Views
 			// whatever visibility they already have.
 			if (BindingContext is Index product)
 			{
+				_unitPrice.Text = MoneyHelper.PrettyPrice1(product.Price);
 				product.PropertyChanged += (sender, e) => {
 					if (e.PropertyName == nameof(Index.IsEditMode))
 					{

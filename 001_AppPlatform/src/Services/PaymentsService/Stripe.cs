@@ -25,6 +25,8 @@ namespace App.Platform.Services.PaymentsService
             // This sets a process-wide static key, so the last constructed instance decides the
             // key for every call.
             StripeConfiguration.ApiKey = secretKey;
+            // The card service's address is a setting (Configuration.json StripeApiBase); unset is Stripe's own.
+            StripeConfiguration.StripeClient = new StripeClient(secretKey, apiBase: Configuration.StripeApiBase);
         }
         
         // Actions

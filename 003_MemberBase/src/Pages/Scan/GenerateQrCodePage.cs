@@ -98,8 +98,8 @@ namespace Member.Base.Pages.Scan
             // These handlers stop and restart the countdown while the app is in the background;
             // Destroy unsubscribes them, so pairing them keeps the page from being held by the
             // application.
-            Resolver.Resolve<Application>().OnApplicationMinimized += OnApplicationMinimized;
-            Resolver.Resolve<Application>().OnApplicationMaximized += OnApplicationMaximized;
+            Resolver.Resolve<App.Platform.Application>().OnApplicationMinimized += OnApplicationMinimized;
+            Resolver.Resolve<App.Platform.Application>().OnApplicationMaximized += OnApplicationMaximized;
         }
 
         protected override void SetupLayout()
@@ -250,8 +250,8 @@ namespace Member.Base.Pages.Scan
             _carousel.IsVisible = false;
             _timer?.Dispose();
 
-            Resolver.Resolve<Application>().OnApplicationMinimized -= OnApplicationMinimized;
-            Resolver.Resolve<Application>().OnApplicationMaximized -= OnApplicationMaximized;
+            Resolver.Resolve<App.Platform.Application>().OnApplicationMinimized -= OnApplicationMinimized;
+            Resolver.Resolve<App.Platform.Application>().OnApplicationMaximized -= OnApplicationMaximized;
 
             // Undoes the screen-sharing protection turned on in ShowQrCode.
             Resolver.Resolve<ISecureService>().DisableProtection();

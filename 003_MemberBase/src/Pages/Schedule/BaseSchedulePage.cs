@@ -108,7 +108,7 @@ namespace Member.Base.Pages.Schedule
 
         protected Api.Models.Serialize.Trainer.Index SelectedTrainer => SelectedTrainers?.FirstOrDefault()?.GetModel<Api.Models.Serialize.Trainer.Index>();
 
-        protected List<RollerEntryItemValueViewModel> FoundTrainers { get; set; }
+        protected List<RollerEntryItemValueViewModel> FoundTrainers { get; set; } = new List<RollerEntryItemValueViewModel>();
 
         protected List<RollerEntryItemValueViewModel> SelectedTrainers { get; set; } = new List<RollerEntryItemValueViewModel>();
 

@@ -101,7 +101,7 @@ namespace Member.Base.Pages.Settings
             {
                 // Only the first error is shown, even when several are returned.
                 Index error = response.Data.User.Errors[0];
-                string message = string.Empty;
+                string message = null;
                 // Messages are looked up by field, then by error type; if either lookup misses,
                 // message ends up null and the unknown-error text is used.
                 Localization.SettingsChangePasswordPage.Errors.TryGetValue(error.On, out var errorLocalization);

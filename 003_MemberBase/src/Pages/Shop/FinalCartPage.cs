@@ -47,6 +47,9 @@ namespace Member.Base.Pages.Shop
         {
             base.SetupControls();
 
+            BillingName = new Label(); BillingStreet = new Label(); BillingCity = new Label(); BillingCode = new Label(); BillingCountry = new Label();
+            ShippingName = new Label(); ShippingStreet = new Label(); ShippingCity = new Label(); ShippingCode = new Label(); ShippingCountry = new Label();
+            SubTotalValue = new Label(); ShippingValue = new Label(); TotalValue = new Label();
             CarouselIndicatorView = new IndicatorView();
             NavigableElementHelper.SetStyleClass(CarouselIndicatorView, "IndicatorView");
             // The height is half the screen width in device-independent units: a 1080-pixel-wide

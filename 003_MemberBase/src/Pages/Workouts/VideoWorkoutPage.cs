@@ -157,6 +157,10 @@ namespace Member.Base.Pages.Workouts
             if (Model == null)
                 return;
 
+            // The text area held the loading spinner; it gets its labels back here.
+            BottomLayout.Children.Clear();
+            BottomLayout.Children.Add(new StackLayout { Children = { TitleLabel, SubtitleLabel } });
+            BottomLayout.Children.Add(new StackLayout { Children = { DescriptionLabel } });
             TitleLabel.Text = Model.Title;
             SubtitleLabel.Text = Model.SubTitle;
             DescriptionLabel.Text = Model.Description;

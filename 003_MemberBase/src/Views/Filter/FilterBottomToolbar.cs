@@ -592,11 +592,9 @@ namespace Member.Base.Views.Filter
         {
             _popup = Resolver.Resolve<FilterClassesPopup>();
 
-            // Routes section changes to the popup's FilterChanged while it is open.
-            ChangedCallback += () =>
-            {
-                _popup.FilterChanged?.Invoke();
-            };
+            // Routes section changes to the popup's FilterChanged while it is open: subscribed once, ahead of the
+            // page's reload, so the popup is loading before the new count can arrive.
+            ChangedCallback = OnPopupFilterChanged + (ChangedCallback - OnPopupFilterChanged);
 
             // The popup receives both the prebuilt default items and the creators.
             _popup.SetupLayout(ChangedCallback, _defaultItems);
@@ -613,6 +611,8 @@ namespace Member.Base.Views.Filter
             // Cleared so Update(object) ignores counts when no popup is open.
             _popup = null;
         }
+
+        private void OnPopupFilterChanged() => _popup?.FilterChanged?.Invoke();
 
         public override void Update(object obj)
         {

@@ -40,6 +40,19 @@ namespace Member.OblaTix.Pages.Schedule
 
 		private Picker _picker;
 
+		protected override void SetupBottomBar()
+		{
+			var toolbar = Resolver.Resolve<Base.Views.Filter.FilterBottomToolbar>();
+			toolbar.WithTrainers(GetTrainerRollerEntryItem, OnSearchAsync);
+			toolbar.WithValues(GetClassTypeRollerEntryItem);
+			toolbar.WithFavourite(GetShowStarredRollerEntryItem);
+			toolbar.WithLocations(GetLocationsRollerEntryItem);
+			toolbar.ChangedCallback = ReloadContent;
+			toolbar.Compleated = ReloadContent;
+			toolbar.Build();
+			BottomToolbar = toolbar;
+		}
+
 		protected override void SetupToolbar()
 		{
 			var clients = RuntimeSettings.LinkedClients;

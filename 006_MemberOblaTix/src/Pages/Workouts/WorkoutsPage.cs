@@ -50,14 +50,20 @@ namespace Member.OblaTix.Pages.Workouts
 			bottomToolbar.Compleated += FilteringCompleted;
 			// The factory lambda reads the tag field and the current selection when it is invoked,
 			// not when it is registered.
-			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Classes, SortPosition = 0, SetItemsSource = _classTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedClasses = obj; }, SelectedValues = { SelectedClasses } }, GetFilterItemView);
-			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Duration, SortPosition = 1, SetItemsSource = _durationTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedDuration = obj; }, SelectedValues = { SelectedDuration } }, GetFilterItemView);
-			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Trainers, SortPosition = 2, SetItemsSource = _trainerTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedTrainer = obj; }, SelectedValues = { SelectedTrainer } }, GetFilterItemView);
-			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Equipment, SortPosition = 3, SetItemsSource = _equipmentTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedEquipment = obj; }, SelectedValues = { SelectedEquipment } }, GetFilterItemView);
+			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => WithSelected(new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Classes, SortPosition = 0, SetItemsSource = _classTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedClasses = obj; } }, SelectedClasses), GetFilterItemView);
+			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => WithSelected(new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Duration, SortPosition = 1, SetItemsSource = _durationTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedDuration = obj; } }, SelectedDuration), GetFilterItemView);
+			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => WithSelected(new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Trainers, SortPosition = 2, SetItemsSource = _trainerTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedTrainer = obj; } }, SelectedTrainer), GetFilterItemView);
+			bottomToolbar.WithValues<RollerEntryItemValueViewModel>(() => WithSelected(new RollerEntryItem<RollerEntryItemValueViewModel> { Title = TextResource.Equipment, SortPosition = 3, SetItemsSource = _equipmentTags, SetNamesSelector = OnNameSelector, SetUpadateAction = obj => { SelectedEquipment = obj; } }, SelectedEquipment), GetFilterItemView);
 			// A false first value clears ShowStarred to null. Any other value, including an empty
 			// list, sets it to true, so the property only ever holds null or true from here.
 			bottomToolbar.WithFavourite(() => new RollerEntryItem<object> { SortPosition = 4, SelectedValue = ShowStarred == true, SetUpadateAction = v => { ShowStarred = v.FirstOrDefault() as bool? == false ? null : true; } });
 			BottomToolbar = bottomToolbar;
+		}
+
+		static RollerEntryItem<RollerEntryItemValueViewModel> WithSelected(RollerEntryItem<RollerEntryItemValueViewModel> entry, List<RollerEntryItemValueViewModel> selected)
+		{
+			entry.SelectedValues.AddRange(selected);
+			return entry;
 		}
 
 		string OnNameSelector(List<object> objects)

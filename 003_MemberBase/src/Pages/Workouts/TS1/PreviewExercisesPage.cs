@@ -5,7 +5,7 @@ using Member.Base.Api.Controllers.Media;
 using Member.Base.Api.Models.Serialize.Excercise;
 using Member.Base.CollectionItems;
 using Member.Base.CollectionItems.TS1;
-using CollectionPreviewExerciseCell = Member.Base.CollectionItems.TS1.CollectionPreviewExerciseCell;
+using CollectionPreviewExerciseCell = Member.Base.CollectionItems.CollectionPreviewExerciseCell;
 using Member.Base.ViewModels.Cells;
 using Xamarin.Forms;
 

@@ -1,7 +1,7 @@
 using App.Platform.Ioc;
 using Member.Base.CollectionItems;
 using Member.Base.CollectionItems.TS1;
-using CollectionWorkoutCell = Member.Base.CollectionItems.TS1.CollectionWorkoutCell;
+using CollectionWorkoutCell = Member.Base.CollectionItems.CollectionWorkoutCell;
 using Member.Base.ViewModels.Cells;
 using Xamarin.Forms;
 
