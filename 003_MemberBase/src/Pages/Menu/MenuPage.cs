@@ -62,7 +62,7 @@ namespace Member.Base.Pages.Menu
 
             var itemLabel = new Label();
             itemLabel
-                .WithStyleClass("ItemTitle")
+                .SetStyleClass("ItemTitle")
                 .SetBinding(Label.TextProperty, "Title");
                 
 

@@ -38,23 +38,23 @@ namespace Member.Base.Pages.Workouts.TS1
         protected override void SetupControls()
         {
             base.SetupControls();
-            _titleLabel = new ExtendedLabel().WithStyleClass("StackLayoutTextLabelTitle");
+            _titleLabel = new ExtendedLabel().SetStyleClass("StackLayoutTextLabelTitle");
             StartButton.CornerRadius = 20;
         }
 
         protected override void SetupLayout()
         {
-            _pageLayout = new Grid().WithStyleClass("PageLayout");
+            _pageLayout = new Grid().SetStyleClass("PageLayout");
 
-            var descriptionTitleLabel = new Label {Text = "Description"}.WithStyleClass("TitleStyle");
+            var descriptionTitleLabel = new Label {Text = "Description"}.SetStyleClass("TitleStyle");
             DescriptionLabel.SetStyleClass("TextStyle");
 
-            var equipmentsLabel = new Label {Text = "Equipment required"}.WithStyleClass("TitleStyle");
+            var equipmentsLabel = new Label {Text = "Equipment required"}.SetStyleClass("TitleStyle");
             
-            var trainerTitleLabel = new Label {Text = "Trainer notes"}.WithStyleClass("TitleStyle");
+            var trainerTitleLabel = new Label {Text = "Trainer notes"}.SetStyleClass("TitleStyle");
             
-            _trainerText = new Label().WithStyleClass("TrainerText");
-            var gradientBox = new BoxView().WithStyleClass("GradientBox");
+            _trainerText = new Label().SetStyleClass("TrainerText");
+            var gradientBox = new BoxView().SetStyleClass("GradientBox");
             var gradientColor = Resolver.Resolve<IStyleManager>().GetGlobalResource<Color>("ColorsBrasaliaMain");
             var gradientStops = new GradientStopCollection
             {
@@ -66,17 +66,17 @@ namespace Member.Base.Pages.Workouts.TS1
             // background image shows clear and the lower part blends into the page colour.
             gradientBox.Background = new LinearGradientBrush(gradientStops, startPoint: new Point(0, 0), endPoint: new Point(0, 1));
            
-            _equipmentsView = new StackLayout().WithStyleClass("EquipmentsView");
+            _equipmentsView = new StackLayout().SetStyleClass("EquipmentsView");
 
             BindableLayout.SetItemTemplate(_equipmentsView, new DataTemplate(GetEquipmentView));
 
-            var topHorizontalLine = new BoxView().WithStyleClass("HorizontalLine");
-            var bottomHorizontalLine = new BoxView().WithStyleClass("HorizontalLine");
-            var backgroundLine = new BoxView().WithStyleClass("HorizontalLine");
+            var topHorizontalLine = new BoxView().SetStyleClass("HorizontalLine");
+            var bottomHorizontalLine = new BoxView().SetStyleClass("HorizontalLine");
+            var backgroundLine = new BoxView().SetStyleClass("HorizontalLine");
 
-            ProgressBar = new BoxView().WithStyleClass("ProgressBarLine");
+            ProgressBar = new BoxView().SetStyleClass("ProgressBarLine");
 
-            var mainScrollContent = new Grid().WithStyleClass("ScrollContent");
+            var mainScrollContent = new Grid().SetStyleClass("ScrollContent");
             mainScrollContent.Children.Add(BackgroundImageControl);
             mainScrollContent.Children.Add(gradientBox);
             mainScrollContent.Children.Add(SubtitleLabel);
@@ -145,8 +145,8 @@ namespace Member.Base.Pages.Workouts.TS1
         /// </summary>
         View GetEquipmentView()
         {
-            var mainLayout = new Grid().WithStyleClass("EquipmentView");
-            var imageIcon = new Image().WithStyleClass("EquipmentViewIcon");
+            var mainLayout = new Grid().SetStyleClass("EquipmentView");
+            var imageIcon = new Image().SetStyleClass("EquipmentViewIcon");
             var textLabel = new Label { StyleClass = new[] { "TextStyle", "EquipmentViewText" } };
 
             imageIcon.SetBinding(Image.SourceProperty, nameof(Tag.TagImageUrl));

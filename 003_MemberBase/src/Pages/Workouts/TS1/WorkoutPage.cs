@@ -13,7 +13,7 @@ namespace Member.Base.Pages.Workouts.TS1
         protected override void SetupLayout()
         {
             base.SetupLayout();
-            WorkoutTitle = new Label().WithStyleClass("WorkoutTitle");
+            WorkoutTitle = new Label().SetStyleClass("WorkoutTitle");
             LabelsLayout.Children.Clear();
             LabelsLayout.Children.Add(WorkoutTitle);
             LabelsLayout.Children.Add(SubtitleLabel);

@@ -56,7 +56,7 @@ namespace Member.Base.Pages.Workouts.TS1
 
         protected override void SetupListViewHeader()
         {
-            var grid = new Grid().WithStyleClass("HeaderLayout");
+            var grid = new Grid().SetStyleClass("HeaderLayout");
             _categoryLabel.SetStyleClass("CategoryText");
             grid.Children.Add(_categoryLabel);
             CollectionList.Header = grid;

@@ -17,7 +17,7 @@ namespace Member.Base.Pages.Workouts.TS1
             {
                 Padding = new Thickness(15),
                 Text = "Search Result"
-            }.WithStyleClass("CategoryText");
+            }.SetStyleClass("CategoryText");
             
             CollectionList.Header = headerText;
         }
