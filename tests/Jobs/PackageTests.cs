@@ -13,13 +13,6 @@ namespace Member.Tests.Jobs
     {
         const string Menu = "tap BrasaliaNavigationBarMenu";
 
-        static Phone SignedIn(Club club)
-        {
-            var phone = new Phone(club);
-            phone.SignIn();
-            return phone;
-        }
-
         // The trainer's PT package opened by its link and bought up to the choice of payment method.
         static string ChoosePayment(Phone phone) =>
             phone.Do("link https://app.club.example/#/home/service-categories/overview/7/trainer/201/packages?package_id=4", "tap Buy", "tap CONFIRM");
@@ -30,7 +23,7 @@ namespace Member.Tests.Jobs
         public void ABundleWithTermsIsBoughtFromTheWalletAndItsPackagesShowInMyPackages()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             var list = phone.Do(Menu, "tap Memberships", "tap Classes");
             Assert.Contains("- 10 CLASS PASS", list);
@@ -48,7 +41,7 @@ namespace Member.Tests.Jobs
         public void PayingCashMakesAnOrderThatIsLeftPending()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             Assert.Contains("[Cash]", ChoosePayment(phone));
             Assert.Contains("ALERT Thank you", phone.Do("tap Cash", "tap Buy"));
@@ -60,7 +53,7 @@ namespace Member.Tests.Jobs
         public void TheBillingServiceDeclinesTheCardAndNothingIsBought()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             ChoosePayment(phone);
             phone.Do("tap Pay by credit card (Stripe)", "type Card number 4242", "type Valid thru 12");
@@ -73,7 +66,7 @@ namespace Member.Tests.Jobs
         public void DirectDebitAndSpreedlyOpenTheirPaymentPagesOnTheServer()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             ChoosePayment(phone);
             Assert.Contains($"web: {club.Url}/api/external/gocardless/init_redirect_flow", phone.Do("tap Pay by direct debit"));
@@ -86,7 +79,7 @@ namespace Member.Tests.Jobs
         public void APromoCodeIsCheckedAndAGoodOneLowersThePrice()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             phone.Do(Menu, "tap Memberships", "tap Classes", "tap DROP-IN CLASS", "tap Buy");
             Assert.Contains("[APPLY] (disabled)", phone.Do("type Got a promo code? X", "type Got a promo code?"));
@@ -99,7 +92,7 @@ namespace Member.Tests.Jobs
         public async Task ATopUpPaidByAnAcceptedCardRaisesTheBalance()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
             using (var http = new HttpClient())
                 (await http.PutAsync(club.Url + "/billing/accept", null)).EnsureSuccessStatusCode();
 
@@ -113,7 +106,7 @@ namespace Member.Tests.Jobs
         public void MyPackagesPauseForChosenDatesAndResume()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             Assert.Contains("10 CLASS PASS", MyPackages(phone));
             Assert.Contains("There are no dates for using the pause", phone.Do("tap 10 CLASS PASS", "tap PAUSE"));

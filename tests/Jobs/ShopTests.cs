@@ -7,18 +7,11 @@ namespace Member.Tests.Jobs
     {
         const string Shop = "link https://app.club.example/#/home/shop/merchandise";
 
-        static Phone SignedIn(Club club)
-        {
-            var phone = new Phone(club);
-            phone.SignIn();
-            return phone;
-        }
-
         [Fact]
         public void TheShopLinkLeadsThroughCategoriesAndProductsToAProductsDetails()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             Assert.Contains("- MERCHANDISE", phone.Do(Shop));
             Assert.Matches(@"OBLA WATER BOTTLE\s+£12\.00", phone.Do("tap MERCHANDISE"));
@@ -31,7 +24,7 @@ namespace Member.Tests.Jobs
         public void AProductGoesInTheCartOnceItsQuantityStaysAboveZeroAndTheTotalFollows()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             phone.Do(Shop, "tap MERCHANDISE", "tap OBLA WATER BOTTLE", "tap Add to cart");
             Assert.Matches(@"\n  1\n[\s\S]*\[Added to cart\]", phone.Do("tap Added to cart"));
@@ -44,7 +37,7 @@ namespace Member.Tests.Jobs
         public void TheEditedBillingAddressIsUsedAndPayingFromTheWalletEmptiesTheCart()
         {
             using var club = new Club();
-            using var phone = SignedIn(club);
+            using var phone = Phone.SignedIn(club);
 
             phone.Do(Shop, "tap MERCHANDISE", "tap OBLA WATER BOTTLE", "tap Add to cart", "tap 1", "tap Proceed to purchase");
             Assert.Contains("ALERT Saved", phone.Do("type Town Camden", "tap Save"));

@@ -111,6 +111,14 @@ namespace Member.Tests.Support
             return Screen;
         }
 
+        /// <summary>A phone on which the member has just signed in.</summary>
+        public static Phone SignedIn(Club club)
+        {
+            var phone = new Phone(club);
+            phone.SignIn();
+            return phone;
+        }
+
         /// <summary>Signs in from a fresh start and returns the first screen after it.</summary>
         public string SignIn(string email = "jane@example.com", string password = "secret1")
             => Do("tap Get started", $"type Email {email}", $"type Password {password}", "tap Log in");
