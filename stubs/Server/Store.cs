@@ -340,7 +340,7 @@ class Store
     {
         if (password != (string)m["_password"])
         {
-            throw Fail("password", "invalid", "The password is wrong");
+            throw Fail("password", "type", "The password is wrong");
         }
         m.Remove();
         foreach (var t in tokens.Where(t => t.Value == (long)m["id"]).Select(t => t.Key).ToList())
@@ -968,7 +968,7 @@ class Store
         return new JObject { ["subscribable_calendar_link"] = $"{Base}/calendar/{m["_calendar"]}.ics" };
     }
 
-    // ---- files: uploads, the member's class calendar, a PDF and blank images ----
+    // ---- files: uploads, the member's class calendar, a PDF, blank images and an empty video ----
 
     public (string Type, byte[] Data)? File(string path)
     {
@@ -987,7 +987,8 @@ class Store
             return ("text/calendar", Encoding.UTF8.GetBytes(ics.Append("END:VCALENDAR\r\n").ToString()));
         }
         return path.EndsWith(".pdf") ? ("application/pdf", Pdf($"{D["club"]["name"]}: {Path.GetFileNameWithoutExtension(path)}"))
-            : path.EndsWith(".png") || path.EndsWith(".jpg") ? ("image/png", Png) : null;
+            : path.EndsWith(".png") || path.EndsWith(".jpg") ? ("image/png", Png)
+            : path.EndsWith(".mp4") ? ("video/mp4", [0, 0, 0, 16, .. "ftypisom"u8, 0, 0, 2, 0]) : null;
     }
 
     static string Ics(DateTime d) => d.ToString("yyyyMMdd'T'HHmmss'Z'", CultureInfo.InvariantCulture);

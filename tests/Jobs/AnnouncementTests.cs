@@ -20,6 +20,7 @@ namespace Member.Tests.Jobs
             Assert.Contains("[icon ToolbarStarFilledButton]", phone.Do("tap ToolbarStarButton"));
             Assert.Contains("[icon ToolbarStarFilledButton]", phone.Do("back", "tap New spin bikes"));
             Assert.Contains("[icon ToolbarStarButton]", phone.Do("tap ToolbarStarFilledButton", "back", "tap New spin bikes"));
+            Assert.Matches(@"document: \w+\.mp4", phone.Do("back", "tap Yoga for beginners"));
         }
 
         [Fact]

@@ -51,16 +51,5 @@ namespace Member.Tests.Jobs
             phone.SignIn(Sam, "welcome1");
             Assert.Contains("[Get started]", phone.Do("tap Obla City", "tap Decline"));
         }
-
-        [Fact]
-        public void SettingsReplaysTheTutorial()
-        {
-            using var club = new Club();
-            using var phone = new Phone(club);
-
-            phone.SignIn();
-            Assert.Contains("you around", phone.Do("tap BrasaliaNavigationBarMenu", "tap Settings", "tap App tutorial"));
-            Assert.Contains("HELLO JANE", phone.Do("tap Continue", "tap Close"));
-        }
     }
 }

@@ -26,7 +26,7 @@ namespace Member.Tests.Jobs
             using var phone = Phone.SignedIn(club);
 
             var list = phone.Do(Menu, "tap Memberships", "tap Classes");
-            Assert.Contains("- 10 CLASS PASS", list);
+            Assert.Matches(@"- 10 CLASS PASS\s+£80\.00", list);
             Assert.Contains("- STARTER BUNDLE", list);
             Assert.Contains("Bundle classes expire after one month.", phone.Do("tap STARTER BUNDLE", "tap Buy"));
             Assert.Matches(@"Wallet balance\s+£50\.00[\s\S]*Balance remaining\s+£25\.00", phone.Do("tap I agree"));
@@ -35,6 +35,8 @@ namespace Member.Tests.Jobs
 
             Assert.Contains("DROP-IN CLASS", MyPackages(phone));
             Assert.Contains("£25.00", phone.Do(Menu, "tap Settings", "tap OBLA CREDIT"));
+            Assert.Contains("ALERT Not enough balance", phone.Do("back", Menu, "tap Memberships", "tap Classes", "tap 10 CLASS PASS", "tap Buy"));
+            Assert.Contains("- TOP UP 20", phone.Do("tap Top up"));
         }
 
         [Fact]
@@ -108,10 +110,12 @@ namespace Member.Tests.Jobs
             using var club = new Club();
             using var phone = Phone.SignedIn(club);
 
-            Assert.Contains("10 CLASS PASS", MyPackages(phone));
+            Assert.Matches(@"10 CLASS PASS\s+28 OF 30 REMAINING\s+£80\.00", MyPackages(phone));
             Assert.Contains("There are no dates for using the pause", phone.Do("tap 10 CLASS PASS", "tap PAUSE"));
 
-            var change = phone.Do("tap OK", "back", "tap MONTHLY UNLIMITED", "tap PAUSE", "tap Change");
+            var shown = Regex.Match(phone.Do("tap OK", "back", "tap MONTHLY UNLIMITED", "tap PAUSE"), "From .+ until .+").Value;
+            Assert.Contains(shown, phone.Do("tap Change", "tap UPDATE"));
+            var change = phone.Do("tap Change");
             var start = change.Split('\n').Where(l => l.StartsWith("  - ")).ElementAt(1)[4..].Trim();
             var since = DateTime.Parse(start, CultureInfo.InvariantCulture);
             var range = FormattableString.Invariant($"From {since:d MMM yyyy} until {since.AddDays(14):d MMM yyyy}");

@@ -99,7 +99,8 @@ namespace Member.Tests.Jobs
             Assert.Contains("[: 4242]", billing);
             Assert.Contains("12 Fleet Street", billing);
             Assert.Contains("ALERT Saved", phone.Do("tap Billing address", "type Address line 1 1 High Street", "tap Save"));
-            Assert.Contains("1 High Street", phone.Do("tap OK", Link + "/billing"));
+            Assert.Contains("ALERT Saved", phone.Do("tap OK", "type Town Leeds", "tap Save"));
+            Assert.Matches(@"1 High Street[\s\S]*Leeds", phone.Do("tap OK", Link + "/billing"));
 
             Assert.Contains("Total £45.00", phone.Do("tap All transactions"));
             Assert.Matches(@"== Receipt(.|\n)*document: \w+\.pdf", phone.Do("tap MONTHLY UNLIMITED"));

@@ -99,6 +99,7 @@ namespace Member.Tests.Jobs
             Assert.Contains("Your current balance is £50.00", phone.Do("open Member.Base.Popups.TopUpPopup"));
             Assert.Contains("Amount below minimum", phone.Do("type Top up amount 20", "tap CONFIRM"));
             Assert.Contains("SHEET Choose payment method", phone.Do("type Top up amount 50", "tap CONFIRM"));
+            Assert.Matches(@"Pay in cash at the club.\s+£50\.00", phone.Do("tap Cash"));
         }
     }
 }

@@ -75,7 +75,7 @@ namespace Member.Tests.Jobs
             var video = phone.Do("tap Morning Stretch", "tap Start");
             Assert.Contains("video: (stopped)", video);
             Assert.Contains("Wake up gently.", video);
-            Assert.Contains("video: https://video.example.com/morning-stretch", phone.Do("tap video"));
+            Assert.Contains($"video: {club.Url}/files/morning-stretch.mp4", phone.Do("tap video"));
         }
 
         [Fact]

@@ -22,13 +22,27 @@ namespace App.Platform.Controls
 			});
 		}
 
+		// An index set before the items is kept until they come.
+		int pendingIndex = -1;
+
 		/// <summary>
 		/// -1 when nothing is selected; an index outside the items clears the selection.
 		/// </summary>
 		public int SelectedIndex
 		{
 			get => ItemsSource?.Cast<object>().ToList().IndexOf(SelectedItem) ?? -1;
-			set => SelectedItem = ItemsSource?.Cast<object>().ElementAtOrDefault(value);
+			set
+			{
+				pendingIndex = ItemsSource == null ? value : -1;
+				SelectedItem = ItemsSource?.Cast<object>().ElementAtOrDefault(value);
+			}
+		}
+
+		protected override void OnPropertyChanged(string propertyName = null)
+		{
+			base.OnPropertyChanged(propertyName);
+			if (propertyName == ItemsSourceProperty.PropertyName && pendingIndex >= 0)
+				SelectedIndex = pendingIndex;
 		}
 	}
 }

@@ -1,21 +1,22 @@
 namespace App.Platform.Popups
 {
     /// <summary>
-    /// How a popup or alert was closed. The confirmation popup closes with Ok or Cancel and the
-    /// plain alert with Accept or Reject, so the names callers test for share those values.
+    /// How a popup or alert was closed. The confirmation popup closes with Ok or Cancel, the plain
+    /// alert with Accept or Reject and the other popups with Done, Finish or Continue; callers test
+    /// a confirmation for any of the names of going on, so those share one value.
     /// </summary>
     public enum PopupResult
     {
         None,
         Ok,
         Cancel,
-        Done,
         Default = None,
         Accept = Ok,
         OK = Ok,
         Yes = Ok,
         Positive = Ok,
         Right = Ok,
+        Done = Ok,
         Reject = Cancel,
         Finish = Done,
         Continue = Done,

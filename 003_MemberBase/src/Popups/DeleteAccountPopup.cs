@@ -142,7 +142,7 @@ namespace Member.Base.Popups
 	            // Only an error of this one type keeps the popup open with the status label shown,
 	            // so the member can retype the password; any other failure closes the popup with
 	            // Cancel.
-	            var errorMessage = result.Errors?.FirstOrDefault(x => x.Type == Index.TypeEnum.Invalid);
+	            var errorMessage = result.Errors?.FirstOrDefault(x => x.Type == Index.TypeEnum.Type);
 	            if (errorMessage is not null)
 	            {
 		            _statusLabel.Text = result.ErrorMessage;

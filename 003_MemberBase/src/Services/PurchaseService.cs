@@ -135,7 +135,7 @@ namespace Member.Base.Services
             }
 
             // Top-ups skip the balance check, since they are the way to add money to the wallet.
-            Product = new PurchaseProduct { Name = topUp.Name, Price = topUp.Price };
+            Product = new PurchaseProduct { Name = topUp.Name, Price = new Money { Amount = topUp.Price.Amount * quantity, CurrencyCode = topUp.Price.CurrencyCode } };
             var purchases = new List< Brasalia.Core.Api.Models.Serialize.Purchase.Form >
             {
                 new()

@@ -285,9 +285,10 @@ namespace Member.Base.Pages.Settings
             }
             else
             {
-                // On success the profile is reloaded so the model matches what the server stored.
-                // The bindings are not rebound here, so they stay on the old model object.
+                // On success the profile is reloaded so the model matches what the server stored,
+                // and the entries are bound to the reloaded model.
                 await LoadPageAsync();
+                SetBindingsToItems();
 
                 await DialogService.PushConfirmationPopup(Localization.SettingsEditBillingAddressPage.Success, GlobalConfig.ToUpperPopUpIfConfigured(Localization.SettingsEditBillingAddressPage.SuccessMessage), Localization.SettingsEditBillingAddressPage.Ok);
             }
