@@ -29,8 +29,8 @@ namespace App.Platform.Api
             where TResultMessage : ResponseMessage
         {
             // Captured before the await, while the caller's stack is still intact. Detection
-            // matches only the method name "LoadPageAsync".
-            var loadPageFrame = new System.Diagnostics.StackTrace().GetFrames()?.FirstOrDefault(x => x.GetMethod()?.Name == "LoadPageAsync");
+            // matches the method name "LoadPageAsync" or its async state machine type.
+            var loadPageFrame = new System.Diagnostics.StackTrace().GetFrames()?.FirstOrDefault(x => x.GetMethod()?.Name == "LoadPageAsync" || (x.GetMethod()?.DeclaringType?.Name?.StartsWith("<LoadPageAsync>", StringComparison.Ordinal) ?? false));
 
             try
             {
