@@ -221,7 +221,15 @@ namespace App.Platform.Api.Network
 					savedETagEntity.RequestBlobbed = queryJson;
 					savedETagEntity.ResponseBlobbed = taskResultString;
 
-					await _repository.SaveAsync(savedETagEntity);
+					try
+					{
+						await _repository.SaveAsync(savedETagEntity);
+					}
+					catch (Exception ex)
+					{
+						taskCompletionSource.TrySetException(ex);
+						return;
+					}
 				}
 
 				taskCompletionSource.SetResult(task.Result);
