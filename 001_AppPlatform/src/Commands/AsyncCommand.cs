@@ -31,8 +31,9 @@ namespace App.Platform.Commands
                     IsExecuting = true;
                     await _execute();
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    ErrorHandler?.Invoke(ex);
                 }
                 finally
                 {
