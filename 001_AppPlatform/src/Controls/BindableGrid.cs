@@ -73,8 +73,15 @@ namespace App.Platform.Controls
             {
                 if (RowDefinitions.Count > 0)
                 {
-                    // Removes a definition from the front, so the later children keep indices
-                    // beyond the new count; only the total matches.
+                    int removedRow = (int)child.GetValue(Grid.RowProperty);
+                    foreach (View view in Children)
+                    {
+                        int row = Grid.GetRow(view);
+                        if (row > removedRow)
+                            Grid.SetRow(view, row - 1);
+                    }
+                    // Removes a definition from the front; the later children move up one row,
+                    // so the indices stay within the new count.
                     RowDefinitions.RemoveAt(0);
                     _row--;
                 }
