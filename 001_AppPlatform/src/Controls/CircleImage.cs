@@ -87,7 +87,7 @@ namespace App.Platform.Controls
 		private void UpdateBorder(bool forceUpdate = false){
 
 			// Half the smaller side: a 120 by 80 image gets a radius of 40.
-			if (forceUpdate) {
+			if (forceUpdate || BorderRadius == -1) {
 				var minValue = Math.Min(Width, Height);
 				_effect.BorderRadius = 0.5f * (float) minValue;
 			} else {
