@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Web;
 using Xamarin.Forms;
@@ -34,9 +35,9 @@ namespace App.Platform.Controls
 			if (e.Url.StartsWith("player://")) {
 				// Cancelling keeps the web view on the player page.
 				e.Cancel = true;
-                // Any player message clears the paused flag; only a pause message sets it again.
-                _paused = false;
 				var uri = new Uri(e.Url);
+                // Any player message other than a time or duration report clears the paused flag; only a pause message sets it again.
+                if (uri.Host != "getcurrenttime" && uri.Host != "duration") _paused = false;
 
 				if (uri.Host == "start") {
 					ParseTime(uri);
@@ -52,7 +53,7 @@ namespace App.Platform.Controls
 					StatusChanged?.Invoke(VideoNetworksStatus.Ended);
 				} else if (uri.Host == "getcurrenttime") {
 					// A missing or unreadable time gives 0, since TryParse writes 0 on failure.
-					float.TryParse(HttpUtility.ParseQueryString(uri.Query).Get("time"), out var time);
+					float.TryParse(HttpUtility.ParseQueryString(uri.Query).Get("time"), NumberStyles.Float, CultureInfo.InvariantCulture, out var time);
 					Seconds = time;
 					GetCurrentPercent();
 					// Progress is not reported while paused.
@@ -60,7 +61,7 @@ namespace App.Platform.Controls
 						StatusChanged?.Invoke(VideoNetworksStatus.Playing);
 					}
 				} else if (uri.Host == "duration") {
-					float.TryParse(HttpUtility.ParseQueryString(uri.Query).Get("time"), out var time);
+					float.TryParse(HttpUtility.ParseQueryString(uri.Query).Get("time"), NumberStyles.Float, CultureInfo.InvariantCulture, out var time);
 					Duration = time;
 				}
 			}
@@ -81,7 +82,7 @@ namespace App.Platform.Controls
 		public async void SetCurrentPercent(float percent) {
 			try {
 				var time = Duration * percent;
-				await EvaluateJavaScriptAsync($"player.setCurrentTime({time})");
+				await EvaluateJavaScriptAsync($"player.setCurrentTime({time.ToString(CultureInfo.InvariantCulture)})");
 			} catch (Exception) {
 			}
 		}
@@ -110,13 +111,13 @@ namespace App.Platform.Controls
 
             float time;
 
-			float.TryParse(durationQuery, out time);
+			float.TryParse(durationQuery, NumberStyles.Float, CultureInfo.InvariantCulture, out time);
 			Duration = time;
 
-			float.TryParse(percentQuery, out time);
+			float.TryParse(percentQuery, NumberStyles.Float, CultureInfo.InvariantCulture, out time);
 			Percent = time;
 
-			float.TryParse(secondsQuery, out time);
+			float.TryParse(secondsQuery, NumberStyles.Float, CultureInfo.InvariantCulture, out time);
 			Seconds = time;
 		}
 
