@@ -22,6 +22,7 @@ namespace App.Platform.Controls
 
                 if (_isLoading)
                 {
+                    _childrenBackup.Clear();
                     _childrenBackup.AddRange(Children);
                     Children.Clear();
                     Children.Add(ActivityIndicator);
