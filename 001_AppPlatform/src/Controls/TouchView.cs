@@ -97,9 +97,9 @@ namespace App.Platform.Controls
             _k = (float)(Width / CanvasSize.Width);
             var current = new Point(args.Location.X * _k, args.Location.Y * _k);
 
-            // Scaled by _k so the tap radius stays constant in view units whatever the canvas
-            // density.
-            _isTap = (_startPoint.Distance(current) < TapDistance * _k) ? true : false;
+            // Both points are already in view units, so the tap radius stays constant whatever
+            // the canvas density.
+            _isTap = (_startPoint.Distance(current) < TapDistance) ? true : false;
 
             // Set touch set on Pressed event
             switch (args.ActionType)
