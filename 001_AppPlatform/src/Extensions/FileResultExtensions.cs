@@ -23,10 +23,10 @@ namespace App.Platform.Extensions
             // cache file.
             var newFile = Path.Combine(FileSystem.CacheDirectory, photo.FileName);
 
-            // File.OpenWrite does not truncate, so a shorter new file leaves trailing bytes of an
-            // older, longer one at this path.
+            // File.Create truncates, so a shorter new file fully replaces an older, longer one at
+            // this path.
             await using (var stream = await photo.OpenReadAsync())
-            await using (var newStream = File.OpenWrite(newFile))
+            await using (var newStream = File.Create(newFile))
                 await stream.CopyToAsync(newStream);
 
             return new FileResult(newFile, photo.ContentType);
@@ -42,7 +42,7 @@ namespace App.Platform.Extensions
             var newFile = Path.Combine(FileSystem.CacheDirectory, $"{photo.NameWithoutExtension}.{photo.Extension}");
 
             await using (var stream = await photo.OpenReadAsync())
-            await using (var newStream = File.OpenWrite(newFile))
+            await using (var newStream = File.Create(newFile))
                 await stream.CopyToAsync(newStream);
 
             return new FileResult(newFile, photo.ContentType);
@@ -62,7 +62,7 @@ namespace App.Platform.Extensions
                 var stream2 = Resolver
                     .Resolve<ISvgImageProvider>().Resize(stream, maxSize);
 
-                await using (var newStream = File.OpenWrite(sourceFile))
+                await using (var newStream = File.Create(sourceFile))
                     await stream2.CopyToAsync(newStream);
             }
 
