@@ -112,9 +112,9 @@ namespace App.Platform.Localization
 
 				var appDomain = Resolver.Resolve<AppDomain>();
 				var sm = Resolver.Resolve<IStyleManager>();
-				// On the first call the default texts are loaded before anything else. A later
-				// partial file then overrides them, and missing keys keep English values.
-				if (string.IsNullOrEmpty(CurrentLanguage?.Code))
+				// Unless the default is already current, the default texts are loaded before anything
+				// else. A later partial file then overrides them, and missing keys keep English values.
+				if (CurrentLanguage?.Code != _defaultLanguage.Code)
 				{
 					TryUpdateLocale(appDomain.BaseAssembly, _defaultLanguage);
 					TryUpdateLocale(appDomain.AppAssembly, _defaultLanguage);
