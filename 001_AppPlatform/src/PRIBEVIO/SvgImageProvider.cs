@@ -155,7 +155,7 @@ namespace App.Platform.PRIBEVIO
 			using var sourceStream = new SKManagedStream(source);
 			using var data = SKData.Create(sourceStream);
 			using var codec = SKCodec.Create(data);
-			var bmp = SKBitmap.Decode(codec);
+			using var bmp = SKBitmap.Decode(codec);
 
 			return Resize(bmp, maxSize, codec);
 		}
@@ -173,12 +173,12 @@ namespace App.Platform.PRIBEVIO
 				(int)(info.Size.Height * scale * density));
 
 			SKData encoded;
-			var resized = png.Resize(resizedSize.ToSizeI(), SKFilterQuality.High);
+			using var resized = png.Resize(resizedSize.ToSizeI(), SKFilterQuality.High);
 			// Only a 90-degree origin is corrected. Other EXIF orientations are encoded as
 			// decoded.
 			if (codec.EncodedOrigin == SKEncodedOrigin.RightTop)
 			{
-				var rotated = new SKBitmap((int)resizedSize.Height, (int)resizedSize.Width);
+				using var rotated = new SKBitmap((int)resizedSize.Height, (int)resizedSize.Width);
 
 				using var surface = new SKCanvas(rotated);
 				surface.Clear();
