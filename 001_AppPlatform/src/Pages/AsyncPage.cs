@@ -94,6 +94,7 @@ namespace App.Platform.Pages
             }
             catch (Exception e)
             {
+                IsRefreshing = false;
                 CoverPageException(() =>
                 {
                     OnPageFailed(e);
