@@ -133,9 +133,9 @@ namespace App.Platform.Pages
 
         protected virtual void SetupFailedLayout()
         {
-            // The current content is saved before the grid replaces it; OnPageLoaded puts it back
+            // The content is saved before the first grid replaces it; OnPageLoaded puts it back
             // after the next successful load.
-            _originalContent = Content;
+            _originalContent = _originalContent ?? Content;
             
             var grid = new Grid();
 
@@ -149,7 +149,7 @@ namespace App.Platform.Pages
 
         protected void DefaultLoadingLayout()
         {
-            _originalContent = Content;
+            _originalContent = _originalContent ?? Content;
             var grid = new Grid();
             grid.Children.Add(ActivityIndicator);
 
