@@ -82,8 +82,8 @@ namespace App.Platform.Pages.Commitment
                 return;
             }
 
-            // The result is reported as true once the confirm call finishes, whether it succeeded
-            // or faulted, because the continuation never inspects the task.
+            // The result is reported as true only once the confirm call succeeds; on a failure the
+            // page stays open so the member can accept again.
             new ConfirmationsController()
                 .ConfirmAsync(new ConfirmRequest()
                 {
@@ -93,7 +93,11 @@ namespace App.Platform.Pages.Commitment
                         Type = Intent.Type
                     }
                 })
-                .ContinueWith(result => { SetForResult(true); });
+                .ContinueWith(result =>
+                {
+                    if (result.Exception == null && !result.IsCanceled)
+                        SetForResult(true);
+                });
         }
 
         protected virtual void DeclineEula()
