@@ -102,9 +102,9 @@ namespace App.Platform.Pages.Common
                         break;
                     case GestureStatus.Running:
 
-                        // Accumulates shrink per update, so a Scale of 1.1 lowers _delta by 0.1
+                        // Holds the shrink of this update only, so a Scale of 1.1 sets _delta to -0.1
                         // and grows the image by 0.1 per event.
-                        _delta += (float)(1 - args.Scale);
+                        _delta = (float)(1 - args.Scale);
 
                         double dd = _imagepopup.Scale - _delta;
 
