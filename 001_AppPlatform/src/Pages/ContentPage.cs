@@ -316,9 +316,12 @@ namespace App.Platform.Pages
       {
         // Row 2 is 50 plus the bottom inset, e.g. 50 + 34 = 84.
         _mainGrid.RowDefinitions[2].Height = 50 + safeArea.Bottom;
-        // Adds a child on every call, and this runs from OnParentSet, so each new parent adds the
-        // view to row 2 again.
-        _mainGrid.Children.Add(_navigationTabBar, 0, 2);
+        // This runs from OnParentSet on every parent change, so the view is added to row 2 only
+        // once.
+        if (!_mainGrid.Children.Contains(_navigationTabBar))
+        {
+          _mainGrid.Children.Add(_navigationTabBar, 0, 2);
+        }
       }
       else if (!IsBottomTabBarEnabled && UseSafeAreaOnPage)
       {
@@ -473,7 +476,10 @@ namespace App.Platform.Pages
           _mainGrid.Children.Add(view, 0, 1);
           break;
         default:
-          _mainGrid.Children.Add(view);
+          if (!_mainGrid.Children.Contains(view))
+          {
+            _mainGrid.Children.Add(view);
+          }
           break;
       }
     }
