@@ -99,6 +99,8 @@ namespace App.Platform.Pages.Documents
 
         private async void OnShareAction()
         {
+            if (LocalFilePath == null)
+                return;
             await Share.RequestAsync(new ShareMultipleFilesRequest
             {
                 Files = new List<ShareFile> { new ShareFile(LocalFilePath) }
