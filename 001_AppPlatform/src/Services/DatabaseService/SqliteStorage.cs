@@ -132,10 +132,10 @@ namespace App.Platform.Services.DatabaseService
         }
 
         /// <summary>
-        /// async void: Initialize returns before awaited migration steps finish, and exceptions
-        /// here are not observable by the caller.
+        /// Runs synchronously: Initialize returns only after the migration steps finish, and
+        /// exceptions here reach the caller.
         /// </summary>
-        async void InitializeMigration()
+        void InitializeMigration()
         {
             SynchronousConnection.Execute("PRAGMA auto_vacuum = FULL");
             SynchronousConnection.Execute("PRAGMA temp_store = 1");
@@ -156,14 +156,14 @@ namespace App.Platform.Services.DatabaseService
             // Version 0 with tables present marks a database that predates versioning.
             if (version == 0 && numTables > 0)
             {
-                await MigrateDataFromLegacyDb();
+                Task.Run(() => MigrateDataFromLegacyDb()).GetAwaiter().GetResult();
             }
 
             // user_version is never updated after scripts run, so the subclass's PostMigration
             // must set it or scripts rerun next start.
             if (version < DatabaseVersion && numTables > 0)
             {
-                await PreMigration();
+                Task.Run(() => PreMigration()).GetAwaiter().GetResult();
                 var files = GetMigrationFiles(_appDomain.BaseAssembly).Select(f =>
                 {
                     // Version comes from the first digit run in the resource name; a name with no
@@ -190,7 +190,7 @@ namespace App.Platform.Services.DatabaseService
                         }
                     }
                 }
-                await PostMigration();
+                Task.Run(() => PostMigration()).GetAwaiter().GetResult();
             }
 
             // Every exported type carrying the Table attribute is created at startup, after
