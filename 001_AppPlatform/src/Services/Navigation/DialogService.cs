@@ -124,7 +124,7 @@ namespace App.Platform.Services.Navigation
             });
         
         public Task<string> PushActionSheet(string title, string cancel, string destruction, params string[] buttons)
-            => TopPage?.DisplayActionSheet(title, cancel, destruction, buttons);
+            => TopPage?.DisplayActionSheet(title, cancel, destruction, buttons) ?? Task.FromResult<string>(null);
 
         /// <summary>
         /// async void: failures from Show are not observable by the caller.
