@@ -306,6 +306,9 @@ namespace App.Platform.Services.Navigation
 			bool forceReload = false,
 			bool animated = true)
 		{
+			if (MainNavigation == null)
+				return false;
+
 			var navigationStack = MainNavigation.NavigationStack;
 
 			// An open modal is always closed first and counts as the whole pop, so the callback,
