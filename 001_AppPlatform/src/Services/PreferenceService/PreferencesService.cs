@@ -142,7 +142,7 @@ namespace App.Platform.Services.PreferenceService
                 // If the marker is absent, LastIndexOf gives -1 and the substring starts at
                 // finder.Length - 1, so a wrong id comes back without an error.
                 var indx = StoreUrl.LastIndexOf(finder, StringComparison.InvariantCulture);
-                var id = StoreUrl.Substring(indx + finder.Length);
+                var id = StoreUrl.Substring(Math.Min(indx + finder.Length, StoreUrl.Length));
                 return id;
             }
         }
@@ -228,7 +228,7 @@ namespace App.Platform.Services.PreferenceService
 
         public async Task<T> GetSecure<T>(string key) where T : new()
         {
-            var json = await SecureStorage.GetAsync(key);
+            var json = await SecureStorage.GetAsync(key).ConfigureAwait(false);
             // Only a null read falls back to default; an empty string still goes to the
             // deserializer.
             return json != null ? JsonConvert.DeserializeObject<T>(json) : default(T);
