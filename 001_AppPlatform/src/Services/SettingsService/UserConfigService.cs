@@ -85,10 +85,9 @@ public class UserConfigService : IUserConfigService
             // we have invalid settings, but everything is ok on server, show an option to re-load items or login again
             Resolver.Resolve<ILoggingServiceProvider>().Error(logoutException);
             // Waits until the server can be reached, then tries again. The retry repeats with each
-            // failure that is not a logout, and its result is not used, so this call still returns
-            // false.
+            // failure that is not a logout, and its result is returned by this call.
             await Resolver.Resolve<ConnectivityService>().WaitingServerAvailability();
-            await TryAutologin();
+            autoLogged = await TryAutologin();
         }
 
         return autoLogged;
