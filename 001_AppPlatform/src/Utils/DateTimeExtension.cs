@@ -48,7 +48,7 @@ namespace App.Platform.Utils
             // device time.
             return localDateTime.Kind == DateTimeKind.Utc
                 ? localDateTime
-                : TimeZoneInfo.ConvertTimeToUtc(localDateTime, zone);
+                : TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(localDateTime, DateTimeKind.Unspecified), zone);
         }
 
         public static string ToStringCulture(this DateTime instant, string format)
