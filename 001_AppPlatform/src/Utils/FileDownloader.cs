@@ -128,27 +128,30 @@ namespace App.Platform.Utils
         /// </summary>
         private void ProcessQueue()
         {
-            if(_isRunning) return;
-            while(!_queue.IsEmpty)
-            {       
-                if (_activeThreadsCounts > MAX_CONCURRENT_FILE_DOWNLOADS)
+            lock (_queue)
+            {
+                if(_isRunning) return;
+                while(!_queue.IsEmpty)
                 {
-                    _isRunning = false;
-                    return;
+                    if (_activeThreadsCounts > MAX_CONCURRENT_FILE_DOWNLOADS)
+                    {
+                        _isRunning = false;
+                        return;
+                    }
+                    if (!_queue.TryDequeue(out Func<Task> func)) break;
+                    _isRunning = true;
+                    Interlocked.Increment(ref _activeThreadsCounts);
+                    Task.Run(async () =>
+                    {
+                        await func();
+                        Interlocked.Decrement(ref _activeThreadsCounts);
+                        ProcessQueue();
+                    });
                 }
-                _queue.TryDequeue(out Func<Task> func);
-                _isRunning = true;
-                _activeThreadsCounts++;
-                Task.Run(async () =>
-                {
-                    await func();
-                    _activeThreadsCounts--;
-                    ProcessQueue();
-                });
-            }  
-            // The running flag stays set only while work remains queued. Otherwise the next call
-            // from a finished download or a new request starts dispatching again.
-            _isRunning = !_queue.IsEmpty;          
+                // The running flag stays set only while work remains queued. Otherwise the next call
+                // from a finished download or a new request starts dispatching again.
+                _isRunning = !_queue.IsEmpty;
+            }
         }
 
         /// <summary>
@@ -268,7 +271,8 @@ namespace App.Platform.Utils
                     if (response.IsSuccessStatusCode && !cts.IsCancellationRequested)
                     {
                         Stream input = await response.Content.ReadAsStreamAsync();
-                        await using (var outputWriter = new StreamWriter(downloadedFile.Path))
+                        string tempPath = downloadedFile.Path + "." + Guid.NewGuid().ToString("N") + ".tmp";
+                        await using (var outputWriter = new StreamWriter(tempPath))
                         {
                             byte[] data = new byte[8192];
                             int size;
@@ -276,11 +280,12 @@ namespace App.Platform.Utils
                             {
                                 await outputWriter.BaseStream.WriteAsync(data, 0, size, cts.Token);
                             }
-                            // Progress is set to 1.0 before the task completes, so a progress poll
-                            // never sees a finished file below 100%.
-                            downloadedFile.Progress = 1.0f;
-                            tcs.TrySetResult(downloadedFile.Path);
                         }
+                        File.Move(tempPath, downloadedFile.Path, true);
+                        // Progress is set to 1.0 before the task completes, so a progress poll
+                        // never sees a finished file below 100%.
+                        downloadedFile.Progress = 1.0f;
+                        tcs.TrySetResult(downloadedFile.Path);
                     }
                     else
                     {
@@ -290,9 +295,10 @@ namespace App.Platform.Utils
                         tcs.TrySetResult(null);
                     }
                 }
-                catch (TaskCanceledException)
+                catch (OperationCanceledException)
                 {
                     // Canceled
+                    tcs.TrySetResult(null);
                 }
                 catch (Exception)
                 {
@@ -305,6 +311,10 @@ namespace App.Platform.Utils
                         // so each retry gets a new two-minute timeout and progress is no longer
                         // reported to the caller.
                         DownloadFileHandler(tcs, url, progressCallback);
+                    }
+                    else
+                    {
+                        tcs.TrySetResult(null);
                     }
                 }
             });
