@@ -19,8 +19,10 @@ namespace App.Platform.Utils
       // Matches the first resource name containing the text, so a short name can match an
       // unintended resource.
       var resourceId = appAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains(image));
+      var resourceAssembly = !string.IsNullOrEmpty(resourceId) ? appAssembly : baseAssembly;
+      resourceId = resourceId ?? baseAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains(image));
 
-      return ImageSource.FromResource(resourceId, !string.IsNullOrEmpty(resourceId) ? appAssembly : baseAssembly);
+      return ImageSource.FromResource(resourceId, resourceAssembly);
     }
 
     public static Stream LoadStreamFromResource(string file)
