@@ -111,6 +111,12 @@ namespace App.Platform.Utils
       // Run 
       OnSecondTick();
 
+      if (WaitHandle != null)
+      {
+        WaitHandle.Stop();
+        WaitHandle = null;
+      }
+
       WaitHandle = new RepeatingTimer(PREPARE_TICK_DELAY, new Action(() =>
       {
         // Counts down one per second and stops at zero.
@@ -162,6 +168,8 @@ namespace App.Platform.Utils
       {
         Stop();
       }
+
+      PauseClickTime = null;
 
       WaitHandle = new RepeatingTimer(TICK_DELAY, () =>
       {
