@@ -76,8 +76,8 @@ namespace App.Platform.Views
 
                 (_actions.Parent as AbsoluteLayout)?.Children.Remove(_actions);
                 
-                // The panel's HeightRequest is used as its width and as the slide distance.
-                var actionsWidth = _actions.HeightRequest;
+                // The panel's WidthRequest is used as its width and as the slide distance.
+                var actionsWidth = _actions.WidthRequest;
                 
                 _layout.Children.Add(_actions, new Rectangle(
                     _contents.Width - padding
