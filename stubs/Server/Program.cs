@@ -192,7 +192,6 @@ async Task Handle(HttpListenerContext hc)
         json = rq.ContentType?.StartsWith("multipart/form-data") == true ? Multipart(body.ToArray(), rq.ContentType, r.Files)
             : body.Length > 0 ? Encoding.UTF8.GetString(body.ToArray()) : json;
         r.J = string.IsNullOrWhiteSpace(json) || path.StartsWith("/v1/") ? new JObject() : Parse(json);
-        path = path == "/api/unified/tags/tags" ? path + ".json" : path;
         lock (s)
         {
             if (path.StartsWith("/files/") || path.StartsWith("/calendar/"))

@@ -21,8 +21,8 @@ namespace Member.Base.Api.Controllers.Tags
 
         public async Task<DataResponseModel<Response>> IndexMobileAsync(Request request, CancellationTokenSource cts = null)
         {
-            // The mobile flag is written into the path text itself, ahead of the .json suffix.
-            var endpoint = $"/api/unified/tags/tags?mobile=true.json";
+            // The mobile flag goes in the query, after the .json suffix.
+            var endpoint = $"/api/unified/tags/tags.json?mobile=true";
 
             return await SendAsync<Request, Response>(endpoint, HttpMethod.Get, request, cts);
         }
