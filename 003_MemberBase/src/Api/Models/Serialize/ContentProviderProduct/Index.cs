@@ -14,7 +14,7 @@ namespace Member.Base.Api.Models.Serialize.ContentProviderProduct
     /// Shop product as sent by the server and also held in the cart, so it carries bindable UI
     /// state (edit mode, quantity) next to the JSON fields.
     /// </summary>
-    public class Index
+    public class Index : INotifyPropertyChanged
     {
         private bool _isEditMode;
 
@@ -73,8 +73,7 @@ namespace Member.Base.Api.Models.Serialize.ContentProviderProduct
             set
             {
                 _isEditMode = value;
-                // Raised by hand because the class does not declare INotifyPropertyChanged, so
-                // only code subscribing to the event directly will see this change.
+                // Raised through INotifyPropertyChanged so bindings will see this change.
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsEditMode"));
             }
         }
