@@ -6,6 +6,7 @@ using Member.Base.Api.Models.Serialize.ContentProviderProduct;
 using Index = Member.Base.Api.Models.Serialize.ContentProviderProduct.Index;
 using Member.Base.Views;
 using System;
+using System.ComponentModel;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -39,6 +40,8 @@ namespace Member.Base.CollectionItems
         private Label _editQuantity;
         private Label _totalPrice;
         private Label _unitValue;
+        private Index _observedModel;
+        private PropertyChangedEventHandler _modelChangedHandler;
 
         /// <summary>
         /// The three commands are bound as sources by the edit buttons below, each button passing
@@ -268,21 +271,25 @@ namespace Member.Base.CollectionItems
         {
             base.OnModelUpdated(model);
 
+            if (_observedModel != null)
+            {
+                _observedModel.PropertyChanged -= _modelChangedHandler;
+                _observedModel = null;
+                _modelChangedHandler = null;
+            }
+
             if (model is Index updatedModel)
             {
-                // Both views start visible, so this branch runs only while neither has been hidden
-                // yet; once one is hidden, the unit price and initial visibility are not set again
-                // on later model updates.
-                if (_regularView.IsVisible && _editView.IsVisible)
-                {
-                    _regularView.IsVisible = !updatedModel.IsEditMode;
-                    _editView.IsVisible = updatedModel.IsEditMode;
-                    _unitValue.Text = MoneyHelper.PrettyPrice1(updatedModel.Price);
-                }
+                // The unit price and initial visibility are set on every model update, since the
+                // cell may be reused for a different item.
+                _regularView.IsVisible = !updatedModel.IsEditMode;
+                _editView.IsVisible = updatedModel.IsEditMode;
+                _unitValue.Text = MoneyHelper.PrettyPrice1(updatedModel.Price);
 
-                // A new handler is attached on every model update and never removed, so a model
-                // seen more than once gets several handlers, and each one keeps this cell alive.
-                updatedModel.PropertyChanged += (sender, e) =>
+                // The handler of the previous model is removed above, so only the current model
+                // updates this cell.
+                _observedModel = updatedModel;
+                updatedModel.PropertyChanged += _modelChangedHandler = (sender, e) =>
                 {
                     if (e.PropertyName == nameof(Index.IsEditMode))
                     {
