@@ -104,11 +104,15 @@ namespace Member.Base.CollectionItems
                     ExpiresLabel.IsVisible = false;
                 }
 
-                // The paused style is applied but never reset on an unpaused model, so a reused
-                // cell keeps it.
+                // The paused style is applied for a paused model and the default layout style
+                // otherwise.
                 if (sp.Paused)
                 {
                     ItemLayout.SetStyleClass("ClientServicePackageCellGridFull");
+                }
+                else
+                {
+                    ItemLayout.SetStyleClass("CollectionClientServicePackageItemLayout");
                 }
             }
         }
