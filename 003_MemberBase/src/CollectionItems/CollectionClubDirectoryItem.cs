@@ -48,6 +48,7 @@ namespace Member.Base.CollectionItems
             };
 
             _mainLayout.Children.Add(view2);
+            _mainLayout.RaiseChild(Title);
 
             Content = _mainLayout;
         }
