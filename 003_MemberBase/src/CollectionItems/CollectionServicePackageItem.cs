@@ -116,9 +116,8 @@ namespace Member.Base.CollectionItems
                     isSubscribed = servicePackage.Subscribed == true;
                     isSubscribable = servicePackage.Subscribable;
                     name = servicePackage.Name;
-                    // Currency comes from CustomPrice while the amount comes from GetCorrectPrice,
-                    // so both can differ in source; it is null when there is no custom price.
-                    currency = servicePackage.CustomPrice?.CurrencyCode;
+                    // Currency and amount both come from GetCorrectPrice, so they share one source.
+                    currency = servicePackage.GetCorrectPrice().CurrencyCode;
                     price = servicePackage.GetCorrectPrice().Amount;
                     break;
 
