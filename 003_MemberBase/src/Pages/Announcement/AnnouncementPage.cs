@@ -116,8 +116,7 @@ namespace Member.Base.Pages.Announcement
 		protected override async Task LoadPageAsync()
 		{
 			var controller = new AnnouncementsController();
-			// On failure Model stays null and OnPageLoaded, which reads Model unguarded, will
-			// throw.
+			// On failure Model stays null and OnPageLoaded leaves the controls unfilled.
 			var response = await controller.ShowAsync(Intent.Id);
 
 			if(response.IsSuccessStatusCode)
@@ -129,6 +128,11 @@ namespace Member.Base.Pages.Announcement
 		protected override void OnPageLoaded()
 		{			
 			base.OnPageLoaded();
+
+			if (Model == null)
+			{
+				return;
+			}
 
 			// ToolbarStarButton exists only when ShouldShowStarButtonInToolbar was set; the style
 			// reflects the current starred state.
