@@ -120,9 +120,11 @@ namespace Member.Base.Pages.Announcement
                     else
                     {
                         showModel = await repo.GetAsync<Show>(model.Id);
+                        if (showModel == null)
+                            return;
                     }
-                    // showModel may be null when both the server and the cache miss; the
-                    // null-conditionals leave Title and Url null rather than throwing.
+                    // showModel is not null here, since the tap returns early when both the
+                    // server and the cache miss.
                     var previewPageIntent = new PreviewPageIntent()
                     {
                         Title = showModel?.Name,
@@ -132,8 +134,8 @@ namespace Member.Base.Pages.Announcement
 
                     if(AnnouncementPage.ShouldShowStarButtonInToolbar)
                     { 
-                        // These lambdas dereference showModel without a null check, so they throw
-                        // if neither source supplied the announcement.
+                        // These lambdas dereference showModel without a null check, which is safe
+                        // because a missing announcement returns earlier.
                         previewPageIntent.IsStarred = () => showModel.Starred;
                         previewPageIntent.ToggleStarred = async () =>
                         {
@@ -209,7 +211,7 @@ namespace Member.Base.Pages.Announcement
             // A null SubTitle keeps every announcement; otherwise only exact matches stay. Both
             // the read filter and the ordering by name run on the client.
             var announcements = 
-                from an in Announcements
+                from an in Announcements ?? new List<Index>()
                 where an.SubTitle == SubTitle || SubTitle == null
                 where ReadFilterStatus switch {
                         // Each item does a synchronous repository read, so filtering costs one
