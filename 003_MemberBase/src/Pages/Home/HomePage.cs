@@ -274,9 +274,9 @@ namespace Member.Base.Pages.Home
 
 			var response = await new ProfileController().UpdateAsync(request);
 
-			// If the update returns no user, Model and the bindings stay as the local edit. A
-			// missing response.Data would throw here inside async void, where nothing awaits it.
-			if (response.Data.User == null)
+			// If the update returns no data or no user, Model and the bindings stay as the local
+			// edit.
+			if (response.Data?.User == null)
 			{
 				return;
 			}
@@ -451,8 +451,8 @@ namespace Member.Base.Pages.Home
 		}
 
 		/// <summary>
-		/// Only turns the ban layout on, never off. The layout starts hidden in SetupBanLayout, and
-		/// a later profile without ban or strikes leaves a previously shown warning visible.
+		/// Shows the ban layout for a ban or strikes and hides it otherwise. The layout starts
+		/// hidden in SetupBanLayout.
 		/// </summary>
 		private void UpdateBanInfo(global::Brasalia.Core.Api.Models.Serialize.Profile.Form profile)
 		{
@@ -488,6 +488,10 @@ namespace Member.Base.Pages.Home
 
 				BanInfoMessageLabel.IsVisible = true;
 				BanInfoLayout.IsVisible= true;
+			}
+			else
+			{
+				BanInfoLayout.IsVisible = false;
 			}
 		}
 	}
