@@ -148,6 +148,12 @@ namespace Member.Base.Pages.Payment
             var response = await accountApi.IndexAsync();
 
             var wallet = response.Data.Wallets.FirstOrDefault();
+            // Without a wallet there is no balance to show or pay from.
+            _buyButton.IsEnabled = wallet != null;
+            if (wallet == null)
+            {
+                return;
+            }
             _walletBalanceValueLabel.Text = wallet.WalletBalance.PrettyPrice1();
             // ExpiresAt is optional. When it has no value the label text becomes null and the row
             // shows blank.
