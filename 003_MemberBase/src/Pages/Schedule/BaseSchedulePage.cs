@@ -468,7 +468,7 @@ namespace Member.Base.Pages.Schedule
                     }
                 }
 
-                var result = await new OccurrencesController().PerformActionAsync(occurrence, action, RuntimeSettings.LinkedClient.Id).ConfigureAwait(true);
+                var result = await new OccurrencesController().PerformActionAsync(occurrence, action, RuntimeSettings.LinkedClient?.Id).ConfigureAwait(true);
                 if (result.IsSuccessStatusCode)
                 {
                     await OccurrencesControllerHelpers.DisplayWarningsForOccurenceResult(result.Data).ConfigureAwait(true);
@@ -486,7 +486,7 @@ namespace Member.Base.Pages.Schedule
                     // The class is full, so the same occurrence, as returned by the server, is
                     // retried as a waiting-list request.
                     action = Api.Models.Serialize.Occurrence.Action.Wait;
-                    result = await new OccurrencesController().PerformActionAsync(result.Data.Occurrence, action, RuntimeSettings.LinkedClient.Id).ConfigureAwait(true);
+                    result = await new OccurrencesController().PerformActionAsync(result.Data.Occurrence, action, RuntimeSettings.LinkedClient?.Id).ConfigureAwait(true);
                     if (result.IsSuccessStatusCode && result.Data.Occurrence.IsWaiting)
                     {
                         var numberInWaitList = result.Data.Occurrence.ServiceGroupSize;
@@ -578,109 +578,113 @@ namespace Member.Base.Pages.Schedule
                 // Other loads wait on this source until every link filter below is applied.
                 _loadDefaultParamsTcs = new TaskCompletionSource<bool>();
 
-                AppLinksParameters.TryGetValue("calendar_first_date", out var date);
-                AppLinksParameters.TryGetValue("location_ids[]", out var locationStringValue);
-
-                // A category left over from earlier browsing is cleared, so only the link decides
-                // the service category filter.
-                RuntimeSettings.CurrentServiceCategory = null;
-
-                if (!string.IsNullOrEmpty(locationStringValue))
+                try
                 {
-                    // Link ids are a comma-separated list of whole numbers, for example "3,7"
-                    // gives 3 and 7.
-                    var locations = locationStringValue.Split(',').Select(long.Parse).ToArray();
-                    SetDefaultLocations(locations);
-                }
+                    AppLinksParameters.TryGetValue("calendar_first_date", out var date);
+                    AppLinksParameters.TryGetValue("location_ids[]", out var locationStringValue);
 
-                if (date != null)
-                {
-                    DateTime.TryParseExact(date, "yyyy-MM-dd", Localization.Culture, System.Globalization.DateTimeStyles.None, out var parsedDate);
-                    // The link date is read as a UTC calendar day. It is converted to club time
-                    // before the day part is kept, so the shown day follows the club's zone.
-                    parsedDate = DateTime.SpecifyKind(parsedDate, DateTimeKind.Utc);
-                    TimetableToolbar.Day = parsedDate.ToClubTime().Date;
-                }
+                    // A category left over from earlier browsing is cleared, so only the link decides
+                    // the service category filter.
+                    RuntimeSettings.CurrentServiceCategory = null;
 
-                AppLinksParameters.TryGetValue("service_category_ids[]", out var categoryValueString);
-                long[] variable;
-                if (!string.IsNullOrEmpty(categoryValueString))
-                {
-                    var categoryIdString = categoryValueString.Split(',');
-                    variable = categoryIdString.Select(long.Parse).ToArray();
-
-                    // Each filter list is fetched only when still unknown, because selection can
-                    // only match ids found in a loaded list.
-                    if (ServiceCategories == null)
+                    if (!string.IsNullOrEmpty(locationStringValue))
                     {
-                        var categoryResult = await new ServiceCategoriesController().IndexAsync(new Api.Models.ServiceCategories.Index.Request { UnifiedFilters = new Api.Models.ServiceCategories.Index.Request.UnifiedFiltersHash { ShowInMemberApp = true } });
-                        ServiceCategories = categoryResult.Data?.ServiceCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                        // Link ids are a comma-separated list of whole numbers, for example "3,7"
+                        // gives 3 and 7.
+                        var locations = locationStringValue.Split(',').Select(long.Parse).ToArray();
+                        SetDefaultLocations(locations);
                     }
 
-                    SetDefaultServiceCategories(variable);
-                }
-
-                AppLinksParameters.TryGetValue("service_ids[]", out var serviceCategoryValueString);
-                if (!string.IsNullOrEmpty(serviceCategoryValueString))
-                {
-                    var serviceIdString = serviceCategoryValueString.Split(',');
-                    variable = serviceIdString.Select(long.Parse).ToArray();
-
-                    if (Services == null)
+                    if (date != null)
                     {
-                        var servicesResult = await new ServicesController().IndexAsync(new Api.Models.Services.Index.Request());
-                        Services = servicesResult.Data?.Services?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                        DateTime.TryParseExact(date, "yyyy-MM-dd", Localization.Culture, System.Globalization.DateTimeStyles.None, out var parsedDate);
+                        // The link date is read as a calendar day and shown as that same day.
+                        TimetableToolbar.Day = parsedDate;
                     }
 
-                    SetDefaultService(variable);
-                }
-
-                AppLinksParameters.TryGetValue("activity_categories_ids[]", out var acValueString);
-                if (!string.IsNullOrEmpty(acValueString))
-                {
-                    var acIdString = acValueString.Split(',');
-                    variable = acIdString.Select(long.Parse).ToArray();
-
-                    if (ActivityCategories == null)
+                    AppLinksParameters.TryGetValue("service_category_ids[]", out var categoryValueString);
+                    long[] variable;
+                    if (!string.IsNullOrEmpty(categoryValueString))
                     {
-                        var acResult = await new ActivityCategoriesController().IndexAsync(new Api.Models.ActivityCategories.Index.Request());
-                        ActivityCategories = acResult.Data?.ActivityCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
-                    }
+                        var categoryIdString = categoryValueString.Split(',');
+                        variable = categoryIdString.Select(long.Parse).ToArray();
 
-                    SetDefaultAc(variable);
-                }
-
-                AppLinksParameters.TryGetValue("trainer_ids[]", out var trainersValueString);
-                if (!string.IsNullOrEmpty(trainersValueString))
-                {
-                    var trainerIdString = trainersValueString.Split(',');
-                    variable = trainerIdString.Select(long.Parse).ToArray();
-
-                    var trainersRequest = new Api.Models.Trainers.Index.Request
-                    {
-                        UnifiedFilters = new Api.Models.Trainers.Index.Request.UnifiedFiltersHash
+                        // Each filter list is fetched only when still unknown, because selection can
+                        // only match ids found in a loaded list.
+                        if (ServiceCategories == null)
                         {
-                            Disabled = false,
-                        },
-                    };
-                    // Trainers are always fetched again, limited to ones not disabled.
-                    var trainersResult = await new TrainersController().IndexAsync(trainersRequest).ConfigureAwait(true);
-                    FoundTrainers = trainersResult.Data?.Trainers?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                            var categoryResult = await new ServiceCategoriesController().IndexAsync(new Api.Models.ServiceCategories.Index.Request { UnifiedFilters = new Api.Models.ServiceCategories.Index.Request.UnifiedFiltersHash { ShowInMemberApp = true } });
+                            ServiceCategories = categoryResult.Data?.ServiceCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                        }
 
-                    SetDefaultTrainer(variable);
+                        SetDefaultServiceCategories(variable);
+                    }
+
+                    AppLinksParameters.TryGetValue("service_ids[]", out var serviceCategoryValueString);
+                    if (!string.IsNullOrEmpty(serviceCategoryValueString))
+                    {
+                        var serviceIdString = serviceCategoryValueString.Split(',');
+                        variable = serviceIdString.Select(long.Parse).ToArray();
+
+                        if (Services == null)
+                        {
+                            var servicesResult = await new ServicesController().IndexAsync(new Api.Models.Services.Index.Request());
+                            Services = servicesResult.Data?.Services?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                        }
+
+                        SetDefaultService(variable);
+                    }
+
+                    AppLinksParameters.TryGetValue("activity_categories_ids[]", out var acValueString);
+                    if (!string.IsNullOrEmpty(acValueString))
+                    {
+                        var acIdString = acValueString.Split(',');
+                        variable = acIdString.Select(long.Parse).ToArray();
+
+                        if (ActivityCategories == null)
+                        {
+                            var acResult = await new ActivityCategoriesController().IndexAsync(new Api.Models.ActivityCategories.Index.Request());
+                            ActivityCategories = acResult.Data?.ActivityCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+                        }
+
+                        SetDefaultAc(variable);
+                    }
+
+                    AppLinksParameters.TryGetValue("trainer_ids[]", out var trainersValueString);
+                    if (!string.IsNullOrEmpty(trainersValueString))
+                    {
+                        var trainerIdString = trainersValueString.Split(',');
+                        variable = trainerIdString.Select(long.Parse).ToArray();
+
+                        var trainersRequest = new Api.Models.Trainers.Index.Request
+                        {
+                            UnifiedFilters = new Api.Models.Trainers.Index.Request.UnifiedFiltersHash
+                            {
+                                Disabled = false,
+                            },
+                        };
+                        // Trainers are always fetched again, limited to ones not disabled.
+                        var trainersResult = await new TrainersController().IndexAsync(trainersRequest).ConfigureAwait(true);
+                        FoundTrainers = trainersResult.Data?.Trainers?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
+
+                        SetDefaultTrainer(variable);
+                    }
+
+                    FilteringCompleted();
+
+                    BottomToolbar?.Update();
+
+                    // The parameters are cleared, so later loads of this page do not apply the link
+                    // again.
+                    AppLinksParameters = null;
                 }
-
-                FilteringCompleted();
-
-                BottomToolbar?.Update();
-
-                // The parameters are cleared, so later loads of this page do not apply the link
-                // again.
-                AppLinksParameters = null;
-                // Waiting loads are released only after every filter is set, so their request is
-                // built with the link filters.
-                _loadDefaultParamsTcs.SetResult(true);
-                _loadDefaultParamsTcs = null;
+                finally
+                {
+                    // Waiting loads are released once every filter is set or loading fails, so their
+                    // request is built with the link filters applied so far.
+                    _loadDefaultParamsTcs.SetResult(true);
+                    _loadDefaultParamsTcs = null;
+                }
             }
         }
 
