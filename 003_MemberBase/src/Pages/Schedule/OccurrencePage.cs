@@ -436,7 +436,7 @@ namespace Member.Base.Pages.Schedule
 				if (action == Api.Models.Serialize.Occurrence.Action.Join && Model.WithRoomMap)
 				{
 					var precheckResult = await new OccurrencesController().PerformActionAsync(occurrence,
-						Api.Models.Serialize.Occurrence.Action.Precheck, RuntimeSettings.LinkedClient.Id);
+						Api.Models.Serialize.Occurrence.Action.Precheck, RuntimeSettings.LinkedClient?.Id);
 					if (!precheckResult.IsSuccessStatusCode)
 					{
 						if (precheckResult.Data.Occurrence.Errors.IsCreditsRestricted())
@@ -476,7 +476,7 @@ namespace Member.Base.Pages.Schedule
 				}
 
 				var bookingResult = await new OccurrencesController().PerformActionAsync(occurrence, action,
-					RuntimeSettings.LinkedClient.Id);
+					RuntimeSettings.LinkedClient?.Id);
 				if (bookingResult.IsSuccessStatusCode)
 				{
 					await bookingResult.Data.DisplayWarningsForOccurenceResult();
@@ -488,18 +488,18 @@ namespace Member.Base.Pages.Schedule
 				}
 				else
 				{
-					if (bookingResult.Data.Occurrence.Errors.IsCreditsRestricted())
+					if (bookingResult.Data?.Occurrence?.Errors.IsCreditsRestricted() == true)
 					{
 						await NotEnoughCreditsHandler(action);
 					}
 					else
 					{
-						var addedOrder = bookingResult.Data.Occurrence;
+						var addedOrder = bookingResult.Data?.Occurrence;
 						// A full class is retried as a wait-list request in place of the join.
 						if (addedOrder != null && addedOrder.AttendeesCountViolated)
 						{
 							bookingResult = await new OccurrencesController().PerformActionAsync(bookingResult.Data.Occurrence,
-								Api.Models.Serialize.Occurrence.Action.Wait, RuntimeSettings.LinkedClient.Id);
+								Api.Models.Serialize.Occurrence.Action.Wait, RuntimeSettings.LinkedClient?.Id);
 							if (bookingResult.IsSuccessStatusCode && bookingResult.Data.Occurrence.IsWaiting)
 							{
 								var service = bookingResult.Data.Occurrence.ServiceGroupSize;
@@ -528,6 +528,8 @@ namespace Member.Base.Pages.Schedule
 			catch (Exception e)
 			{
 				InjectNow<App.Platform.Providers.ILoggingServiceProvider>().Error(e);
+				ActionView.Locked = false;
+				ReloadContent();
 			}
 		}
 
