@@ -143,7 +143,7 @@ namespace Member.Base.Pages.ServicePackage
             var walletsResponse = await new WalletsController().IndexAsync();
 
             // Only the first wallet is used; a null _wallet makes every purchase default to card.
-            _wallet = walletsResponse.Data.Wallets.FirstOrDefault();
+            _wallet = walletsResponse.Data?.Wallets?.FirstOrDefault();
 
 
             if (PageType == ServicesType.TopUps)
