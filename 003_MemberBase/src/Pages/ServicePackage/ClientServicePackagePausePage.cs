@@ -47,10 +47,6 @@ namespace Member.Base.Pages.ServicePackage
                 // IndexOf gives -1 when the stored start is not among the possible dates, which
                 // leaves the picker with no selection.
                 StartDatePicker.SelectedIndex = Intent.PossiblePauseDates.IndexOf(Intent.PauseStartOn.Value);
-                // Converts the stored period back to a zero-based week index, e.g. a 14-day pause
-                // gives 14 / 7 - 1 = 1, which is the "2" entry.
-                LengthInWeeksPicker.SelectedIndex = (Math.Abs((Intent.PauseEndOn.Value -
-                    Intent.PauseStartOn.Value).Days) / 7) - 1;
             }
 
             var pauseWeeksLimit = 0;
@@ -77,6 +73,14 @@ namespace Member.Base.Pages.ServicePackage
             {
                 LengthInWeeksPicker.ItemsSource = Enumerable.Range(1, pauseWeeksLimit)
                 .ToList();
+            }
+
+            if (Intent.PauseStartOn != null && Intent.PauseEndOn != null)
+            {
+                // Converts the stored period back to a zero-based week index, e.g. a 14-day pause
+                // gives 14 / 7 - 1 = 1, which is the "2" entry.
+                LengthInWeeksPicker.SelectedIndex = (Math.Abs((Intent.PauseEndOn.Value -
+                    Intent.PauseStartOn.Value).Days) / 7) - 1;
             }
         }
 
