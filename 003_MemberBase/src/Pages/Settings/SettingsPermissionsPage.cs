@@ -38,6 +38,8 @@ namespace Member.Base.Pages.Settings
         protected override async Task LoadPageAsync()
         {
             var profile = (await new global::App.Platform.Api.Controllers.Users.ProfileController().ShowAsync())?.Data.User;
+            if (profile == null)
+                return;
 
             var dataList = new List<object>();
 
