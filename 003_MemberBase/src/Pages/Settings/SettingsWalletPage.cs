@@ -136,17 +136,17 @@ namespace Member.Base.Pages.Settings {
       profile.WalletEnabled = value;
 
       _cts?.Cancel();
-      _cts = new CancellationTokenSource();
+      var cts = _cts = new CancellationTokenSource();
 
       var request = new Request {
         User = profile
       };
 
-      var result = await new ProfileController().UpdateAsync(request, _cts);
-      if (!result.IsSuccessStatusCode) {
-        // On failure only the profile value is reverted. The switch keeps showing what the member
-        // chose.
+      var result = await new ProfileController().UpdateAsync(request, cts);
+      if (!result.IsSuccessStatusCode && !cts.IsCancellationRequested) {
+        // On failure the profile value and the switch are both reverted.
         profile.WalletEnabled = !value;
+        _walletStatus.IsToggled = !value;
       }
     }
   }
