@@ -108,7 +108,7 @@ namespace Member.Base.Pages.Shop
                 Model = r.Data.User;
                 // The countries list may be null; the country labels then stay empty instead of
                 // throwing.
-                var countries = (await new CountriesController().IndexAsync()).Data.Countries;
+                var countries = (await new CountriesController().IndexAsync()).Data?.Countries;
 
                 BillingName.Text = $"{Model.Title} {Model.Name}";
                 // Missing address lines leave inner gaps; Trim only removes the spaces at the
