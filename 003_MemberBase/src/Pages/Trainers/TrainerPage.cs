@@ -181,10 +181,11 @@ namespace Member.Base.Pages.Trainers
 			var response = await new TrainersController().ShowAsync(ModelId);
 			if (response.IsSuccessStatusCode)
 			{
-				// On a failed status Model stays null, and both the package request and
-				// OnPageLoaded read Model without a check.
+				// On a failed status Model stays null, and the steps that read it return early.
 				Model = response.Data.Trainer;
 			}
+			if (Model == null)
+				return;
 
 			if (IsBottomLayoutEnabled)
 			{
@@ -199,7 +200,7 @@ namespace Member.Base.Pages.Trainers
 				};
 
 				var serviceResponse = await new ServicePackagesController().IndexAsync(request);
-				ServicePackages = serviceResponse.Data.ServicePackages;
+				ServicePackages = serviceResponse.Data?.ServicePackages;
 				// Buy is hidden only when the list is empty; a null list gives false, so the
 				// packages button still shows.
 				HideBuyButton = !ServicePackages?.Any() ?? false;
@@ -209,6 +210,8 @@ namespace Member.Base.Pages.Trainers
 		protected override void OnPageLoaded()
 		{
 			base.OnPageLoaded();
+			if (Model == null)
+				return;
 
 			if (IsBottomLayoutEnabled)
 			{
