@@ -614,7 +614,7 @@ namespace Member.Base.Pages.Workouts
             // controls.
             var isStopped = WorkoutPlayer?.IsStopped ?? true;
             var isPaused = WorkoutPlayer?.IsPaused ?? false;
-            var hasCurrentExerciseVideo = !string.IsNullOrEmpty(WorkoutPlayer?.CurrentExercise?.LoopVideo?.FileUrl);
+            var hasCurrentExerciseVideo = !string.IsNullOrEmpty(WorkoutPlayer?.CurrentExercise?.LoopVideo?.FileUrl ?? WorkoutPlayer?.CurrentExercise?.PreviewVideo?.FileUrl);
 
             LearnTheExerciseBanner.IsVisible = false;
             EndLabel.IsVisible = false;
