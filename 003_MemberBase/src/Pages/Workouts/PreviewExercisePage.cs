@@ -238,9 +238,9 @@ namespace Member.Base.Pages.Workouts
                 // The height is recomputed on every layout pass, because Content.Width is not
                 // known until the page has been measured.
                 layout.LayoutChanged += ContentLayoutChanged;
-                // BottomLayout is already a child from the initializer above, so it is added to
-                // the children a second time here.
-                layout.Children.Add(BottomLayout);
+                // BottomLayout is added only when it is not already a child.
+                if (!layout.Children.Contains(BottomLayout))
+                    layout.Children.Add(BottomLayout);
             }
         }
 
