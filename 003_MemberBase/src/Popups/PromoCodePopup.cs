@@ -166,14 +166,15 @@ namespace Member.Base.Popups
 
             if (Intent.Product != null && discount != null)
             {
+                var basePrice = Intent.Product.CustomPrice ?? Intent.Product.Price;
                 if (discount.PercentageOff != null)
                 {
-                    // Percentage is applied to the list price, not the custom price, e.g. 40.00 at
-                    // 25 percent off gives 0.40 * 25 = 10.00 off.
+                    // Percentage is applied to the shown price (custom price if set, else list
+                    // price), e.g. 40.00 at 25 percent off gives 0.40 * 25 = 10.00 off.
                     MoneyOff = new Money
                     {
-                        Amount = (Intent.Product.Price.Amount / 100) * discount.PercentageOff ?? default,
-                        CurrencyCode = Intent.Product.Price.CurrencyCode
+                        Amount = (basePrice.Amount / 100) * discount.PercentageOff ?? default,
+                        CurrencyCode = basePrice.CurrencyCode
                     };
                 }
 
@@ -184,15 +185,14 @@ namespace Member.Base.Popups
                     MoneyOff = new Money
                     {
                         Amount = discount.AmountOff ?? default,
-                        CurrencyCode = Intent.Product.Price.CurrencyCode,
+                        CurrencyCode = basePrice.CurrencyCode,
                     };
                 }
 
                 if (MoneyOff != null)
                 {
-                    // The discounted price is always computed from the list price, even when the
-                    // label first showed a custom price.
-                    var priceAfterDiscount = Intent.Product.Price - MoneyOff;
+                    // The discounted price is computed from the same price the label first showed.
+                    var priceAfterDiscount = basePrice - MoneyOff;
                     _priceLabel.Text = MoneyHelper.PrettyPrice1(priceAfterDiscount);
                 }
             }
