@@ -150,7 +150,7 @@ namespace Member.Base.Popups
 
                 var response = await new ProductsController().IndexAsync(request);
 
-                var topUpProduct = response.Data.TopupProducts.FirstOrDefault();
+                var topUpProduct = response.IsSuccessStatusCode ? response.Data.TopupProducts.FirstOrDefault() : null;
 
                 if (topUpProduct != null)
                 {
