@@ -72,7 +72,7 @@ namespace Member.Tests.Jobs
                 ("/service-categories/overview/7/trainers", "Maria Lopez"), ("/service-categories/overview/7/trainer/201/services", "== Maria's activities"),
                 ("/service-categories/overview/5/service-packages", "10 CLASS PASS"), ("/directories", "Obla Riverside"), ("/settings/transactions", "== Transactions"),
                 ("/settings/profile/password", "== Change password"), ("/settings/permissions", "== PERMISSIONS"), ("/my-development/announcement-categories", "Club news"),
-                ("/stopwatch", "== Stopwatch"), ("/elsewhere", "HELLO JANE") })
+                ("/stopwatch", "== Stopwatch"), ("/my-development/workouts/index/my", "== Workouts"), ("/elsewhere", "HELLO JANE") })
                 Assert.Contains(shows, phone.Do($"link {Site}{link}"));
 
             Assert.Contains("== Feedback", phone.Do($"push {{\"message\": \"Tell us\", \"applink\": \"{Site}/feedback\"}}"));

@@ -116,7 +116,14 @@ namespace Member.Base.Services.AppLinkService
                         _linkHandler = async () =>
                         {
                             _dialogService.ShowLoadingPopup();
-                            await HandleLink(data.Link);
+                            try
+                            {
+                                await HandleLink(data.Link);
+                            }
+                            catch (Exception e)
+                            {
+                                Resolver.Resolve<ILoggingServiceProvider>().Error(e);
+                            }
                             _dialogService.HideLoadingPopup();
                         };
                     }
@@ -277,7 +284,7 @@ namespace Member.Base.Services.AppLinkService
             var settingsProfile = Regex.Match(link.Fragment, "#/home/settings/profile/(edit|password)");
             var productChannel = Regex.Match(link.Fragment, "#/home/settings/product-channels/overview/([0-9]+)");
             var billings = Regex.Match(link.Fragment, "#/home/settings/billing/?(edit|billing-address|shipping-address|)");
-            var workouts = Regex.Match(link.Fragment, "#/home/my-development/workouts/?(index/workout/|index|index/all|index/my|)([0-9]+|)/?(show|)");
+            var workouts = Regex.Match(link.Fragment, "#/home/my-development/workouts/?(index/workout/|index/all|index/my|index|)([0-9]+|)/?(show|)");
             var workoutCategories = Regex.Match(link.Fragment, "#/home/my-development/workout-categories/?(index/edit/|)([0-9]+)?/?(my|)");
             var announcements = Regex.Match(link.Fragment, "#/home/my-development/announcement-categories/?(overview/|)([0-9]+|)/?(announcements/index/show|announcements|)/?([0-9]+|)");
             var sessions = Regex.Match(link.Fragment, "#/home/schedule/occurrences/([0-9]+)");
