@@ -73,9 +73,9 @@ namespace Member.Base.Services.DatabaseService
                     _preferencesService.CurrentUser = autoLoginSettings.User;
                     _preferencesService.CurrentClub = autoLoginSettings.Club;
                     _preferencesService.CurrentClubSettings = autoLoginSettings.ClubSettings;
-                    // ProductTypes is not null-checked here, unlike ContentProviders below; a row
-                    // without it throws.
-                    _preferencesService.ProductTypes = autoLoginSettings.ProductTypes.ToList();
+                    // ProductTypes is null-checked here, like ContentProviders below; a row
+                    // without it leaves the preference null.
+                    _preferencesService.ProductTypes = autoLoginSettings.ProductTypes?.ToList();
                     _preferencesService.AppSettings = autoLoginSettings.AppSettings;
                     _preferencesService.ContentProviders = autoLoginSettings.ContentProviders?.All;
                     _preferencesService.UserLocale = autoLoginSettings.UserLocale;
