@@ -48,7 +48,7 @@ namespace Member.Base.Services
             // Either answer ends prompting permanently; "Later" only changes the interval.
             if (_rateSettings.YesPressed || _rateSettings.NoPressed)
                 return;
-            if (ShouldShowAlert() == false)
+            if (ShouldShowAlert(rateEvent) == false)
                 return;
             var localization = Resolver.Resolve<ILocalization>().RateMe;
             var result = await Resolver.Resolve<IExtendedAlert>().DisplayAlert(localization.Title, localization.Text, localization.NoButton, localization.YesButton, localization.LaterButton);
@@ -71,24 +71,24 @@ namespace Member.Base.Services
             Save();
         }
 
-        private bool ShouldShowAlert()
+        private bool ShouldShowAlert(RateEvent rateEvent)
         {
             if (_rateSettings.LaterPressed)
             {
                 // After "Later" the booking interval widens from every 3rd booking to every 5th,
                 // counting again from the reset in LaterButtonAction.
-                if (_rateSettings.BookingCount % 5 == 0)
+                if (_rateSettings.BookingCount > 0 && _rateSettings.BookingCount % 5 == 0)
                     return true;
             }
             else
             {
-                if (_rateSettings.BookingCount % 3 == 0)
+                if (_rateSettings.BookingCount > 0 && _rateSettings.BookingCount % 3 == 0)
                     return true;
             }
             // Workout prompts fall on counts 1, 4, 7 and so on; subtracting one puts the first
             // prompt on the very first workout, while booking prompts wait until the 3rd or 5th
             // booking.
-            return (_rateSettings.WorkoutCount - 1) % 3 == 0; // First workout is 1 so subtracting that first one.
+            return rateEvent.HasFlag(RateEvent.Workout) && (_rateSettings.WorkoutCount - 1) % 3 == 0; // First workout is 1 so subtracting that first one.
         }
 
         private void LaterButtonAction(RateEvent rateEvent)
