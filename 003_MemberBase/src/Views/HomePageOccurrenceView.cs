@@ -250,8 +250,8 @@ namespace Member.Base.Views
             {
                 var dialogService = Resolver.Resolve<IDialogService>();
 
-                // Locked while the request is in flight; the early-return and success paths unlock
-                // it, but an exception leaves it locked.
+                // Locked while the request is in flight; the early-return, success and exception
+                // paths unlock it.
                 ActionView.Locked = true;
 
                 NextOccurrenceLayout.DismissActionView();
@@ -287,6 +287,14 @@ namespace Member.Base.Views
             }
             catch (Exception ex)
             {
+                ActionView.Locked = false;
+
+                if (LoadingOccurrenceLayout.IsVisible)
+                {
+                    LoadingOccurrenceLayout.IsVisible = false;
+                    FailedToLoadLayout.IsVisible = true;
+                }
+
                 Resolver.Resolve<ILoggingServiceProvider>().Error(ex);
             }
         }
