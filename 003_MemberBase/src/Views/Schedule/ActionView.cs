@@ -304,8 +304,9 @@ namespace Member.Base.Views.Schedule
                     if (occurrence.SecondsUntilBookingOpen > 0)
                     {
                         // Shows the remaining seconds as minutes and seconds, so 125 seconds reads
-                        // as "02m 05s".
-                        var time = string.Format(timeFormat, TimeSpan.FromSeconds(occurrence.SecondsUntilBookingOpen.GetValueOrDefault()).ToString(@"mm\m\ ss\s"));
+                        // as "02m 05s"; hours and days are added in front when there are any.
+                        var remaining = TimeSpan.FromSeconds(occurrence.SecondsUntilBookingOpen.GetValueOrDefault());
+                        var time = string.Format(timeFormat, remaining.ToString(remaining.TotalDays >= 1 ? @"d\d\ hh\h\ mm\m\ ss\s" : remaining.TotalHours >= 1 ? @"hh\h\ mm\m\ ss\s" : @"mm\m\ ss\s"));
                         ActionButton.Text = time;
                         // The occurrence itself is the countdown state; each tick takes one second
                         // off, so the timer must not be started twice for the same occurrence.
