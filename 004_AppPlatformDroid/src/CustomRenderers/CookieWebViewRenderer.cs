@@ -43,10 +43,12 @@ namespace App.Platform.Droid.CustomRenderers
         }
 
         /// <summary>
-        /// The base handler is not called, so only the Cookies property is acted on here.
+        /// The base handler runs first; the Cookies property is additionally acted on here.
         /// </summary>
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
+
             if (e.PropertyName == WebView.CookiesProperty.PropertyName)
             {
                 SetCookies();
