@@ -160,10 +160,10 @@ namespace App.Platform.Droid.CustomRenderers
         public bool Muted { get; set; }
 
         /// <summary>
-        /// These throw until OnPrepared has run, because mediaPlayer is null before then.
+        /// These return 0 until OnPrepared has run, because mediaPlayer is null before then.
         /// </summary>
-        public double CurrentTime => mediaPlayer.CurrentPosition;
-        public double Duration => mediaPlayer.Duration;
+        public double CurrentTime => mediaPlayer?.CurrentPosition ?? 0;
+        public double Duration => mediaPlayer?.Duration ?? 0;
 
         #region Life cycle
 
@@ -197,6 +197,11 @@ namespace App.Platform.Droid.CustomRenderers
                     .ToNative();
                 _mDecorView = _activity.Window.DecorView as FrameLayout;
 
+                if (_mFullscreenContainer != null)
+                {
+                    _mFullscreenContainer.RemoveAllViews();
+                    _mDecorView.RemoveView(_mFullscreenContainer);
+                }
                 _mFullscreenContainer = new FrameLayout(_activity) {Clickable = true};
                 _mFullscreenContainer.SetBackgroundColor(Android.Graphics.Color.Black);
 
@@ -229,6 +234,7 @@ namespace App.Platform.Droid.CustomRenderers
                 _activity.RequestedOrientation = Resolver.Resolve<Xamarin.Forms.Application>().SupportedIntefaceOrientations
                     .ToNative();
                 _mFullscreenContainer.RemoveAllViews();
+                layout.AddView(VideoView, new Android.Widget.RelativeLayout.LayoutParams(-1, -1));
                 _mDecorView.RemoveView(_mFullscreenContainer);
                 _mFullscreenContainer = null;
 
