@@ -94,8 +94,7 @@ public class MusicPlayer : App.Platform.Media.Audio.IMusicPlayer
 
         public void Stop()
         {
-            foreach (var player in MediaPlayers)
-                player.Stop();
+            CurrentMediaPlayer?.Stop();
             CurrentMediaPlayer = null;
         }
 
