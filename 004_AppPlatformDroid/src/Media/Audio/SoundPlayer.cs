@@ -14,6 +14,8 @@ public class SoundPlayer : ISoundPlayer
 {
     protected HashSet<MediaPlayer> players = [];
 
+    private readonly Dictionary<MediaPlayer, Action> stopActions = new();
+
     /// <summary>
     /// Only queues still alive are touched; a collected queue fails TryGetTarget and is skipped. A
     /// volume of 0.2 is a fifth of full volume on both channels.
@@ -48,6 +50,14 @@ public class SoundPlayer : ISoundPlayer
         await player.SetDataSourceAsync(filename);
 
         players.Add(player);
+        stopActions[player] = () =>
+        {
+            if (duck)
+            {
+                SetDuckingVolume(1.0f);
+            }
+            completionSource.TrySetResult(false);
+        };
 
         player.Error += (sender, e) =>
         {
@@ -75,6 +85,7 @@ public class SoundPlayer : ISoundPlayer
         var result = await completionSource.Task;
 
         players.Remove(player);
+        stopActions.Remove(player);
         // don't dispose, causes crashes when stopped during play
 
         return await Task.FromResult(result);
@@ -111,12 +122,22 @@ public class SoundPlayer : ISoundPlayer
     /// </summary>
     public void StopAllSounds()
     {
+        var pending = new List<Action>();
         foreach (var player in players)
         {
             player.Stop();
             player.Dispose();
+            if (stopActions.TryGetValue(player, out var onStop))
+            {
+                pending.Add(onStop);
+            }
         }
         players.Clear();
+        stopActions.Clear();
+        foreach (var onStop in pending)
+        {
+            onStop();
+        }
     }
 
     public void PauseAllSounds()
