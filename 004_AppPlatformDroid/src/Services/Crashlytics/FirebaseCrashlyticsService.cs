@@ -23,8 +23,10 @@ namespace App.Platform.Droid.Services.Crashlytics
                 return null;
             }
 
-            // Only the message is recorded; the exception argument is not attached to the report.
-            var e = new Throwable(message);
+            // The message is recorded, with the exception argument attached as the cause when given.
+            var e = exception != null
+                ? new Throwable(message, Throwable.FromException(exception))
+                : new Throwable(message);
 
             if (properties != null)
             {
