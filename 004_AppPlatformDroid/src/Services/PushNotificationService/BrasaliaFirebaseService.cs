@@ -112,11 +112,10 @@ namespace App.Platform.Droid.Services.PushNotificationService
                 parameters.PutString("sent_time",
                     data.Date.ToString(CultureInfo.InvariantCulture));
                 parameters.PutString("message", data.Message);
-                if (!string.IsNullOrEmpty(data.Link?.AbsolutePath))
+                if (!string.IsNullOrEmpty(data.Link?.AbsoluteUri))
                 {
-                    // Only the path of the link is stored, so the scheme, host and query are lost;
-                    // a path that is not absolute then fails the parse check in ParseNotification.
-                    parameters.PutString("applink", data.Link?.AbsolutePath);
+                    // The full absolute link is stored so that ParseNotification can read it back.
+                    parameters.PutString("applink", data.Link?.AbsoluteUri);
                 }
 
                 if (!string.IsNullOrEmpty(data.CommunicationId))
