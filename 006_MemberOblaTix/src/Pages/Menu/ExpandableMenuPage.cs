@@ -37,17 +37,16 @@ namespace Member.OblaTix.Pages.Menu
 				// Categories from both the timetable and services sections are merged, with
 				// duplicates by Id dropped and the rest sorted by member-app name. Yet only the
 				// timetable section builds a menu from them. A null section entry is skipped here,
-				// but a null ServiceCategories list makes SelectMany throw.
+				// and a null ServiceCategories list counts as empty.
 				var categories = settings
 					.Sections
 					.Where(x => x != null && (x.Section == MobileApplicationSection.Section.ClassTimetable || x.Section == MobileApplicationSection.Section.Services))
-					.SelectMany(x => x.ServiceCategories)
+					.SelectMany(x => x.ServiceCategories ?? Enumerable.Empty<ServiceCategory.Index>())
 					.Distinct(new ServiceCategoryEqualityComparer())
 					.OrderBy(x => x.NameInMemberApp).ToArray();
 
-				// Unlike the filter above, this lambda reads x.Section without a null check, so a
-				// null entry in Sections throws here.
-				var scheduleSection = settings.Sections.FirstOrDefault(x => x.Section == MobileApplicationSection.Section.ClassTimetable);
+				// Like the filter above, this lambda skips a null entry in Sections.
+				var scheduleSection = settings.Sections.FirstOrDefault(x => x != null && x.Section == MobileApplicationSection.Section.ClassTimetable);
 				if (scheduleSection != null)
 				{
 					var schedulePageItem = new MenuItem
