@@ -101,10 +101,15 @@ namespace Member.OblaTix.Pages.Schedule
 			ToolbarElements.Add(linkedClientsButton);
 
 			// Fires on every close of the picker, even with no change. Selecting the current
-			// client returns early, so content reloads only on a real switch. The index assumes
-			// the picker always holds a selection.
+			// client returns early, so content reloads only on a real switch. Closing with no
+			// selection also returns early.
 			_picker.Unfocused += (sender, e) =>
 			{
+				if (_picker.SelectedIndex < 0)
+				{
+					return;
+				}
+
 				var client = clients[_picker.SelectedIndex];
 
 				if (client.Id == RuntimeSettings.LinkedClient.Id)
