@@ -352,10 +352,9 @@ namespace App.Platform.Pages
 
       // When the result is null or of another type, Value stays at its default and only Status is
       // reported.
-      if (result is TResult)
+      if (result is TResult typedResult)
       {
-        var typeResult = (TResult)result;
-        pageResult.Value = typeResult;
+        pageResult.Value = typedResult;
       }
       
       return pageResult;

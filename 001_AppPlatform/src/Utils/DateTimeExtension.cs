@@ -10,9 +10,7 @@ namespace App.Platform.Utils
         {
             // Conversion is by zone Id, so the source is read by its Kind: Utc as UTC, Local or
             // Unspecified as device local time.
-            var result = TimeZoneInfo.ConvertTimeBySystemTimeZoneId(dateTime, zone.Id);
-
-            return result;
+            return TimeZoneInfo.ConvertTimeBySystemTimeZoneId(dateTime, zone.Id);
         }
 
         /// <summary>
@@ -21,8 +19,7 @@ namespace App.Platform.Utils
         /// </summary>
         public static DateTime ToClubTime(this DateTime instant)
         {
-            var result = instant.InZone(Resolver.Resolve<Clock>().TimeZone);
-            return result;
+            return instant.InZone(Resolver.Resolve<Clock>().TimeZone);
         }
 
         public static string ToClubTimeString(this DateTime instant, string format)
@@ -35,9 +32,7 @@ namespace App.Platform.Utils
         /// </summary>
         public static DateTime AsUtc(this DateTime instant)
         {
-            var result = DateTime.SpecifyKind(instant, DateTimeKind.Utc);
-
-            return result;
+            return DateTime.SpecifyKind(instant, DateTimeKind.Utc);
         }
         
         public static DateTime ToUtc(this DateTime localDateTime)
@@ -53,9 +48,7 @@ namespace App.Platform.Utils
 
         public static string ToStringCulture(this DateTime instant, string format)
         {
-            var result = instant.ToString(format, Resolver.Resolve<ILocalization>().Culture);
-
-            return result;
+            return instant.ToString(format, Resolver.Resolve<ILocalization>().Culture);
         }
     }
 }
