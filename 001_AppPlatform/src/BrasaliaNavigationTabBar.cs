@@ -46,14 +46,14 @@ namespace App.Platform
         /// </summary>
         public void SetButtons()
         {
-            var instance = Resolver.Resolve<INavigationService>();
-            _buttons = new TabItemButton[instance.Tabs.Length];
+            var navigationService = Resolver.Resolve<INavigationService>();
+            _buttons = new TabItemButton[navigationService.Tabs.Length];
             Children.Clear();
             
-            for (var i = 0; i < instance.Tabs.Length; i++)
+            for (var i = 0; i < navigationService.Tabs.Length; i++)
             {
                 // Button i sits in grid column i, matching Tabs[i], which ItemClicked relies on.
-                var button = new TabItemButton(instance.Tabs[i], ItemColor, ItemColorSelected, FontFamily);
+                var button = new TabItemButton(navigationService.Tabs[i], ItemColor, ItemColorSelected, FontFamily);
                 button.Clicked += ItemClicked;
                 Children.Add(button, i, 0);
                 _buttons[i] = button;
@@ -64,12 +64,12 @@ namespace App.Platform
 
         private void ItemClicked(object obj)
         {
-            var instance = Resolver.Resolve<INavigationService>();
+            var navigationService = Resolver.Resolve<INavigationService>();
             // The button's position maps it back to its tab; this assumes the tab list has not
             // changed since SetButtons.
             var index = Array.FindIndex(_buttons, r => r == obj);
-            var item = instance.Tabs[index];
-            instance.Tabs[index].Command?.Execute(item);
+            var item = navigationService.Tabs[index];
+            navigationService.Tabs[index].Command?.Execute(item);
         }
 
         /// <summary>
@@ -77,8 +77,8 @@ namespace App.Platform
         /// </summary>
         public void SelectTabIndex()
         {
-            var instance = Resolver.Resolve<INavigationService>();
-            var index = instance.CurrentTabIndex;
+            var navigationService = Resolver.Resolve<INavigationService>();
+            var index = navigationService.CurrentTabIndex;
             // An index outside 0..count-1, such as -1, clears the selection on every tab instead
             // of throwing.
             if (_buttons.Length > index && index > -1)

@@ -16,12 +16,12 @@ namespace App.Platform.CollectionItems
             typeof(CollectionDatePickerItem), defaultBindingMode: BindingMode.TwoWay,
             propertyChanged: (bindable, oldValue, newValue) =>
             {
-                var obj = (CollectionDatePickerItem) bindable;
+                var item = (CollectionDatePickerItem) bindable;
                 // Writing the same value back leaves it unchanged, so this does not fire the
                 // handler again.
-                obj.Date = (DateTime?) newValue;
+                item.Date = (DateTime?) newValue;
                 // A null date leaves the value label empty.
-                obj.ValueLabel.Text = obj.Date?.ToString(obj.DateFormat, Resolver.Resolve<ILocalization>().Culture);
+                item.ValueLabel.Text = item.Date?.ToString(item.DateFormat, Resolver.Resolve<ILocalization>().Culture);
             }
         );
 

@@ -42,18 +42,18 @@ namespace App.Platform.CollectionItems
 		/// </summary>
 		protected override void OnModelUpdated(object model)
 		{
-			var lapsession = model as StopwatchSession.Lap;
+			var lap = model as StopwatchSession.Lap;
 
-			if (lapsession != null)
+			if (lap != null)
 			{
-				var TimeSpan = lapsession.Time;
+				var time = lap.Time;
 				// TimeSpan.Minutes is 0–59, so whole hours are not shown. Centiseconds come from
 				// milliseconds / 10. For example, 1 min 5.237 s gives "01:05:23".
-				var TimeText = $"{TimeSpan.Minutes:D2}:{TimeSpan.Seconds:D2}:{TimeSpan.Milliseconds / 10:D2}";
+				var TimeText = $"{time.Minutes:D2}:{time.Seconds:D2}:{time.Milliseconds / 10:D2}";
 
 				TimeLabel.Text = TimeText;
 				// The label reads the localized "Lap" word, a space, then the lap number.
-				LapLabel.Text = Resolver.Resolve<ILocalization>().StopwatchPage.Lap + " " + lapsession.Number;
+				LapLabel.Text = Resolver.Resolve<ILocalization>().StopwatchPage.Lap + " " + lap.Number;
 			}
 		}
 	}

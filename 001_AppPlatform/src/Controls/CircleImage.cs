@@ -35,13 +35,13 @@ namespace App.Platform.Controls
                 propertyChanged: OnBorderRadiusChanged);
 
 		private static void OnBorderColorChanged(BindableObject bindable, object oldvalue, object newvalue) {
-            var stack = ((CircleImage) bindable);
-            stack.UpdateBorder();
+            var circleImage = (CircleImage)bindable;
+            circleImage.UpdateBorder();
         }
 
         private static void BorderWidthChanged(BindableObject bindable, object oldvalue, object newvalue) {
-            var stack = ((CircleImage) bindable);
-            stack.UpdateBorder();
+            var circleImage = (CircleImage)bindable;
+            circleImage.UpdateBorder();
         }
 
         /// <summary>
@@ -51,8 +51,8 @@ namespace App.Platform.Controls
         private static void OnBorderRadiusChanged(BindableObject bindable, object oldvalue, object newvalue) {
             double.TryParse(newvalue.ToString(), out var result);
             if (result >= 0) {
-                var stack = ((CircleImage) bindable);
-                stack.UpdateBorder();
+                var circleImage = (CircleImage)bindable;
+                circleImage.UpdateBorder();
             }
         }
 
@@ -79,7 +79,6 @@ namespace App.Platform.Controls
 			base.OnSizeAllocated(width, height);
 			if (width > -1 && height > -1 && BorderRadius == -1)
 			{
-				var minValue = Math.Min(width, height);
 				UpdateBorder(true);
 			}
 		}

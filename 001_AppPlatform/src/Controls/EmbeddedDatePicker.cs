@@ -9,9 +9,9 @@ namespace App.Platform.Controls
 	public class EmbeddedDatePicker : View
 	{
 		public static BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(EmbeddedDatePicker), null, BindingMode.TwoWay, null, null, (bindable, oldValue, newValue) => {
-			var timePicker = (EmbeddedDatePicker)bindable;
+			var datePicker = (EmbeddedDatePicker)bindable;
 			if (newValue != oldValue)
-				timePicker.Date = (DateTime)newValue;
+				datePicker.Date = (DateTime)newValue;
 		});
 
 		public DateTime Date {

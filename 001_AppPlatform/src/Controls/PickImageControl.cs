@@ -78,7 +78,7 @@ namespace App.Platform.Controls
             var dialogService = Resolver.Resolve<IDialogService>();
             var mediaService = Resolver.Resolve<IMediaManager>();
 
-            string buttonCompletePayment = null;
+            string actionSheetTitle = null;
             string buttonCancel = localization.ImagePickerMenu.Cancel;
             // Remove is offered only when there is a Url, so an attachment holding only a local
             // Path cannot be removed from this menu.
@@ -90,7 +90,7 @@ namespace App.Platform.Controls
                 GlobalConfig.CanTakeImage ? localization.ImagePickerMenu.TakeImage : null,
                 CanShowFullScreen && (Attachment?.Url != null || Attachment?.Path != null) ? localization.ImagePickerMenu.Show : null
             };
-            var result = await dialogService.PushActionSheet(buttonCompletePayment, buttonCancel,
+            var result = await dialogService.PushActionSheet(actionSheetTitle, buttonCancel,
                 buttonRemove, buttonOtherButtonTitles);
 
             // A dismissed sheet or Cancel leaves the attachment unchanged.

@@ -15,7 +15,7 @@ namespace App.Platform.Extensions
 				// groups fails.
 				var view = template.CreateContent() as VisualElement;
 
-				var backrgoundSelector = new Setter
+				var selectedBackgroundSetter = new Setter
 				{
 					Value = backgroundColor,
 					Property = VisualElement.BackgroundColorProperty
@@ -37,7 +37,7 @@ namespace App.Platform.Extensions
 				{
 					Name = "Selected",
 					TargetType = typeof(Grid),
-					Setters = { backrgoundSelector }
+					Setters = { selectedBackgroundSetter }
 				};
 
 				commonGroup.States.Add(normalState);

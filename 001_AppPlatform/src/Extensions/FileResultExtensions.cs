@@ -59,11 +59,11 @@ namespace App.Platform.Extensions
             {
                 // The resized stream is copied out before the source stream is disposed at the end
                 // of this block.
-                var stream2 = Resolver
+                var resizedStream = Resolver
                     .Resolve<ISvgImageProvider>().Resize(stream, maxSize);
 
                 await using (var newStream = File.Create(sourceFile))
-                    await stream2.CopyToAsync(newStream);
+                    await resizedStream.CopyToAsync(newStream);
             }
 
             return new FileResult(sourceFile, photo.ContentType);

@@ -39,9 +39,9 @@ namespace App.Platform.Extensions
             var nameParts = location.Name.Split(' ');
             if (nameParts.Length > 1)
             {
-                var value1 = nameParts[0].Length > 1 ? nameParts[0].Substring(0, 1) : nameParts[0];
-                var value2 = nameParts[1].Length > 1 ? nameParts[1].Substring(0, 1) : nameParts[1];
-                return (value1 + value2).ToUpper();
+                var firstInitial = nameParts[0].Length > 1 ? nameParts[0].Substring(0, 1) : nameParts[0];
+                var secondInitial = nameParts[1].Length > 1 ? nameParts[1].Substring(0, 1) : nameParts[1];
+                return (firstInitial + secondInitial).ToUpper();
             }
 
             // A one-letter name is returned without upper-casing.

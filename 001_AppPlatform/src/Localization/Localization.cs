@@ -111,7 +111,7 @@ namespace App.Platform.Localization
 				}
 
 				var appDomain = Resolver.Resolve<AppDomain>();
-				var sm = Resolver.Resolve<IStyleManager>();
+				var styleManager = Resolver.Resolve<IStyleManager>();
 				// Unless the default is already current, the default texts are loaded before anything
 				// else. A later partial file then overrides them, and missing keys keep English values.
 				if (CurrentLanguage?.Code != _defaultLanguage.Code)
@@ -119,7 +119,7 @@ namespace App.Platform.Localization
 					TryUpdateLocale(appDomain.BaseAssembly, _defaultLanguage);
 					TryUpdateLocale(appDomain.AppAssembly, _defaultLanguage);
 					CurrentLanguage = _defaultLanguage;
-					sm.SetDirection();
+					styleManager.SetDirection();
 				}
 
 				// This is hit when the requested language is itself the default and was just
@@ -139,7 +139,7 @@ namespace App.Platform.Localization
 
 				CurrentLanguage = locale;
 				TryUpdateLocale(appDomain.AppAssembly, locale);
-				sm.SetDirection();
+				styleManager.SetDirection();
 			}
 			catch (Exception ex)
 			{

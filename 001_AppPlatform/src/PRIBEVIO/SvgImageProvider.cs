@@ -160,7 +160,7 @@ namespace App.Platform.PRIBEVIO
 			return Resize(bmp, maxSize, codec);
 		}
 
-		private Stream Resize(SKBitmap png, int maxSize, SKCodec codec)
+		private Stream Resize(SKBitmap bitmap, int maxSize, SKCodec codec)
 		{
 			var info = codec.Info;
 			// Example: a 4000x3000 photo with maxSize 500 at density 2 gives scale 0.125 and a
@@ -173,19 +173,19 @@ namespace App.Platform.PRIBEVIO
 				(int)(info.Size.Height * scale * density));
 
 			SKData encoded;
-			using var resized = png.Resize(resizedSize.ToSizeI(), SKFilterQuality.High);
+			using var resized = bitmap.Resize(resizedSize.ToSizeI(), SKFilterQuality.High);
 			// Only a 90-degree origin is corrected. Other EXIF orientations are encoded as
 			// decoded.
 			if (codec.EncodedOrigin == SKEncodedOrigin.RightTop)
 			{
 				using var rotated = new SKBitmap((int)resizedSize.Height, (int)resizedSize.Width);
 
-				using var surface = new SKCanvas(rotated);
-				surface.Clear();
+				using var canvas = new SKCanvas(rotated);
+				canvas.Clear();
 				// Rotating about the centre of the swapped-size canvas. Local clip bounds then
 				// give the offset that places the unrotated bitmap inside it.
-				surface.RotateDegrees(90, resizedSize.Height / 2, resizedSize.Width / 2);
-				surface.DrawBitmap(resized, surface.LocalClipBounds.Left, surface.LocalClipBounds.Top);
+				canvas.RotateDegrees(90, resizedSize.Height / 2, resizedSize.Width / 2);
+				canvas.DrawBitmap(resized, canvas.LocalClipBounds.Left, canvas.LocalClipBounds.Top);
 				encoded = rotated.Encode(codec.EncodedFormat, 100);
 			}
 			else

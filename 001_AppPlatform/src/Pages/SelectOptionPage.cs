@@ -80,9 +80,9 @@ namespace App.Platform.Pages
 
     protected override Task OnItemTapped(object item)
     {
-      var _item = item as OptionWithSelectedStatus;
+      var tappedOption = item as OptionWithSelectedStatus;
 
-      if(_item != null)
+      if(tappedOption != null)
       {
         foreach (var opt in _optionsCollection)
         {
@@ -92,7 +92,7 @@ namespace App.Platform.Pages
         }
 
         // Stores the option's value property, not the option itself, which is what Done returns.
-        SelectedOption = _item.Option.GetPropertyValue(ValuePropertyName);
+        SelectedOption = tappedOption.Option.GetPropertyValue(ValuePropertyName);
       }
             
 

@@ -11,10 +11,10 @@ namespace App.Platform.Utils
         {
             var bytes = Encoding.UTF8.GetBytes(input);
             // Calls the algorithm's parameterless static Create, e.g. SHA256.Create().
-            var ha = typeof(THaType).GetMethod("Create", new Type[] {})?.Invoke(null,null) as THaType;
+            var algorithm = typeof(THaType).GetMethod("Create", new Type[] {})?.Invoke(null,null) as THaType;
             // Output is uppercase hex, two characters per byte: a 32-byte hash gives 64
             // characters.
-            return ConvertBytesToString(ha?.ComputeHash(bytes));
+            return ConvertBytesToString(algorithm?.ComputeHash(bytes));
         }
 
         private static string ConvertBytesToString(IEnumerable<byte> bytes)

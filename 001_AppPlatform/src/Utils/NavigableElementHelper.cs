@@ -21,11 +21,11 @@ namespace App.Platform.Utils
         return element;
       }
 
-      var stylaClasses = element.StyleClass.ToList();
+      var styleClasses = element.StyleClass.ToList();
 
       // If the name is already present the existing list, including any other classes, is left as
       // is; otherwise every other class is dropped.
-      if (!stylaClasses.Contains(classNames))
+      if (!styleClasses.Contains(classNames))
       {
         element.StyleClass = new List<string>() { classNames };
       }
@@ -37,11 +37,11 @@ namespace App.Platform.Utils
     {
       // Assigning a new list, rather than mutating the old one, is what makes the element re-apply
       // its style classes. A null StyleClass throws here.
-      var stylaClasses = element.StyleClass.ToList();
+      var styleClasses = element.StyleClass.ToList();
 
-      stylaClasses.Add(className);
+      styleClasses.Add(className);
 
-      element.StyleClass = stylaClasses;
+      element.StyleClass = styleClasses;
 
       return element;
     }
@@ -50,23 +50,23 @@ namespace App.Platform.Utils
 
     public static void DeleteStyleClass(this NavigableElement element, string className)
     {
-      var stylaClasses = element.StyleClass.ToList();
+      var styleClasses = element.StyleClass.ToList();
 
       // Removes every copy of the name, not just the first.
-      stylaClasses.RemoveAll(x => x == className);
+      styleClasses.RemoveAll(x => x == className);
 
-      element.StyleClass = stylaClasses;
+      element.StyleClass = styleClasses;
     }
 
     public static void ReplaceStyleClass(this NavigableElement element, string removeClassName, string addClassName)
     {
-      var stylaClasses = element.StyleClass.ToList();
+      var styleClasses = element.StyleClass.ToList();
 
-      stylaClasses.RemoveAll(x => x == removeClassName);
+      styleClasses.RemoveAll(x => x == removeClassName);
 
-      stylaClasses.Add(addClassName);
+      styleClasses.Add(addClassName);
 
-      element.StyleClass = stylaClasses;
+      element.StyleClass = styleClasses;
     }
 
     public static void ReloadStyleClass(this NavigableElement element)

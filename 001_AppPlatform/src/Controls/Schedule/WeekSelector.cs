@@ -116,19 +116,17 @@ namespace App.Platform.Controls.Schedule
 
         private void UpdateView()
         {
-            // Despite the name, this is the week's first day per configuration, not necessarily
-            // Sunday.
-            DateTime sunday = _day.GetStartDayOfWeek(_firstDayOfWeek);
+            DateTime weekStart = _day.GetStartDayOfWeek(_firstDayOfWeek);
             for (int i = 0; i < 7; i++)
             {
-                DateTime day = sunday.AddDays(i);
+                DateTime day = weekStart.AddDays(i);
                 string text = day.ToString("ddd", CultureInfo.InvariantCulture);
                 // Shows the first two letters of the invariant abbreviated day name over the day
                 // number, e.g. "Mo\n3".
-                string secondRow = text.Length > 0
+                string buttonText = text.Length > 0
                     ? string.Format("{0}\n{1}", text.Substring(0, 2), day.Day)
                     : string.Empty;
-                _days[i].Text = secondRow;
+                _days[i].Text = buttonText;
 
                 if (Day == day)
                     _days[i].AddStyleClass("WeekSelectorDayButtonSelected");

@@ -258,8 +258,8 @@ namespace App.Platform.Pages.Auth
 
                 // With several linked accounts, the member picks one here before the login is
                 // finished.
-                var resp = await SelectOneUser(apiResult.Data);
-                await userConfig.OnLoginSucceeded(resp);
+                var selectedResponse = await SelectOneUser(apiResult.Data);
+                await userConfig.OnLoginSucceeded(selectedResponse);
             }
             catch (LoginException loginException)
             {

@@ -210,18 +210,18 @@ namespace App.Platform.Pages.Commitment
 					return;
 				}
 
-				var chc = choice.BindingContext as Show.OptionsHash.ChoiceModel;
-				chc.IsSelected = !chc.IsSelected;
+				var choiceModel = choice.BindingContext as Show.OptionsHash.ChoiceModel;
+				choiceModel.IsSelected = !choiceModel.IsSelected;
 
 				choice.StyleClass = new[]
-					{$"ContentLayoutChoicesLayoutContentView{(chc.IsSelected ? "Selected" : null)}"};
+					{$"ContentLayoutChoicesLayoutContentView{(choiceModel.IsSelected ? "Selected" : null)}"};
 
 				var label = choice.Content as Label;
 				if (label != null)
 				{
 					label.StyleClass = new[]
 					{
-						$"ContentLayoutChoicesLayoutContentViewLabel{(chc.IsSelected ? "Selected" : null)}"
+						$"ContentLayoutChoicesLayoutContentViewLabel{(choiceModel.IsSelected ? "Selected" : null)}"
 					};
 				}
 
@@ -396,9 +396,9 @@ namespace App.Platform.Pages.Commitment
 						// is never reset, so if the request fails the user cannot resubmit from
 						// this page.
 						_isQuestionnairePassed = true;
-						var r = await new BenchmarksController().CreateAsync(new Request{Benchmark = benchmarkHash});
+						var response = await new BenchmarksController().CreateAsync(new Request{Benchmark = benchmarkHash});
 						// The terms of use are shown only after the server accepts the assessment.
-						if (r.IsSuccessStatusCode)
+						if (response.IsSuccessStatusCode)
 						{
 							AcceptEula();
 						}

@@ -12,7 +12,7 @@ namespace App.Platform.Pages.Common
     [Provides(typeof(FullScreenImagePage))]
     public class FullScreenImagePage : BaseAsyncContentPageWithIntent<object>
     {
-        Image _imagepopup;
+        Image _image;
         private Button _backButton;
         private float _delta;
         private Grid _gridContent;
@@ -53,7 +53,7 @@ namespace App.Platform.Pages.Common
             AppLayout.SetTintColor(_backButton, Color.White);
             AppLayout.SetBackgroundImage(_backButton, "BackButton.svg");
 
-            _imagepopup = new Image
+            _image = new Image
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
@@ -69,10 +69,10 @@ namespace App.Platform.Pages.Common
                 {
                     case GestureStatus.Running:
                         if (args.TotalX != 0)
-                            _imagepopup.TranslationX = _imagepopup.TranslationX + (args.TotalX - deltaX);
+                            _image.TranslationX = _image.TranslationX + (args.TotalX - deltaX);
 
                         if (args.TotalY != 0)
-                            _imagepopup.TranslationY = _imagepopup.TranslationY + (args.TotalY - deltaY);
+                            _image.TranslationY = _image.TranslationY + (args.TotalY - deltaY);
                         deltaX = args.TotalX;
                         deltaY = args.TotalY;
                         break;
@@ -81,10 +81,10 @@ namespace App.Platform.Pages.Common
                         deltaX = 0;
                         deltaY = 0;
                         // At minimum scale, releasing the pan snaps the image back to centre.
-                        if (_imagepopup.Scale == _minScale)
+                        if (_image.Scale == _minScale)
                         {
-                            _imagepopup.TranslationX = 0;
-                            _imagepopup.TranslationY = 0;
+                            _image.TranslationX = 0;
+                            _image.TranslationY = 0;
                         }
 
                         break;
@@ -106,14 +106,14 @@ namespace App.Platform.Pages.Common
                         // and grows the image by 0.1 per event.
                         _delta = (float)(1 - args.Scale);
 
-                        double dd = _imagepopup.Scale - _delta;
+                        double newScale = _image.Scale - _delta;
 
                         // Scale is held between 1 and 5. Values at or below 1 are ignored rather
                         // than clamped, so zooming out stops just above 1.
-                        if (dd > 1 && dd < 5)
-                            _imagepopup.Scale = dd;
-                        else if (dd >= 5)
-                            _imagepopup.Scale = 5;
+                        if (newScale > 1 && newScale < 5)
+                            _image.Scale = newScale;
+                        else if (newScale >= 5)
+                            _image.Scale = 5;
 
                         break;
                     case GestureStatus.Completed:
@@ -131,7 +131,7 @@ namespace App.Platform.Pages.Common
         {
             base.SetupLayout();
 
-            _gridContent.Children.Add(_imagepopup);
+            _gridContent.Children.Add(_image);
             _gridContent.Children.Add(_backButton);
 
             Content = _gridContent;
@@ -143,10 +143,10 @@ namespace App.Platform.Pages.Common
             switch (Intent)
             {
                 case ImageSource source:
-                    _imagepopup.Source = source;
+                    _image.Source = source;
                     break;
                 case string uri:
-                    _imagepopup.SourceFromCache(uri, null, ImageResolution.Original);
+                    _image.SourceFromCache(uri, null, ImageResolution.Original);
                     break;
             }
         }
@@ -163,15 +163,15 @@ namespace App.Platform.Pages.Common
 
             // Before the image has a real size, the scale is not computed and _minScale stays at
             // its last value.
-            if (_imagepopup.Width <= 1) return;
+            if (_image.Width <= 1) return;
 
             // Landscape only: for example, a 800x400 page with a 200x400 image gives 800/200 = 4.
             // Portrait always uses 1.
-            _minScale = _width > _height ? (_imagepopup.Width < _imagepopup.Height ? _width / _imagepopup.Width : _height / _imagepopup.Height) : 1;
+            _minScale = _width > _height ? (_image.Width < _image.Height ? _width / _image.Width : _height / _image.Height) : 1;
 
-            _imagepopup.Scale = _minScale;
-            _imagepopup.TranslationX = 0;
-            _imagepopup.TranslationY = 0;
+            _image.Scale = _minScale;
+            _image.TranslationX = 0;
+            _image.TranslationY = 0;
         }
 
 

@@ -136,19 +136,19 @@ namespace App.Platform.Services.Navigation
             {
                 // An overlay already in the layout is reused so repeated calls do not stack
                 // spinners.
-                var loadingPage = rootLayout.Children.FirstOrDefault(x => x is LoadingPopup);
-                if (loadingPage == null)
-                    loadingPage = new LoadingPopup();
+                var loadingPopup = rootLayout.Children.FirstOrDefault(x => x is LoadingPopup);
+                if (loadingPopup == null)
+                    loadingPopup = new LoadingPopup();
 
-                await ((LoadingPopup)loadingPage).Show(TopPage);
+                await ((LoadingPopup)loadingPopup).Show(TopPage);
             }
         }
         
         public void HideLoadingPopup()
         {
             var rootLayout = TopPage?.BaseContent as Layout<View>;
-            var loadingPage = rootLayout?.Children.FirstOrDefault(x => x is LoadingPopup);
-            ((LoadingPopup)loadingPage)?.Close();
+            var loadingPopup = rootLayout?.Children.FirstOrDefault(x => x is LoadingPopup);
+            ((LoadingPopup)loadingPopup)?.Close();
         }
 
         public bool OnBackButtonPressed()
@@ -169,7 +169,7 @@ namespace App.Platform.Services.Navigation
         
         // Helpers
         
-        private Task<PopupResult<TPopup>> InternalPushPopupAsync<TPopup, TIntent>(Type pageType, TIntent parameter = default(TIntent)) 
+        private Task<PopupResult<TPopup>> InternalPushPopupAsync<TPopup, TIntent>(Type popupType, TIntent parameter = default(TIntent)) 
             where TPopup : BasePopup
         {
             var tcs = new TaskCompletionSource<PopupResult<TPopup>>();
@@ -177,8 +177,8 @@ namespace App.Platform.Services.Navigation
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // A given page type overrides the generic type when resolving the popup instance.
-                var popup = pageType != null
-                    ? (TPopup) Resolver.Resolve(pageType)
+                var popup = popupType != null
+                    ? (TPopup) Resolver.Resolve(popupType)
                     : Resolver.Resolve<TPopup>();
                     
                 var result = PopupResult.None;

@@ -79,23 +79,23 @@ public class StyleManager : IStyleManager
     {
         // Matches the first resource name that contains ".<name>.xaml", so a name that sits inside
         // a longer one can match the wrong file.
-        var baseAssemblyCss = _appDomain.BaseAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains("." + embeddedName + ".xaml"));
-        var appAssemblyCss = _appDomain.AppAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains("." + embeddedName + ".xaml"));
+        var baseXamlName = _appDomain.BaseAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains("." + embeddedName + ".xaml"));
+        var appXamlName = _appDomain.AppAssembly.GetManifestResourceNames().FirstOrDefault(x => x.Contains("." + embeddedName + ".xaml"));
         // The base assembly merges first and the app assembly after it, so the app's setters win
         // on the same key. If the base load throws, the app file is skipped and the error is only
         // logged at debug level.
         try
         {
-            if (!string.IsNullOrEmpty(baseAssemblyCss))
+            if (!string.IsNullOrEmpty(baseXamlName))
             {
-                var bCss = ReadXaml(_appDomain.BaseAssembly, baseAssemblyCss);
-                MergeDictionares(dictionary, bCss);
+                var baseStyles = ReadXaml(_appDomain.BaseAssembly, baseXamlName);
+                MergeDictionaries(dictionary, baseStyles);
             }
 
-            if (!string.IsNullOrEmpty(appAssemblyCss))
+            if (!string.IsNullOrEmpty(appXamlName))
             {
-                var aCss = ReadXaml(_appDomain.AppAssembly, appAssemblyCss);
-                MergeDictionares(dictionary, aCss);
+                var appStyles = ReadXaml(_appDomain.AppAssembly, appXamlName);
+                MergeDictionaries(dictionary, appStyles);
             }
         }
         catch (Exception e)
@@ -185,7 +185,7 @@ public class StyleManager : IStyleManager
         return style;
     }
 
-    void MergeDictionares(ResourceDictionary dictionary1, ResourceDictionary dictionary2)
+    void MergeDictionaries(ResourceDictionary dictionary1, ResourceDictionary dictionary2)
     {
         if (dictionary2.MergedDictionaries.Any())
         {
@@ -199,7 +199,7 @@ public class StyleManager : IStyleManager
                 dictionaries.TryAdd(key, value);
             // Nested merged resources are folded into dictionary2 itself before its keys are
             // copied.
-            MergeDictionares(dictionary2, dictionaries);
+            MergeDictionaries(dictionary2, dictionaries);
         }
         foreach (var key in dictionary2.Keys)
         {
@@ -208,9 +208,9 @@ public class StyleManager : IStyleManager
             //otherwise the hardware render does not aplly some resources
             if (value is List<Style> list)
             {
-                var mergedWidthSameName = MergeStyles(list);
+                var mergedWithSameName = MergeStyles(list);
                 list.Clear();
-                list.Add(mergedWidthSameName);
+                list.Add(mergedWithSameName);
             }
 
             // styles with the same name should be merged

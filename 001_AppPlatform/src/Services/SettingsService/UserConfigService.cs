@@ -95,21 +95,21 @@ public class UserConfigService : IUserConfigService
 
     public async Task ProceedBackgroundLogin(bool autoLogout = false)
     {
-        var res = await new SessionsController().SwitchAccountAsync(new()
+        var response = await new SessionsController().SwitchAccountAsync(new()
         {
             UserId = BasePreferences.CurrentUser.Id
         });
-        if (res.IsSuccessStatusCode)
-            await SyncAppSettings(res.Data);
+        if (response.IsSuccessStatusCode)
+            await SyncAppSettings(response.Data);
         else
         {
             // An error with no message is treated as a sync problem and can be retried. An error
             // with a message forces logout.
-            if (string.IsNullOrEmpty(res.ErrorMessage))
+            if (string.IsNullOrEmpty(response.ErrorMessage))
                 throw new SyncSettingsException(message: "Server returned an error when syncing account.",
-                    attachment: res.ToString());
+                    attachment: response.ToString());
 
-            throw new LogoutException(message: "System log out.", attachment: res.ToString());
+            throw new LogoutException(message: "System log out.", attachment: response.ToString());
         }
     }
 
@@ -117,9 +117,9 @@ public class UserConfigService : IUserConfigService
     {
         // Keeps any existing remember-me data and replaces only the token, then writes the object
         // back so the change is stored.
-        var preference = BasePreferences.RememberMe ?? new();
-        preference.BrasaliaToken = response.Identity.BrasaliaToken;
-        BasePreferences.RememberMe = preference;
+        var rememberMe = BasePreferences.RememberMe ?? new();
+        rememberMe.BrasaliaToken = response.Identity.BrasaliaToken;
+        BasePreferences.RememberMe = rememberMe;
         return Task.FromResult(false);
     }
 
