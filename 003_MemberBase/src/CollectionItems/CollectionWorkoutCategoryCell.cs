@@ -76,9 +76,8 @@ namespace Member.Base.CollectionItems
             var index = Model as Index;
             if (index != null)
             {
-                var loadingResponse = await LoadingLayout.WaitFor(
+                var response = await LoadingLayout.WaitFor(
                     new StarsController().StarWorkoutCategory(index.Id, !index.Starred));
-                var response = loadingResponse;
                 if (response.IsSuccessStatusCode)
                 {
                     index.Starred = !index.Starred;

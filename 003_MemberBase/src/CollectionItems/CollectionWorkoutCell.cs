@@ -99,9 +99,8 @@ namespace Member.Base.CollectionItems
             var index = Model as Index;
             if (index != null)
             {
-                var loadingResponse =
+                var response =
                     await LoadingLayout.WaitFor(new StarsController().StarWorkout(index.Id, !index.Starred));
-                var response = loadingResponse;
                 if (response.IsSuccessStatusCode)
                 {
                     index.Starred = !index.Starred;

@@ -49,7 +49,7 @@ namespace Member.Base.Views {
 		private Tuple<string, string> SplitText(string text) {
 			if (string.IsNullOrEmpty(text)) {
 				// No split: the whole text goes to line two and line one is left blank.
-				return new Tuple<string, string>((string)null, text);
+				return new Tuple<string, string>(null, text);
 			}
 			int i = text.IndexOf(' ');
 			if (i >= 0 && ForceLineBreakOnSpace) {
@@ -57,7 +57,7 @@ namespace Member.Base.Views {
 				// Silva" gives "Ana" and "de Silva".
 				return new Tuple<string, string>(text.Substring(0, i), text.Substring(i + 1));
 			}
-			return new Tuple<string, string>((string)null, text);
+			return new Tuple<string, string>(null, text);
 		}
 		public string Text {
 			set {

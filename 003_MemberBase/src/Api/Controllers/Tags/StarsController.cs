@@ -41,8 +41,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -60,8 +59,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -79,8 +77,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -98,8 +95,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -117,8 +113,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -136,8 +131,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
 
         /// <summary>
@@ -155,8 +149,7 @@ namespace Member.Base.Api.Controllers.Tags
                     Starred = starred,
                 },
             };
-            var resp = await TouchAsync(req);
-            return resp;
+            return await TouchAsync(req);
         }
     }
 }

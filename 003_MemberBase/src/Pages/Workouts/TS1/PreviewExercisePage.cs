@@ -123,7 +123,7 @@ namespace Member.Base.Pages.Workouts.TS1
             var kinds = string.Empty;
             // Scans a fixed six title/value label pairs; TitleLabels and ValueLabels must each
             // hold at least six entries.
-            for (var i = 0; i < 6; i++)
+            for (var i = 0; i < NUMBER_OF_LABELS; i++)
             {
                 // Pairs with an empty value are skipped. For example, Sets 3 and Reps 10 give
                 // "Sets 3    Reps 10    ".

@@ -35,8 +35,7 @@ namespace Member.Base.Pages.Workouts.TS1
                     SectionTitle = exercise.SectionTitle,
                     ExpandCommand = new Command(UpdateItemSource)
                 }).ToList();
-                var _vm = vms;
-                ItemsSource = _vm;
+                ItemsSource = vms;
             }
         }
 

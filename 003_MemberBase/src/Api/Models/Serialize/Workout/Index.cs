@@ -85,7 +85,7 @@ namespace Member.Base.Api.Models.Serialize.Workout
         {
             // Rounds seconds up to whole minutes: 61 s gives 1 + 1 = 2, 120 s gives 2, 59 s gives
             // 1, null gives 0.
-            get => (TotalTime ?? 0) / 60 + (int)Math.Sign((TotalTime ?? 0) % 60);
+            get => (TotalTime ?? 0) / 60 + Math.Sign((TotalTime ?? 0) % 60);
         }
         [Ignore]
         public string TotalTimeInMinsString

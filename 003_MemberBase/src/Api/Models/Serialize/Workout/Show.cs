@@ -97,7 +97,7 @@ namespace Member.Base.Api.Models.Serialize.Workout
          public long TotalTimeInMins
          {
              // Seconds rounded up to minutes, e.g. 90 s gives 2.
-             get => (TotalTime ?? 0) / 60 + (int)Math.Sign((TotalTime ?? 0) % 60);
+             get => (TotalTime ?? 0) / 60 + Math.Sign((TotalTime ?? 0) % 60);
          }
          [Ignore]
          public string TotalTimeInMinsString
