@@ -75,14 +75,14 @@ namespace Member.Base.CollectionItems
                 // Price is the custom price minus the discount, with a missing value counted as 0:
                 // a price of 50 with a discount of 20 shows 30. Currency comes from the custom
                 // price only.
-                var priceLabel = new Money()
+                var price = new Money()
                 {
                     Amount = (sp.ServicePackage.CustomPrice?.Amount ?? 0) - (sp.CostDiscount?.Amount ?? 0),
                     CurrencyCode = sp.ServicePackage.CustomPrice?.CurrencyCode
                 };
                 // Zero or negative amounts show the localized free text instead of a price.
-                PriceLabel.Text = priceLabel.Amount > 0 ?
-                                    MoneyHelper.PrettyPrice1(priceLabel) :
+                PriceLabel.Text = price.Amount > 0 ?
+                                    MoneyHelper.PrettyPrice1(price) :
                                     Localization.ClientServicePackagesPage.Free;
 
                 // Pattern arguments are used, remaining and total credits: 3 used of 10 passes 3,

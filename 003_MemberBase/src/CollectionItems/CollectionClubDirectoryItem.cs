@@ -28,7 +28,7 @@ namespace Member.Base.CollectionItems
             _mainLayout = new Grid();
             _mainLayout.SetStyleClass("ClubDirectoryCellGridCell");
 
-            var view1 = new ContentView()
+            var emptyBorder = new ContentView()
             {
                 StyleClass = new[] { "ClubDirectoryCellItemBorder" },
                 Content = BackImage
@@ -36,18 +36,18 @@ namespace Member.Base.CollectionItems
 
             // Children added without a row or column share one grid cell, so later children draw
             // over earlier ones.
-            _mainLayout.Children.Add(view1);
+            _mainLayout.Children.Add(emptyBorder);
             _mainLayout.Children.Add(Title);
 
             // The same BackImage instance becomes the content of a second view; a view can have
-            // only one parent, so it is moved out of view1.
-            var view2 = new ContentView()
+            // only one parent, so it is moved out of emptyBorder.
+            var imageBorder = new ContentView()
             {
                 StyleClass = new[] { "ClubDirectoryCellItemBorder" },
                 Content = BackImage
             };
 
-            _mainLayout.Children.Add(view2);
+            _mainLayout.Children.Add(imageBorder);
             _mainLayout.RaiseChild(Title);
 
             Content = _mainLayout;

@@ -74,32 +74,32 @@ namespace Member.Base.CollectionItems
             base.OnModelUpdated(model);
             var localization = App.Platform.Ioc.Resolver.Resolve<Member.Base.Localization>();
 
-            var viewModel = App.Platform.ViewModels.Base.ViewModelHelper.GetModelFromObject<Api.Models.Serialize.Occurrence.Index>(model);
+            var occurrence = App.Platform.ViewModels.Base.ViewModelHelper.GetModelFromObject<Api.Models.Serialize.Occurrence.Index>(model);
 
 
             // Sub-location is shown only when it differs, e.g. "Gym (Studio 2)" but just "Gym"
             // when both names match.
-            var locationName = viewModel.LocationName == viewModel.SubLocationName
-                ? viewModel.LocationName
-                : viewModel.LocationName + " (" + viewModel.SubLocationName + ")";
+            var locationName = occurrence.LocationName == occurrence.SubLocationName
+                ? occurrence.LocationName
+                : occurrence.LocationName + " (" + occurrence.SubLocationName + ")";
 
-            TimeLabel.Text = viewModel.OccursAt.ToClubTimeString(localization.TimeFormats.OccurrenceCellTimePattern);
-            ServiceTitleLabel.Text = viewModel.ServiceTitle;
+            TimeLabel.Text = occurrence.OccursAt.ToClubTimeString(localization.TimeFormats.OccurrenceCellTimePattern);
+            ServiceTitleLabel.Text = occurrence.ServiceTitle;
             ServiceTitleLabel.Text += " " + localization.At + " " + locationName;
-            LocationLabel.Text =  viewModel.TrainerName;
+            LocationLabel.Text =  occurrence.TrainerName;
             ServiceTitleLabel.Text = ServiceTitleLabel.Text;
 
             // Can go negative when attendance exceeds group size; that falls to the free-space
             // branch and prints the negative count.
-            var freeSpaces = viewModel.ServiceGroupSize - viewModel.AttendedClientsCount;
+            var freeSpaces = occurrence.ServiceGroupSize - occurrence.AttendedClientsCount;
 
             // A full class reads "Full" to a joined member and offers the wait list to everyone
             // else.
             if (freeSpaces == 0)
             {
-                SpacesLabel.Text = viewModel.IsJoined ? localization.Full : localization.WaitList;
+                SpacesLabel.Text = occurrence.IsJoined ? localization.Full : localization.WaitList;
             }
-            else if (viewModel.IsJoined)
+            else if (occurrence.IsJoined)
             {
                 SpacesLabel.Text = localization.Booked;
             }
@@ -114,26 +114,26 @@ namespace Member.Base.CollectionItems
             // Later checks override earlier ones, so precedence runs Past, Waiting, Requested,
             // Joined, Readonly, Full, default. Reordering these lines changes which state wins.
             var className = "OccurrenceCellBackground";
-            if (viewModel.ServiceGroupSize <= viewModel.AttendedClientsCount) className = "OccurrenceCellBackgroundFull";
-            if (viewModel.IsReadonly) className = "OccurrenceCellBackgroundReadonly";
-            if (viewModel.IsJoined) className = "OccurrenceCellBackgroundJoined";
-            if (viewModel.IsRequested) className = "OccurrenceCellBackgroundRequested";
-            if (viewModel.IsWaiting)
+            if (occurrence.ServiceGroupSize <= occurrence.AttendedClientsCount) className = "OccurrenceCellBackgroundFull";
+            if (occurrence.IsReadonly) className = "OccurrenceCellBackgroundReadonly";
+            if (occurrence.IsJoined) className = "OccurrenceCellBackgroundJoined";
+            if (occurrence.IsRequested) className = "OccurrenceCellBackgroundRequested";
+            if (occurrence.IsWaiting)
             {
                 className = "OccurrenceCellBackgroundWaiting";
                 // The second assignment overwrites this one, so the displayed text is the
                 // hard-coded English form.
-                SpacesLabel.Text = string.Format(localization.OccurrenceOnWaitListPattern, viewModel.PositionOnWaitingList);
+                SpacesLabel.Text = string.Format(localization.OccurrenceOnWaitListPattern, occurrence.PositionOnWaitingList);
                 // Positions above 10 collapse to ">10", e.g. position 14 shows ">10 on Wait List".
-                SpacesLabel.Text = viewModel.PositionOnWaitingList <= 10
-                    ? $"{viewModel.PositionOnWaitingList} on Wait List"
+                SpacesLabel.Text = occurrence.PositionOnWaitingList <= 10
+                    ? $"{occurrence.PositionOnWaitingList} on Wait List"
                     : ">10 on Wait List";
             }
-            if (viewModel.IsPast) className = "OccurrenceCellBackgroundPast";
+            if (occurrence.IsPast) className = "OccurrenceCellBackgroundPast";
 
             // Trainer name is hidden together with the spaces label, both tied to ShowFreeSpaces.
-            SpacesLabel.IsVisible = viewModel.ShowFreeSpaces;
-            LocationLabel.IsVisible = viewModel.ShowFreeSpaces;
+            SpacesLabel.IsVisible = occurrence.ShowFreeSpaces;
+            LocationLabel.IsVisible = occurrence.ShowFreeSpaces;
             BackgroundImage.SetClass(className);
         }
     }

@@ -52,13 +52,13 @@ namespace Member.Base.CollectionItems
 			.SetClass("CollectionPreviewExerciseCellImage");
 
 		    // Exactly four sublabels; the Tabata and SetsReps branches fill all of slots 0 to 3.
-		    for (var _ = 0; _ < _sublabels.Length; _++)
+		    for (var i = 0; i < _sublabels.Length; i++)
 			{
-				 _sublabels[_] =   new Xamarin.Forms.Label().SetClass("CollectionPreviewExerciseCellSublabel");
+				 _sublabels[i] =   new Xamarin.Forms.Label().SetClass("CollectionPreviewExerciseCellSublabel");
 			}
 
 
-			var stackLayout1 = new Xamarin.Forms.StackLayout
+			var textStack = new Xamarin.Forms.StackLayout
 			{
 				Children =
 				{
@@ -70,7 +70,7 @@ namespace Member.Base.CollectionItems
 
 			foreach (var sublabel in _sublabels)
 			{
-				stackLayout1.Children.Add(sublabel);
+				textStack.Children.Add(sublabel);
 			}
 
 			_codeLabel =  new Xamarin.Forms.Label()
@@ -85,7 +85,7 @@ namespace Member.Base.CollectionItems
 
 			ItemLayout.Children.Add(_image);
 			// Image in column 0, text in column 1, code in column 2; the divider spans all three.
-			ItemLayout.Children.Add(stackLayout1, 1, 0);
+			ItemLayout.Children.Add(textStack, 1, 0);
 			ItemLayout.Children.Add(_codeLabel, 2, 0);
 			ItemLayout.Children.Add(mainLineDown);
 

@@ -76,12 +76,12 @@ namespace Member.Base.Services
             var result = await new LocationsController().IndexAsync(searchingBookableOptions);
             if (result.IsSuccessStatusCode)
             {
-                var regionResult = result.Data.Locations;
+                var allLocations = result.Data.Locations;
                 // Locations and SubLocations are replaced only on success, and the full list,
                 // sub-locations included, is written to the repository.
-                Locations = regionResult.Where(x => !x.ParentId.HasValue).OrderBy(x => x.Name).ToList();
-                SubLocations = regionResult.Where(x => x.ParentId.HasValue).OrderBy(x => x.Name).ToList();
-                await Resolver.Resolve<IRepository>().SaveAllAsync(regionResult);
+                Locations = allLocations.Where(x => !x.ParentId.HasValue).OrderBy(x => x.Name).ToList();
+                SubLocations = allLocations.Where(x => x.ParentId.HasValue).OrderBy(x => x.Name).ToList();
+                await Resolver.Resolve<IRepository>().SaveAllAsync(allLocations);
             }
             else
             {

@@ -71,12 +71,12 @@ namespace Member.Base.Views {
 				Keyboard = Keyboard.Numeric,
 				MaxLength = 3,
 			};
-			var locatization = App.Platform.Ioc.Resolver.Resolve<Localization>();
+			var localization = App.Platform.Ioc.Resolver.Resolve<Localization>();
 			CreditCardNumberLabel = new Label() {
-				Text = locatization.CreditCardPage.CardNumber,
+				Text = localization.CreditCardPage.CardNumber,
 			};
 			ValidThruLabel = new Label() {
-				Text = locatization.CreditCardPage.ValidThru,
+				Text = localization.CreditCardPage.ValidThru,
 			};
 			Children.Add(
 				CreditCardNumberLabel,

@@ -182,11 +182,11 @@ namespace Member.Base.Views
             {
                 Command = new Command((obj) =>
                 {
-                    var schedule = Resolver.Resolve<IBasePreferences>().AppSettings;
+                    var appSettings = Resolver.Resolve<IBasePreferences>().AppSettings;
                     // The first calendar section's first service category becomes the booking
                     // manager's current category, so the schedule opens on it. Null settings or
                     // sections give a null category.
-                    var calendarSection = schedule?.Sections?.FirstOrDefault(x => x.Section == Brasalia.Core.Api.Models.Serialize.MobileApplicationSection.Section.Calendar);
+                    var calendarSection = appSettings?.Sections?.FirstOrDefault(x => x.Section == Brasalia.Core.Api.Models.Serialize.MobileApplicationSection.Section.Calendar);
 
                     var serviceCategory = calendarSection?.ServiceCategories?.FirstOrDefault();
 

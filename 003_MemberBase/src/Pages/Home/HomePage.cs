@@ -416,7 +416,7 @@ namespace Member.Base.Pages.Home
 			{
 				BottomSeparator.IsVisible = false;
 
-				var bookPTOrDefault = LeftButton.IsVisible
+				var visibleButton = LeftButton.IsVisible
 					? LeftButton
 					: RightButton;
 
@@ -425,7 +425,7 @@ namespace Member.Base.Pages.Home
 				BottomLayout.Children.Clear();
 				
 				BottomLayout.ColumnDefinitions = new ColumnDefinitionCollection { new ColumnDefinition{ Width = new GridLength(1, GridUnitType.Star) }};
-				BottomLayout.Children.Add(bookPTOrDefault, 0, 0);
+				BottomLayout.Children.Add(visibleButton, 0, 0);
 			}
 		}
 

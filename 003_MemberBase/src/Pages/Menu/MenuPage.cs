@@ -147,15 +147,15 @@ namespace Member.Base.Pages.Menu
         protected Item PageItemWithServiceCategories<TPage>(Section section, string title, bool useSubmenuItemOnly = false) where TPage : App.Platform.Pages.ContentPage
         {
             Item item = null;
-            var workoutCategoryIndexes =
+            var serviceCategories =
                 BasePreferences.AppSettings.Sections?.FirstOrDefault(x => x.Section == section)?.ServiceCategories;
-            if (workoutCategoryIndexes?.Count > 0)
+            if (serviceCategories?.Count > 0)
             {
-                if (workoutCategoryIndexes.Count == 1 && !useSubmenuItemOnly)
+                if (serviceCategories.Count == 1 && !useSubmenuItemOnly)
                 {
-                    var index = workoutCategoryIndexes.First();
+                    var serviceCategory = serviceCategories.First();
                     item = new PageItem<TPage>(
-                        _ => { RuntimeSettings.CurrentServiceCategory = index; })
+                        _ => { RuntimeSettings.CurrentServiceCategory = serviceCategory; })
                     {
                         Title = title
                     };
@@ -165,7 +165,7 @@ namespace Member.Base.Pages.Menu
                     item = new MenuItem
                     {
                         Title = title,
-                        Entries = workoutCategoryIndexes.Select(x => new MenuSubItem
+                        Entries = serviceCategories.Select(x => new MenuSubItem
                         {
                             Title = x.NameInMemberApp,
                             Command = new Command(() => NavigationService.SetDetailPage<TPage>(page =>

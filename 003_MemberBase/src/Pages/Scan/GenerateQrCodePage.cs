@@ -271,7 +271,7 @@ namespace Member.Base.Pages.Scan
             // The current user's code uses a "K" prefix followed by the first 16 characters of the
             // device id hash, which ties that code to this phone; linked clients use their id as
             // the prefix instead.
-            var canWritePreafix = CryptoHelper.GetHash<System.Security.Cryptography.MD5>(await Resolver.Resolve<IDeviceInfo>().GetUniqueId());
+            var deviceIdHash = CryptoHelper.GetHash<System.Security.Cryptography.MD5>(await Resolver.Resolve<IDeviceInfo>().GetUniqueId());
             if (linkedClients != null)
             {
                 var isMultiple = linkedClients.Count > 1;
@@ -284,7 +284,7 @@ namespace Member.Base.Pages.Scan
                         Id = linkedClient.Id,
                         Name = linkedClient.Name,
                         IsNotSingle = isMultiple,
-                        QrCodePattern = linkedClient.Id == BasePreferences.CurrentUser.Id ? "K" + canWritePreafix.Substring(0, 16) + "{0}" : $"{linkedClient.Id}-{{0}}"
+                        QrCodePattern = linkedClient.Id == BasePreferences.CurrentUser.Id ? "K" + deviceIdHash.Substring(0, 16) + "{0}" : $"{linkedClient.Id}-{{0}}"
                     };
 
                     model.CreateTotp(secureKeyBase32, _otpInterval);

@@ -65,13 +65,13 @@ namespace Member.Base.Pages.Schedule
             /// Every item cell shares the given view and tap callbacks, so one action view serves
             /// all rows.
             /// </summary>
-            public TemplateSelector(Func<object, View> action1, Action<object> action2)
+            public TemplateSelector(Func<object, View> actionViewForModel, Action<object> actionViewTapped)
             {
                 ItemTemplate = new DataTemplate(() =>
                 {
                     var container = Resolver.Resolve<CollectionOccurrenceCell>();
-                    container.ActionViewForModel = action1;
-                    container.ActionViewTapped = action2;
+                    container.ActionViewForModel = actionViewForModel;
+                    container.ActionViewTapped = actionViewTapped;
                     return container;
                 });
             }
@@ -347,7 +347,7 @@ namespace Member.Base.Pages.Schedule
                         // The header search covers rows already in the list, so a day split across
                         // two pages gets its header once. `lastHeader` covers repeats within the
                         // current batch.
-                        var res = ItemsCollection.FirstOrDefault(x =>
+                        var existingHeader = ItemsCollection.FirstOrDefault(x =>
                         {
                             var itemViewModel = x as StringElementViewModel;
                             return itemViewModel != null && itemViewModel.Model == headerData;
@@ -355,7 +355,7 @@ namespace Member.Base.Pages.Schedule
 
                         if (TimetableToolbar.IsGrouping)
                         {
-                            if (lastHeader?.Model != headerModel.Model && res == null)
+                            if (lastHeader?.Model != headerModel.Model && existingHeader == null)
                             {
                                 lastHeader = headerModel;
                                 collection.Add(lastHeader);
@@ -489,11 +489,11 @@ namespace Member.Base.Pages.Schedule
                     result = await new OccurrencesController().PerformActionAsync(result.Data.Occurrence, action, RuntimeSettings.LinkedClient?.Id).ConfigureAwait(true);
                     if (result.IsSuccessStatusCode && result.Data.Occurrence.IsWaiting)
                     {
-                        var numberInWaitList = result.Data.Occurrence.ServiceGroupSize;
+                        var groupSize = result.Data.Occurrence.ServiceGroupSize;
                         // The user's place counts the full group ahead of the waiting position.
                         // For example, group size 12 and waiting position 3 give place 15.
                         var myNumber = result.Data.Occurrence.ServiceGroupSize + result.Data.Occurrence.PositionOnWaitingList;
-                        var message = string.Format(Localization.OccurrencePage.NumberInWaitingListMessage, numberInWaitList, myNumber);
+                        var message = string.Format(Localization.OccurrencePage.NumberInWaitingListMessage, groupSize, myNumber);
 
                         await DialogService
                             .PushConfirmationPopup(
@@ -542,8 +542,8 @@ namespace Member.Base.Pages.Schedule
                     noCreditsText = Localization.OccurrencePage.CantJoinMessage;
                 }
 
-                var decission = await DialogService.PushConfirmationPopup(Localization.OccurrencePage.CantJoin, GlobalConfig.ToUpperPopUpIfConfigured(noCreditsText), Localization.BookTimeslotPage.BuyButton, Localization.OccurrencePage.Ok).ConfigureAwait(true);
-                if (decission == PopupResult.Positive)
+                var decision = await DialogService.PushConfirmationPopup(Localization.OccurrencePage.CantJoin, GlobalConfig.ToUpperPopUpIfConfigured(noCreditsText), Localization.BookTimeslotPage.BuyButton, Localization.OccurrencePage.Ok).ConfigureAwait(true);
+                if (decision == PopupResult.Positive)
                 {
                     NavigationService.SetDetailPage<ServicePackagesPage>((Action<ServicePackagesPage>)(page =>
                     {
@@ -603,11 +603,11 @@ namespace Member.Base.Pages.Schedule
                     }
 
                     AppLinksParameters.TryGetValue("service_category_ids[]", out var categoryValueString);
-                    long[] variable;
+                    long[] ids;
                     if (!string.IsNullOrEmpty(categoryValueString))
                     {
                         var categoryIdString = categoryValueString.Split(',');
-                        variable = categoryIdString.Select(long.Parse).ToArray();
+                        ids = categoryIdString.Select(long.Parse).ToArray();
 
                         // Each filter list is fetched only when still unknown, because selection can
                         // only match ids found in a loaded list.
@@ -617,14 +617,14 @@ namespace Member.Base.Pages.Schedule
                             ServiceCategories = categoryResult.Data?.ServiceCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
                         }
 
-                        SetDefaultServiceCategories(variable);
+                        SetDefaultServiceCategories(ids);
                     }
 
-                    AppLinksParameters.TryGetValue("service_ids[]", out var serviceCategoryValueString);
-                    if (!string.IsNullOrEmpty(serviceCategoryValueString))
+                    AppLinksParameters.TryGetValue("service_ids[]", out var serviceValueString);
+                    if (!string.IsNullOrEmpty(serviceValueString))
                     {
-                        var serviceIdString = serviceCategoryValueString.Split(',');
-                        variable = serviceIdString.Select(long.Parse).ToArray();
+                        var serviceIdString = serviceValueString.Split(',');
+                        ids = serviceIdString.Select(long.Parse).ToArray();
 
                         if (Services == null)
                         {
@@ -632,14 +632,14 @@ namespace Member.Base.Pages.Schedule
                             Services = servicesResult.Data?.Services?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
                         }
 
-                        SetDefaultService(variable);
+                        SetDefaultService(ids);
                     }
 
                     AppLinksParameters.TryGetValue("activity_categories_ids[]", out var acValueString);
                     if (!string.IsNullOrEmpty(acValueString))
                     {
                         var acIdString = acValueString.Split(',');
-                        variable = acIdString.Select(long.Parse).ToArray();
+                        ids = acIdString.Select(long.Parse).ToArray();
 
                         if (ActivityCategories == null)
                         {
@@ -647,14 +647,14 @@ namespace Member.Base.Pages.Schedule
                             ActivityCategories = acResult.Data?.ActivityCategories?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
                         }
 
-                        SetDefaultAc(variable);
+                        SetDefaultAc(ids);
                     }
 
                     AppLinksParameters.TryGetValue("trainer_ids[]", out var trainersValueString);
                     if (!string.IsNullOrEmpty(trainersValueString))
                     {
                         var trainerIdString = trainersValueString.Split(',');
-                        variable = trainerIdString.Select(long.Parse).ToArray();
+                        ids = trainerIdString.Select(long.Parse).ToArray();
 
                         var trainersRequest = new Api.Models.Trainers.Index.Request
                         {
@@ -667,7 +667,7 @@ namespace Member.Base.Pages.Schedule
                         var trainersResult = await new TrainersController().IndexAsync(trainersRequest).ConfigureAwait(true);
                         FoundTrainers = trainersResult.Data?.Trainers?.Select(x => new RollerEntryItemValueViewModel(x) { Id = x.Id, Name = x.Name.ToUpper() }).ToList();
 
-                        SetDefaultTrainer(variable);
+                        SetDefaultTrainer(ids);
                     }
 
                     FilteringCompleted();

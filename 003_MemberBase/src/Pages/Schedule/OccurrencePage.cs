@@ -395,8 +395,8 @@ namespace Member.Base.Pages.Schedule
 
 			// Adjusts the server-sent countdown by the time spent in the background. Example: 600
 			// seconds left, 650 seconds away, gives -50, so booking is treated as open.
-			var newSecondsUntilBookingOpen = (DateTime.UtcNow - _lockedTime);
-			Model.SecondsUntilBookingOpen -= (int) newSecondsUntilBookingOpen.TotalSeconds;
+			var timeInBackground = (DateTime.UtcNow - _lockedTime);
+			Model.SecondsUntilBookingOpen -= (int) timeInBackground.TotalSeconds;
 			if (Model.SecondsUntilBookingOpen <= 0)
 			{
 				// Once the countdown has run out, the advance-booking restriction is cleared and
@@ -494,21 +494,21 @@ namespace Member.Base.Pages.Schedule
 					}
 					else
 					{
-						var addedOrder = bookingResult.Data?.Occurrence;
+						var returnedOccurrence = bookingResult.Data?.Occurrence;
 						// A full class is retried as a wait-list request in place of the join.
-						if (addedOrder != null && addedOrder.AttendeesCountViolated)
+						if (returnedOccurrence != null && returnedOccurrence.AttendeesCountViolated)
 						{
 							bookingResult = await new OccurrencesController().PerformActionAsync(bookingResult.Data.Occurrence,
 								Api.Models.Serialize.Occurrence.Action.Wait, RuntimeSettings.LinkedClient?.Id);
 							if (bookingResult.IsSuccessStatusCode && bookingResult.Data.Occurrence.IsWaiting)
 							{
-								var service = bookingResult.Data.Occurrence.ServiceGroupSize;
+								var groupSize = bookingResult.Data.Occurrence.ServiceGroupSize;
 								// The displayed position counts the group size plus the
 								// waiting-list place. Example: size 20, position 3 gives 23.
-								var room = (bookingResult.Data.Occurrence.ServiceGroupSize +
+								var waitListPlace = (bookingResult.Data.Occurrence.ServiceGroupSize +
 											bookingResult.Data.Occurrence.PositionOnWaitingList);
 								var message = string.Format(Localization.OccurrencePage.NumberInWaitingListMessage,
-									service, room);
+									groupSize, waitListPlace);
 
 								await DialogService.PushConfirmationPopup(
 										Localization.OccurrencePage.AddedToWaitList,

@@ -99,7 +99,7 @@ namespace Member.Base.Pages.Settings
             private readonly long _userId;
             private readonly long _clientId;
             private readonly List<long> _bookFor;
-            private readonly Func<CancellationTokenSource> _refreshTokeSource;
+            private readonly Func<CancellationTokenSource> _refreshTokenSource;
 
             protected List<long> EmailRedirectionFor { get; set; }
 
@@ -111,14 +111,14 @@ namespace Member.Base.Pages.Settings
                 long clientId,
                 List<long> bookFor,
                 List<long> emailRedirectionFor,
-                Func<CancellationTokenSource> refreshTokeSource)
+                Func<CancellationTokenSource> refreshTokenSource)
             {
                 Title = title;
                 _userId = userId;
                 _clientId = clientId;
                 _bookFor = bookFor;
                 EmailRedirectionFor = emailRedirectionFor;
-                _refreshTokeSource = refreshTokeSource;
+                _refreshTokenSource = refreshTokenSource;
 
                 // The initial state comes from whether the list already holds this client, so the
                 // switch reflects what the server last returned.
@@ -147,7 +147,7 @@ namespace Member.Base.Pages.Settings
                     // Getting a new source cancels the previous pending save for the same section.
                     // Quick toggles within 1.5 seconds therefore send only one request, carrying
                     // the final list.
-                    var tokenSource = _refreshTokeSource();
+                    var tokenSource = _refreshTokenSource();
                     var cancellationToken = tokenSource.Token;
                     System.Threading.Tasks.Task.Run(async () =>
                     {

@@ -62,7 +62,7 @@ namespace Member.Base.Pages.Settings
 
             this.Title = this.Localization.SettingsPage.Preferences.ToUpper();
 
-            var buttom = new Button
+            var subscribeCalendarButton = new Button
             {
                 StyleClass = new[] { "BottomButtonStackButton" },
                 Text = Localization.SettingsPreferencesPage.SubscribeCalendar.ToUpper()
@@ -73,12 +73,12 @@ namespace Member.Base.Pages.Settings
             {
                 IsVisible = Device.RuntimePlatform == Device.iOS,
                 StyleClass = new[] { "CalendarLoadingLayout" },
-                Children = { buttom }
+                Children = { subscribeCalendarButton }
             };
 
             // WaitFor wraps the request in the layout's loading state for as long as the call
             // runs.
-            buttom.Command = new AsyncCommand(() => _bottomLayout.WaitFor(OnCalendarClicked()));
+            subscribeCalendarButton.Command = new AsyncCommand(() => _bottomLayout.WaitFor(OnCalendarClicked()));
         }
 
         protected override void SetupLayout()
@@ -186,11 +186,11 @@ namespace Member.Base.Pages.Settings
 
         private void OnItemPreferenceChange(object obj)
         {
-            var set = obj as Api.Models.Serialize.NotificationSetting.Index;
-            if (set != null)
+            var setting = obj as Api.Models.Serialize.NotificationSetting.Index;
+            if (setting != null)
                 if (NotificationsSet.NotificationSettings.Where(x => x.Key.StartsWith("global_notifications", StringComparison.InvariantCulture)).All(x => !x.IsEnabled))
                 {
-                    set.IsEnabled = true;
+                    setting.IsEnabled = true;
                     DialogService.PushConfirmationPopup(
                         "Alert",
                         GlobalConfig.ToUpperPopUpIfConfigured(this.Localization.Notifications.OneMustBeOn),
@@ -265,13 +265,13 @@ namespace Member.Base.Pages.Settings
         {
             // The cached profile object itself is edited before the request, so the local default
             // location changes even if the update fails.
-            var profile = new Brasalia.Core.Api.Models.Profile.Update.Request { User = BasePreferences.CurrentUserProfile };
-            profile.User.DefaultLocationId = id;
+            var updateRequest = new Brasalia.Core.Api.Models.Profile.Update.Request { User = BasePreferences.CurrentUserProfile };
+            updateRequest.User.DefaultLocationId = id;
 
-            var res = await new global::App.Platform.Api.Controllers.Users.ProfileController().UpdateAsync(profile, null);
-            if (res.IsSuccessStatusCode)
+            var response = await new global::App.Platform.Api.Controllers.Users.ProfileController().UpdateAsync(updateRequest, null);
+            if (response.IsSuccessStatusCode)
             {
-                BasePreferences.CurrentUserProfile = res.Data.User;
+                BasePreferences.CurrentUserProfile = response.Data.User;
                 RuntimeSettings.UpdateCurrentLocation();
             }
         }
@@ -288,8 +288,8 @@ namespace Member.Base.Pages.Settings
                 long clientId,
                 List<long> bookFor,
                 List<long> emailRedirectionFor,
-                Func<CancellationTokenSource> refreshTokeSource)
-                : base(title, userId, clientId, bookFor, emailRedirectionFor, refreshTokeSource)
+                Func<CancellationTokenSource> refreshTokenSource)
+                : base(title, userId, clientId, bookFor, emailRedirectionFor, refreshTokenSource)
             { }
 
             protected override List<long> ControlList => EmailRedirectionFor;

@@ -1018,10 +1018,10 @@ namespace Member.Base.Pages.Workouts
             // exercise count means nothing is loaded after the last exercise.
             if (currentExercise.Sessions == session && currentExercise.Cycles == cycles)
             {
-                var currentExerciseIndex = WorkoutPlayer.CurrentExerciseIndex + 1;
-                if (currentExerciseIndex < Model.Excercises.Count)
+                var nextExerciseIndex = WorkoutPlayer.CurrentExerciseIndex + 1;
+                if (nextExerciseIndex < Model.Excercises.Count)
                 {
-                    await ShowVideoForExercise(currentExerciseIndex);
+                    await ShowVideoForExercise(nextExerciseIndex);
                 }
             }
         }

@@ -86,13 +86,13 @@ namespace Member.Base.Services.AppLinkService
 
         public void ReceivePush(AppLinkData data)
         {
-            Resolver.Resolve<IPreferencesService>().Save(AppPrefs.LAST_PUSH_NOTIFICATION, (object)data);
+            Resolver.Resolve<IPreferencesService>().Save(AppPrefs.LAST_PUSH_NOTIFICATION, data);
             StatsController.TrackPushNotificationEvent(OperationNameEnum.PushNotificationReceived, data.CommunicationId);
         }
 
         public void OpenPush(AppLinkData data)
         {
-            Resolver.Resolve<IPreferencesService>().Save(AppPrefs.LAST_PUSH_NOTIFICATION, (object)data);
+            Resolver.Resolve<IPreferencesService>().Save(AppPrefs.LAST_PUSH_NOTIFICATION, data);
             StatsController.TrackPushNotificationEvent(OperationNameEnum.PushNotificationOpened, data.CommunicationId);
 
             OpenLink(data);
@@ -149,8 +149,8 @@ namespace Member.Base.Services.AppLinkService
 
         public async void OpenLastLink()
         {
-            var service = Resolver.Resolve<INavigationService>();
-            if (service.TopPage != null && !(service.TopPage is StubPage))
+            var navigationService = Resolver.Resolve<INavigationService>();
+            if (navigationService.TopPage != null && !(navigationService.TopPage is StubPage))
             {
                 _authHandler?.Invoke();
                 if (_linkHandler != null)
@@ -177,11 +177,11 @@ namespace Member.Base.Services.AppLinkService
                     {
                         if (Model == typeof(HomePage))
                         {
-                            service.SetDetailPage<HomePage>();
+                            navigationService.SetDetailPage<HomePage>();
                         }
                         else
                         {
-                            service.SetDetailPage(Model, Lambda, Intent);
+                            navigationService.SetDetailPage(Model, Lambda, Intent);
                         }
                     }
                 }

@@ -536,13 +536,13 @@ namespace Member.Base.Views.Filter
         /// </summary>
         protected string OnNamesSelector(List<object> objects)
         {
-            IEnumerable<string> pika = objects.Cast<RollerEntryItemValueViewModel>().Select(x => x.Name);
+            IEnumerable<string> selectedNames = objects.Cast<RollerEntryItemValueViewModel>().Select(x => x.Name);
 
-            if (!pika.Any())
+            if (!selectedNames.Any())
             {
                 return string.Empty;
             }
-            return string.Join(", ", pika);
+            return string.Join(", ", selectedNames);
         }
 
         private View GetMultipleFilterItemView(string styleClass = "WithValuesItemView")

@@ -69,7 +69,7 @@ namespace Member.Base.Pages.Workouts.TS1
                 return;
             }
             
-            var _vm = new List<WorkoutCategoryViewModel>();
+            var categoryViewModels = new List<WorkoutCategoryViewModel>();
             var categoryNames = WorkoutCategories.Select(x => x.Name).ToList();
             // Workouts with no category name are dropped, and groups follow the server's category
             // order. An unknown name gets IndexOf -1 and sorts first.
@@ -102,13 +102,13 @@ namespace Member.Base.Pages.Workouts.TS1
                                 OnItemTapped(categoryVm);
                             });
                         }
-                        _vm.Add(categoryVm);
+                        categoryViewModels.Add(categoryVm);
                     }
                 }
             }
             // IsAll is false, so tapping this group never navigates; it only lists starred
             // workouts.
-            var allWorkouts = new WorkoutCategoryViewModel
+            var favouritesCategory = new WorkoutCategoryViewModel
             {
                 IsAll = false,
                 Model = new Serialize.WorkoutCategory.Index
@@ -120,8 +120,8 @@ namespace Member.Base.Pages.Workouts.TS1
                     SeeWorkoutCommand = new Command(OnItemWorkoutTapped)
                 }).ToList()
             };
-            _vm.Add(allWorkouts);
-            ItemsSource = _vm;
+            categoryViewModels.Add(favouritesCategory);
+            ItemsSource = categoryViewModels;
         }
 
         protected override void SetupToolbar()
