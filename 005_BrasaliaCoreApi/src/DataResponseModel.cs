@@ -64,8 +64,7 @@ namespace Brasalia.Core.Api
             {
                 if (Errors == null)
                 {
-                    var strangeErrors = new[] { new Index { On = "Unknown error", Type = Index.TypeEnum.Failed } };
-                    Errors = strangeErrors;
+                    Errors = new[] { new Index { On = "Unknown error", Type = Index.TypeEnum.Failed } };
                 }
             }
             else

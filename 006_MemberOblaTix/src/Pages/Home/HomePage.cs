@@ -140,10 +140,10 @@ namespace Member.OblaTix.Pages.Home
             var monday = currentDate.GetStartDayOfWeek(DayOfWeek.Monday);
 
             // Classes (Upcoming workouts)
-            var getOccs = new OccurrencesController();
+            var occurrencesController = new OccurrencesController();
             // Only attended occurrences in service category 5 for the current user since Monday
             // are counted as classes.
-            var responseOccs = await getOccs.IndexAsync(new Member.Base.Api.Models.Occurrences.Index.Request()
+            var occurrencesResponse = await occurrencesController.IndexAsync(new Member.Base.Api.Models.Occurrences.Index.Request()
             {
                 UnifiedFilters = new Member.Base.Api.Models.Occurrences.Index.Request.UnifiedFiltersHash
                 {
@@ -156,13 +156,13 @@ namespace Member.OblaTix.Pages.Home
             });
             // The label shows the count of returned items, so it depends on the response holding
             // every matching record rather than one page of them.
-            ClassesLabel.Text = responseOccs.Data.Count.ToString();
+            ClassesLabel.Text = occurrencesResponse.Data.Count.ToString();
 
             // Visits (Door access logs)
-            var getDoorAccessLogs = new DoorAccessLogsController();
+            var doorAccessLogsController = new DoorAccessLogsController();
             // This filter carries no client id, so which visits are counted depends on how the
             // server scopes door logs to the signed-in member.
-            var responseDoorAccessLogs = await getDoorAccessLogs.IndexAsync(new Member.Base.Api.Models.DoorAccessLogs.Index.Request()
+            var responseDoorAccessLogs = await doorAccessLogsController.IndexAsync(new Member.Base.Api.Models.DoorAccessLogs.Index.Request()
             {
                 UnifiedFilters = new Member.Base.Api.Models.DoorAccessLogs.Index.Request.UnifiedFiltersHash
                 {

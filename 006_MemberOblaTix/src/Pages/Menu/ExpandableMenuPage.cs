@@ -171,8 +171,6 @@ namespace Member.OblaTix.Pages.Menu
         {
             var items = new List<Item>();
 
-            var settings = BasePreferences.AppSettings;
-
             var workoutNew = this.BasePreferences.AppSettings.Workouts?.Where(x => x?.Button == MobileApplicationWorkout.Button.New).FirstOrDefault();
 			var workoutPlanNew = this.BasePreferences.AppSettings.Workouts?.Where(x => x?.Button == MobileApplicationWorkout.Button.Plan).FirstOrDefault();
 
@@ -246,14 +244,14 @@ namespace Member.OblaTix.Pages.Menu
 		protected MenuSubItem BuildServiceCategorySubmenuItem<TPage>(ServiceCategory.Index category, List<MobileApplicationSection.Index> sections, MobileApplicationSection.Section section)
 			where TPage : App.Platform.Pages.ContentPage
 		{
-			var section_ = sections.FirstOrDefault(x => x.Section == section);
+			var matchingSection = sections.FirstOrDefault(x => x.Section == section);
 
 			// A null section or a null category list counts as not offering this category.
-			if (section_?.ServiceCategories?.Any(x => x.Id == category.Id) ?? false)
+			if (matchingSection?.ServiceCategories?.Any(x => x.Id == category.Id) ?? false)
 			{
 				return new MenuSubItem
 				{
-					Title = section_.Title,
+					Title = matchingSection.Title,
 					Command = new Command(() =>
 					{
 						NavigationService.SetDetailPage<TPage>(page =>

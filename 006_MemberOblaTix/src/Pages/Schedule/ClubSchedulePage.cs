@@ -131,7 +131,7 @@ namespace Member.OblaTix.Pages.Schedule
 			// switch, reuse them.
 			if (!IsFiltersLoaded)
 			{
-				var responseAc = await new ActivityCategoriesController().IndexAsync(new Base.Api.Models.ActivityCategories.Index.Request
+				var activityCategoriesResponse = await new ActivityCategoriesController().IndexAsync(new Base.Api.Models.ActivityCategories.Index.Request
 				{
 					UnifiedFilters = new Base.Api.Models.ActivityCategories.Index.Request.UnifiedFiltersHash
 					{
@@ -139,7 +139,7 @@ namespace Member.OblaTix.Pages.Schedule
 					}
 				});
 
-				ActivityCategories = responseAc.Data?.ActivityCategories.Select(x => new RollerEntryItemValueViewModel(x)
+				ActivityCategories = activityCategoriesResponse.Data?.ActivityCategories.Select(x => new RollerEntryItemValueViewModel(x)
 				{
 #pragma warning disable CS0618
 					Id = x.Id,
@@ -258,7 +258,7 @@ namespace Member.OblaTix.Pages.Schedule
 
 		RollerEntryItem GetShowStarredRollerEntryItem()
 		{
-			var entryItem = new RollerEntryItem<object>
+			return new RollerEntryItem<object>
 			{
 				SelectedValue = ShowStarred ?? false,
 				SetUpadateAction = v =>
@@ -275,8 +275,6 @@ namespace Member.OblaTix.Pages.Schedule
 					ShowStarred = value;
 				}
 			};
-
-			return entryItem;
 		}
 
 		RollerEntryItem<RollerEntryItemValueViewModel> GetLocationsRollerEntryItem()

@@ -68,20 +68,20 @@ namespace Member.OblaTix.Pages.Workouts
 
 		string OnNameSelector(List<object> objects)
 		{
-			var nObjects = objects?.Select(x => ViewModelHelper.GetModelFromObject<Brasalia.Core.Api.Models.Serialize.Tag.Index>(x)?.Name);
+			var tagNames = objects?.Select(x => ViewModelHelper.GetModelFromObject<Brasalia.Core.Api.Models.Serialize.Tag.Index>(x)?.Name);
 			// Null or empty input yields an empty summary rather than a joined string.
-			if (nObjects?.Any() != true) return string.Empty;
-			return string.Join(", ", nObjects);
+			if (tagNames?.Any() != true) return string.Empty;
+			return string.Join(", ", tagNames);
 		}
 
 		View GetFilterItemView()
 		{
-			var l = new ExtendedLabel();
-			l.SetStyleClass("WithValuesItemView");
-			l.SetBinding(Label.TextProperty, $"{nameof(RollerEntryItemValueViewModel.Model)}.{nameof(Brasalia.Core.Api.Models.Serialize.Tag.Index.Name)}");
+			var label = new ExtendedLabel();
+			label.SetStyleClass("WithValuesItemView");
+			label.SetBinding(Label.TextProperty, $"{nameof(RollerEntryItemValueViewModel.Model)}.{nameof(Brasalia.Core.Api.Models.Serialize.Tag.Index.Name)}");
 			// A relative basis of one half puts two tag labels on each row.
-			FlexLayout.SetBasis(l, new FlexBasis(.5f, true));
-			return l;
+			FlexLayout.SetBasis(label, new FlexBasis(.5f, true));
+			return label;
 		}
 
 		protected override void OnPageLoaded()
@@ -94,11 +94,11 @@ namespace Member.OblaTix.Pages.Workouts
 			{
 				// Tags from all workouts are merged and deduplicated by name before being split by
 				// category.
-				var categories = Workouts.SelectMany(x => x.Tags).DistinctBy(x => x.Name);
-				var classes = TagsHelper.GetSpecificTagsByCategory(categories, (long)TS1WorkoutCategoriesEnum.ClassType).DistinctBy(t => t.Name);
-				var duration = TagsHelper.GetSpecificTagsByCategory(categories, BaseConfig.WorkoutTags.DurationIds).DistinctBy(t => t.Name);
-				var trainer = TagsHelper.GetSpecificTagsByCategory(categories, BaseConfig.WorkoutTags.TrainerIds).DistinctBy(t => t.Name);
-				var equipment = TagsHelper.GetSpecificTagsByCategory(categories, BaseConfig.WorkoutTags.EquipmentIds).DistinctBy(t => t.Name);
+				var allTags = Workouts.SelectMany(x => x.Tags).DistinctBy(x => x.Name);
+				var classes = TagsHelper.GetSpecificTagsByCategory(allTags, (long)TS1WorkoutCategoriesEnum.ClassType).DistinctBy(t => t.Name);
+				var duration = TagsHelper.GetSpecificTagsByCategory(allTags, BaseConfig.WorkoutTags.DurationIds).DistinctBy(t => t.Name);
+				var trainer = TagsHelper.GetSpecificTagsByCategory(allTags, BaseConfig.WorkoutTags.TrainerIds).DistinctBy(t => t.Name);
+				var equipment = TagsHelper.GetSpecificTagsByCategory(allTags, BaseConfig.WorkoutTags.EquipmentIds).DistinctBy(t => t.Name);
 				_classTags = classes.Select(x => new RollerEntryItemValueViewModel(x) { Name = x.Name }).ToList();
 				_durationTags = duration.Select(x => new RollerEntryItemValueViewModel(x) { Name = x.Name }).ToList();
 				_trainerTags = trainer.Select(x => new RollerEntryItemValueViewModel(x) { Name = x.Name }).ToList();
