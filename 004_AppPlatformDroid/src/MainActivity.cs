@@ -165,8 +165,8 @@ namespace App.Platform.Droid
                 return;
             }
 
-            var am = (ActivityManager) GetSystemService(ActivityService); 
-            var processInfo = am?.RunningAppProcesses?.FirstOrDefault(x => x.Pid == Android.OS.Process.MyPid());
+            var activityManager = (ActivityManager) GetSystemService(ActivityService); 
+            var processInfo = activityManager?.RunningAppProcesses?.FirstOrDefault(x => x.Pid == Android.OS.Process.MyPid());
             var processName = processInfo?.ProcessName;
 
             if (string.IsNullOrEmpty(processName))

@@ -19,34 +19,34 @@ namespace App.Platform.Droid.CustomRenderers
         {
             // The radius arrives in device-independent units and is scaled to pixels, e.g. 10 at
             // density 2.75 gives 27.5 px.
-            var multiplier = (float)DeviceDisplay.MainDisplayInfo.Density;
+            var density = (float)DeviceDisplay.MainDisplayInfo.Density;
             clippingPath = new Path();
             clippingPath.Reset();
             RectF rect = new RectF(0, 0, width, height);
-            clippingPath.AddRoundRect(rect, borderRadius * multiplier, borderRadius * multiplier, Path.Direction.Cw);
+            clippingPath.AddRoundRect(rect, borderRadius * density, borderRadius * density, Path.Direction.Cw);
 
             // The outline follows the same rounded rectangle as the clip, so the border traces
             // exactly the clipped edge.
             this.outlinePath = new Path();
             this.outlinePath.Reset();
-            this.outlinePath.AddRoundRect(rect, borderRadius * multiplier, borderRadius * multiplier, Path.Direction.Cw);
+            this.outlinePath.AddRoundRect(rect, borderRadius * density, borderRadius * density, Path.Direction.Cw);
         }
 
         public void UpdateOutline(Color borderColor, float borderWidth,
                                         Color shadowColor, float shadowAlpha, float shadowRadius)
         {
-            var multiplier = (float)DeviceDisplay.MainDisplayInfo.Density;
+            var density = (float)DeviceDisplay.MainDisplayInfo.Density;
             this.outlinePaint = new Paint();
             this.outlinePaint.AntiAlias = true;
             // The stroke is centred on the path and half of it falls outside the clip, so the
             // width is doubled: 2 units at density 3 gives a 12 px stroke.
-            this.outlinePaint.StrokeWidth = borderWidth * multiplier * (float)2;
+            this.outlinePaint.StrokeWidth = borderWidth * density * 2f;
             // A zero-width border becomes transparent so only the shadow layer is painted.
             this.outlinePaint.Color = outlinePaint.StrokeWidth == 0
                 ? global::Android.Graphics.Color.Transparent
                 : borderColor.ToAndroid();
             this.outlinePaint.SetStyle(Paint.Style.Stroke);
-            this.outlinePaint.SetShadowLayer(shadowRadius * multiplier,
+            this.outlinePaint.SetShadowLayer(shadowRadius * density,
                                              0,
                                              0,
                                              shadowColor.MultiplyAlpha(shadowAlpha).ToAndroid());

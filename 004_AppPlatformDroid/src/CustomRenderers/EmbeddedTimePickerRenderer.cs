@@ -35,11 +35,11 @@ namespace App.Platform.Droid.CustomRenderers
                 // Looks up the platform's keyboard/clock toggle and hides it, which keeps the
                 // picker in clock mode. If the id is missing on a given Android version, nothing
                 // changes.
-                var timePickerId = Resources.GetIdentifier("toggle_mode", "id", "android");
-                var hourPicker = FindViewById(timePickerId);
-                if (hourPicker != null)
+                var toggleModeId = Resources.GetIdentifier("toggle_mode", "id", "android");
+                var toggleModeView = FindViewById(toggleModeId);
+                if (toggleModeView != null)
                 {
-                    hourPicker.Visibility = ViewStates.Gone;
+                    toggleModeView.Visibility = ViewStates.Gone;
                 }
                 UpdateTime();
             }

@@ -45,21 +45,21 @@ namespace App.Platform.Droid.CustomRenderers
         {
             if (Element is ExtendedEntry extendedEntry)
             {
-                Android.Views.TextAlignment aligment;
+                Android.Views.TextAlignment alignment;
                 switch (extendedEntry.XAlign)
                 {
                     case Xamarin.Forms.TextAlignment.Start:
-                        aligment = Android.Views.TextAlignment.TextStart;
+                        alignment = Android.Views.TextAlignment.TextStart;
                         break;
                     case Xamarin.Forms.TextAlignment.End:
-                        aligment = Android.Views.TextAlignment.TextEnd;
+                        alignment = Android.Views.TextAlignment.TextEnd;
                         break;
                     default:
-                        aligment = Android.Views.TextAlignment.Center;
+                        alignment = Android.Views.TextAlignment.Center;
                         break;
                 }
 
-                Control.TextAlignment = aligment;
+                Control.TextAlignment = alignment;
             }
         }
 
@@ -189,9 +189,9 @@ namespace App.Platform.Droid.CustomRenderers
                             var drawables = new GradientDrawable[2];
                             drawables[0] = cursorDrawable;
                             drawables[1] = cursorDrawable;
-                            var fCursorDrawable = editorClass.GetDeclaredField("mCursorDrawable");
-                            fCursorDrawable.Accessible = true;
-                            fCursorDrawable.Set(editor, drawables);
+                            var cursorDrawableField = editorClass.GetDeclaredField("mCursorDrawable");
+                            cursorDrawableField.Accessible = true;
+                            cursorDrawableField.Set(editor, drawables);
                         }
 
                     }

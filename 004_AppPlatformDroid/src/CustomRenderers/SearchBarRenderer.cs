@@ -79,15 +79,15 @@ public class SearchBarRenderer : Xamarin.Forms.Platform.Android.SearchBarRendere
         if (Control is null || Element is null)
             return;
 
-        var arsenalSearchBar = Element as App.Platform.Controls.SearchBar;
+        var searchBar = Element as App.Platform.Controls.SearchBar;
 
         // A null or empty icon name keeps the default magnifier icon.
-        if (!string.IsNullOrEmpty(arsenalSearchBar.SearchIcon))
+        if (!string.IsNullOrEmpty(searchBar.SearchIcon))
         {
             var density = this.Resources.DisplayMetrics.Density;
             var searchIconId = Control.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
             // The icon is looked up by name among the app's drawables; a missing name yields 0.
-            var searchIconResource = this.Resources.GetIdentifier(arsenalSearchBar.SearchIcon, "drawable", Context.PackageName);
+            var searchIconResource = this.Resources.GetIdentifier(searchBar.SearchIcon, "drawable", Context.PackageName);
             var searchIconElement = (Android.Widget.ImageView)Control.FindViewById(searchIconId);
             searchIconElement.SetImageResource(searchIconResource);
             // The icon is sized to 16 dp square, scaled by density.

@@ -208,11 +208,11 @@ namespace App.Platform.Droid.CustomRenderers
                 // The view must be detached from its inline parent before it is added to the
                 // fullscreen container, because a view can have only one parent.
                 VideoView.RemoveFromParent();
-                var parent = new FrameLayout.LayoutParams(-1, -1)
+                var centeredLayoutParams = new FrameLayout.LayoutParams(-1, -1)
                 {
                     Gravity = GravityFlags.Center
                 };
-                _mFullscreenContainer.AddView(VideoView, parent);
+                _mFullscreenContainer.AddView(VideoView, centeredLayoutParams);
 
                 _mDecorView.AddView(_mFullscreenContainer, COVER_SCREEN_PARAMS);
 
@@ -276,11 +276,11 @@ namespace App.Platform.Droid.CustomRenderers
             {
                 if (e.NewElement.ShowControls)
                 {
-                    var c = new MediaController(this.Context);
+                    var mediaController = new MediaController(this.Context);
                     // A minimum height of 200 is in pixels, not density-independent units.
-                    c.SetMinimumHeight(200);
-                    c.SetMediaPlayer(VideoView);
-                    VideoView.SetMediaController(c);
+                    mediaController.SetMinimumHeight(200);
+                    mediaController.SetMediaPlayer(VideoView);
+                    VideoView.SetMediaController(mediaController);
                 }
                 // The renderer hands itself to the element as the playback interface before
                 // signalling ready, so callers can invoke Play right away.

@@ -18,17 +18,17 @@ namespace App.Platform.Droid.Services
 
         public Task PlatformOpen(string uri)
         {
-            var _webpage = Uri.Parse(uri);
+            var webpageUri = Uri.Parse(uri);
             var context = Application.Context;
-            CustomTabsIntent builder = new CustomTabsIntent.Builder().Build();
+            CustomTabsIntent customTabsIntent = new CustomTabsIntent.Builder().Build();
             // NewTask is required because the tab is launched from the application context, not
             // from an activity.
-            builder.Intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
+            customTabsIntent.Intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask);
             var connection = new TabConn();
             // Binds only to the Chrome package to warm it up; the launch below happens right away
             // without waiting for the connection.
             CustomTabsClient.BindCustomTabsService(context, "com.android.chrome", connection);
-            builder.LaunchUrl(context, _webpage);
+            customTabsIntent.LaunchUrl(context, webpageUri);
             // Completes immediately, before the tab has actually opened.
             return Task.FromResult(false);
         }

@@ -13,18 +13,18 @@ public class AndroidCookieManager : ICookieManager
 {
     public void UpdateCookies(object web, Uri uri, CookieContainer cookies)
     {
-        var nativeWebView = (Xamarin.Forms.VisualElement)web;
+        var formsWebView = (Xamarin.Forms.VisualElement)web;
         // The Forms element is mapped to its renderer; if no renderer exists yet, there is no
         // native web view to configure and nothing is done.
-        var obj = Resolver.Resolve<BackgroundImageProperty>().GetRenderer(nativeWebView);
+        var renderer = Resolver.Resolve<BackgroundImageProperty>().GetRenderer(formsWebView);
 
-        if (obj == null)
+        if (renderer == null)
         {
             return;
         }
 
-        var controller = (WebViewRenderer)obj;
-        var androidWebView = controller.Control;
+        var webViewRenderer = (WebViewRenderer)renderer;
+        var androidWebView = webViewRenderer.Control;
 
         var cookieManager = CookieManager.Instance;
         if (cookieManager == null)

@@ -88,7 +88,7 @@ public class SoundPlayer : ISoundPlayer
         stopActions.Remove(player);
         // don't dispose, causes crashes when stopped during play
 
-        return await Task.FromResult(result);
+        return result;
     }
 
     public async Task<bool> PlayResourceAsync(string resourceName)

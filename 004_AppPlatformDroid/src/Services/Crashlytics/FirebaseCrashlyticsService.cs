@@ -24,7 +24,7 @@ namespace App.Platform.Droid.Services.Crashlytics
             }
 
             // The message is recorded, with the exception argument attached as the cause when given.
-            var e = exception != null
+            var throwable = exception != null
                 ? new Throwable(message, Throwable.FromException(exception))
                 : new Throwable(message);
 
@@ -34,7 +34,7 @@ namespace App.Platform.Droid.Services.Crashlytics
                 {
                     // Properties are put in the throwable's managed Data, not set as Crashlytics
                     // custom keys.
-                    e.Data.Add(key, value);
+                    throwable.Data.Add(key, value);
                 }
             }
 
@@ -45,7 +45,7 @@ namespace App.Platform.Droid.Services.Crashlytics
                 FirebaseCrashlytics.Instance.Log(attachmentText);
             }
 
-            FirebaseCrashlytics.Instance.RecordException(e);
+            FirebaseCrashlytics.Instance.RecordException(throwable);
 
             // An empty string means the report was recorded, and null means Firebase is off.
             return string.Empty;

@@ -68,10 +68,10 @@ namespace App.Platform.Droid.Services.PushNotificationService
                 }
 
                 data.Message = message;
-                var timeCreated = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                var unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 // SentTime is in Unix milliseconds, for example 1000 maps to 00:00:01 UTC on 1 Jan
                 // 1970.
-                data.Date = timeCreated.AddMilliseconds(remoteMessage.SentTime);
+                data.Date = unixEpoch.AddMilliseconds(remoteMessage.SentTime);
 
                 Resolver.Resolve<IAppLinkService>().ReceivePush(data);
 

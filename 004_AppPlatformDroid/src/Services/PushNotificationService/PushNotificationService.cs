@@ -70,9 +70,9 @@ namespace App.Platform.Droid.Services.PushNotificationService
             {
                 var data = ParseNotification(notification.Notification?.Extras);
 
-                var timeCreated = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                var unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 // The posting time overwrites any date taken from the extras.
-                data.Date = timeCreated.AddMilliseconds(notification.PostTime);
+                data.Date = unixEpoch.AddMilliseconds(notification.PostTime);
 
                 notificationsData.Add(data);
             }
@@ -85,19 +85,19 @@ namespace App.Platform.Droid.Services.PushNotificationService
             var notificationData = new App.Platform.Services.AppLinkService.AppLinkData();
 
             // Anything that is not a Bundle, null included, produces empty data.
-            if (extras is Bundle extra)
+            if (extras is Bundle bundle)
             {
-                var link = extra.GetString("applink");
+                var link = bundle.GetString("applink");
                 if (!string.IsNullOrEmpty(link) && Uri.IsWellFormedUriString(link, UriKind.Absolute))
                 {
                     notificationData.Link = new Uri(link);
                 }
 
-                var sentMillis = extra.GetString("google.sent_time");
+                var sentMillis = bundle.GetString("google.sent_time");
 
                 // The order is: the invariant-culture sent_time written by the messaging service,
                 // then the Firebase millisecond sent time, then the current time.
-                if (DateTime.TryParse(extra.GetString("sent_time"),
+                if (DateTime.TryParse(bundle.GetString("sent_time"),
                         CultureInfo.InvariantCulture,
                         DateTimeStyles.None,
                         out var sentTime))
@@ -106,17 +106,17 @@ namespace App.Platform.Droid.Services.PushNotificationService
                 }
                 else if (long.TryParse(sentMillis, out var valueMillis))
                 {
-                    var timeCreated = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                    notificationData.Date = timeCreated.AddMilliseconds(valueMillis);
+                    var unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+                    notificationData.Date = unixEpoch.AddMilliseconds(valueMillis);
                 }
                 else
                 {
                     notificationData.Date = DateTime.UtcNow;
                 }
 
-                notificationData.Message = extra.GetString("message");
-                notificationData.CommunicationId = extra.GetString("communication_id");
-                var occurrenceId = extra.GetString("occurrence_id");
+                notificationData.Message = bundle.GetString("message");
+                notificationData.CommunicationId = bundle.GetString("communication_id");
+                var occurrenceId = bundle.GetString("occurrence_id");
                 if (!string.IsNullOrEmpty(occurrenceId))
                 {
                     long.TryParse(occurrenceId, out var occurrence);
