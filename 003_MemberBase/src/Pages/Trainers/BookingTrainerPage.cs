@@ -233,9 +233,9 @@ namespace Member.Base.Pages.Trainers
 
                     if (error.IsCreditsRestricted())
                     {
-                        // For credit errors the text is always looked up under type 23 rather than
-                        // the reported type, and may stay empty if no entry exists.
-                        localization?.TryGetValue((Error.TypeEnum)23, out overridenText);
+                        // For credit errors the text is always looked up under NotEnoughCredits
+                        // rather than the reported type, and may stay empty if no entry exists.
+                        localization?.TryGetValue(Error.TypeEnum.NotEnoughCredits, out overridenText);
                         await NotEnoughCreditsHandler(overridenText);
                     }
                     else
