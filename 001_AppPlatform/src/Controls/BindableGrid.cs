@@ -73,7 +73,7 @@ namespace App.Platform.Controls
             {
                 if (RowDefinitions.Count > 0)
                 {
-                    int removedRow = (int)child.GetValue(Grid.RowProperty);
+                    int removedRow = Grid.GetRow(child);
                     foreach (View view in Children)
                     {
                         int row = Grid.GetRow(view);
