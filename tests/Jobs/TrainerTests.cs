@@ -66,8 +66,9 @@ namespace Member.Tests.Jobs
             Assert.DoesNotContain("HIIT", services);
             var service = phone.Do("tap SPIN");
             Assert.Contains("45 mins | 12 attendees", service);
-            // The classes of the service on the day after today (today's may be over).
-            var days = Regex.Matches(phone.Do("tap Book"), @"\[(\w\w / \d+)\]").Select(m => m.Groups[1].Value).ToList();
+            // The classes of the service on a day of next week: the week shown starts on Monday,
+            // so this week's days may be over.
+            var days = Regex.Matches(phone.Do("tap Book", "tap WeekSelectorButtonNext"), @"\[(\w\w / \d+)\]").Select(m => m.Groups[1].Value).ToList();
             var classes = phone.Do("tap " + days[1]);
             Assert.Contains("Spin at Obla City", classes);
             Assert.DoesNotContain("Yoga", classes);
