@@ -88,7 +88,7 @@ namespace App.Platform
             return (Thickness)view.GetValue(PaddingProperty);
         }
 
-        public static void SetPadding(BindableObject view, Aspect? value)
+        public static void SetPadding(BindableObject view, Thickness value)
         {
             view.SetValue(PaddingProperty, value);
         }
@@ -110,7 +110,7 @@ namespace App.Platform
             return (Thickness)view.GetValue(NinePatchSidesProperty);
         }
 
-        public static void SetNinePatchSides(BindableObject view, Aspect? value)
+        public static void SetNinePatchSides(BindableObject view, Thickness value)
         {
             view.SetValue(NinePatchSidesProperty, value);
         }
