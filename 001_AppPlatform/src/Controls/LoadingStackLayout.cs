@@ -61,22 +61,34 @@ namespace App.Platform.Controls
         }
 
         /// <summary>
-        /// If the task throws, the exception propagates before IsLoading is reset, so the spinner
-        /// stays up.
+        /// If the task throws, IsLoading is still reset before the exception propagates, so the
+        /// content comes back.
         /// </summary>
         public async Task WaitFor(Task task)
         {
             IsLoading = true;
-            await task;
-            IsLoading = false;
+            try
+            {
+                await task;
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         public async Task<T> WaitFor<T>(Task<T> task)
         {
             IsLoading = true;
-            T result = await task;
-            IsLoading = false;
-            return result;
+            try
+            {
+                T result = await task;
+                return result;
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
     }
 }
