@@ -84,8 +84,12 @@ public class UserConfigService : IUserConfigService
         {
             // we have invalid settings, but everything is ok on server, show an option to re-load items or login again
             Resolver.Resolve<ILoggingServiceProvider>().Error(logoutException);
-            // Waits until the server can be reached, then tries again. The retry repeats with each
-            // failure that is not a logout, and its result is returned by this call.
+            // A sync error comes from a server that answered, so waiting for it would retry at
+            // once, again and again: the call returns false and the login page is shown instead.
+            if (logoutException is SyncSettingsException)
+                return false;
+            // Any other failure waits until the server can be reached, then tries again, and the
+            // retry's result is returned by this call.
             await Resolver.Resolve<ConnectivityService>().WaitingServerAvailability();
             autoLogged = await TryAutologin();
         }
