@@ -303,14 +303,14 @@ namespace App.Platform.Utils
                 catch (Exception)
                 {
                     // Retry
-                    // Will retry forever
+                    // Retries until the token is canceled: the caller's, or the automatic
+                    // two-minute timeout
                     if(cts?.IsCancellationRequested != true)
                     {
                         // The retry goes through the handler again, so a file cached in the
-                        // meantime resolves at once. It passes no token and no progress callback,
-                        // so each retry gets a new two-minute timeout and progress is no longer
-                        // reported to the caller.
-                        DownloadFileHandler(tcs, url, progressCallback);
+                        // meantime resolves at once. It passes the same token and progress
+                        // callback, so all the retries share the first attempt's timeout.
+                        DownloadFileHandler(tcs, url, progressCallback, cts);
                     }
                     else
                     {
