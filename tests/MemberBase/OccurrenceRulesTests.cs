@@ -30,6 +30,11 @@ namespace Member.Tests.MemberBase
             Assert.True(noCredits.Errors.IsCreditsRestricted());
 
             Assert.Equal(Action.LateCancel, Assert.Single(Answer("late_cancel", "unknown").Actions));
+
+            // An answer without an errors array is neither a full class nor short of credits.
+            var bare = JsonConvert.DeserializeObject<ActionResponse>("{\"occurrence\":{}}").Occurrence;
+            Assert.False(bare.AttendeesCountViolated);
+            Assert.False(bare.Errors.IsCreditsRestricted());
         }
     }
 }

@@ -27,10 +27,10 @@ namespace Member.Base.Utils
             error.Type == TypeEnum.NoCreditTypeValidService;
 
         /// <summary>
-        /// True if at least one error is credits related; an empty sequence gives false.
+        /// True if at least one error is credits related; an empty or missing sequence gives false.
         /// </summary>
         public static bool IsCreditsRestricted(this IEnumerable<Brasalia.Core.Api.Models.Serialize.Error.Index> errors)
-            => errors.Any(x => x.IsCreditsRestricted());
+            => errors?.Any(x => x.IsCreditsRestricted()) == true;
 
         /// <summary>
         /// Shows at most one popup, with the message for the first warning whose type has a mapped

@@ -82,9 +82,9 @@ namespace Member.Base.Api.Models.Serialize.Occurrence
     public bool IsRequested { get; set; }
 
     /// <summary>
-    /// Throws when the server sends no errors array, because Errors is then null.
+    /// False when the server sends no errors array.
     /// </summary>
-    public bool AttendeesCountViolated => this.Errors.Any(e => e.Type == ErrorIndex.TypeEnum.OccurrenceAttendeesCountViolatedMin);
+    public bool AttendeesCountViolated => this.Errors?.Any(e => e.Type == ErrorIndex.TypeEnum.OccurrenceAttendeesCountViolatedMin) == true;
 
     [JsonProperty("lock_version")]
     public Int64 LockVersion { get; set; }
