@@ -1,6 +1,7 @@
 using Member.Base.Api.Models.Serialize.ContentProviderProduct;
 using System.Windows.Input;
 using System;
+using System.ComponentModel;
 using App.Platform.Utils;
 using Xamarin.Forms;
 using App.Platform.Ioc;
@@ -45,6 +46,8 @@ namespace Member.Base.Views
 		private Label _editQuantity;
 		private Label _totalPrice;
 		private Label _unitPrice;
+		private Index _observedModel;
+		private PropertyChangedEventHandler _modelChangedHandler;
 
 		public CartItemView()
 		{
@@ -185,12 +188,21 @@ namespace Member.Base.Views
 		{
 			base.OnBindingContextChanged();
 
+			// The previous item's handler is removed, so only the current item updates this view.
+			if (_observedModel != null)
+			{
+				_observedModel.PropertyChanged -= _modelChangedHandler;
+				_observedModel = null;
+				_modelChangedHandler = null;
+			}
+
 			// Only an Index context gets the handler. Any other context leaves both views in
 			// whatever visibility they already have.
 			if (BindingContext is Index product)
 			{
 				_unitPrice.Text = MoneyHelper.PrettyPrice1(product.Price);
-				product.PropertyChanged += (sender, e) => {
+				_observedModel = product;
+				product.PropertyChanged += _modelChangedHandler = (sender, e) => {
 					if (e.PropertyName == nameof(Index.IsEditMode))
 					{
 						// Exactly one of the two views is visible at a time, following IsEditMode.
