@@ -202,7 +202,7 @@ namespace Member.Base.Views.Filter
             var bookingManager = Resolver.Resolve<IBookingManager>();
 
             // The client view models are built once per call and shared by every entry this
-            // creator builds, so their selection flags carry over between rebuilds.
+            // creator builds; each rebuild sets their selection flags again.
             List<RollerEntryItemValueViewModel> clientEntries = bookingManager.LinkedClients
                 .Select(x => new RollerEntryItemValueViewModel(x)
                 {
@@ -212,17 +212,10 @@ namespace Member.Base.Views.Filter
 
             EntryCreators.Add(() =>
             {
-                var selected = clientEntries.FirstOrDefault(x =>
-                {
-                    // A flag is only ever set here, never cleared, and FirstOrDefault returns the
-                    // first entry whose flag is set, which can be one selected before the current
-                    // linked client.
-                    if(x.Model == bookingManager.LinkedClient)
-                    {
-                        x.IsSelected = true;
-                    }
-                    return x.IsSelected;
-                });
+                // Every client's flag is set to whether it is the current linked client, so a
+                // client selected before it is neither returned nor shown as selected.
+                clientEntries.ForEach(x => x.IsSelected = x.Model == bookingManager.LinkedClient);
+                var selected = clientEntries.FirstOrDefault(x => x.IsSelected);
 
                 var entry = new RollerEntryItem<RollerEntryItemValueViewModel>
                 {
