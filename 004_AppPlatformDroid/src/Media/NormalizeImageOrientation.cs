@@ -23,8 +23,24 @@ namespace App.Platform.Droid.Media
 
             if (bitmap != null)
             {
-                // Re-encodes the decoded pixels at full quality; the EXIF orientation is not
-                // applied.
+                // The decoded pixels ignore the EXIF orientation and the re-encoded file has no
+                // EXIF, so the rotation that the tag asks for is applied to the pixels first.
+                var orientation = (Android.Media.Orientation)new Android.Media.ExifInterface(fullpath)
+                    .GetAttributeInt(Android.Media.ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
+                var degrees = orientation switch
+                {
+                    Android.Media.Orientation.Rotate90 => 90,
+                    Android.Media.Orientation.Rotate180 => 180,
+                    Android.Media.Orientation.Rotate270 => 270,
+                    _ => 0
+                };
+                if (degrees != 0)
+                {
+                    var matrix = new Matrix();
+                    matrix.PostRotate(degrees);
+                    bitmap = Bitmap.CreateBitmap(bitmap, 0, 0, bitmap.Width, bitmap.Height, matrix, true);
+                }
+                // Re-encodes the upright pixels at full quality.
                 await bitmap.CompressAsync(Bitmap.CompressFormat.Jpeg, 100, outputStream);
             }
 
